@@ -1,0 +1,17 @@
+namespace Ixralin.Utils
+{
+    public enum VarTypes
+    {
+        Int,
+        Float,
+        Bool,
+        String,
+        GameObject,
+        Command,
+        StateEventMachine,
+        /// <summary>
+        /// Unknown is last, so adding a type before it shifts Unknown's numeric value.
+        /// </summary>
+        Unknown,
+    }
+}

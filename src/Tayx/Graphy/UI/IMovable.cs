@@ -1,0 +1,7 @@
+namespace Tayx.Graphy.UI
+{
+    public interface IMovable
+    {
+        void SetPosition(GraphyManager.ModulePosition newModulePosition);
+    }
+}
