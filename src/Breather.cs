@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Gamekit2D;
 using UnityEngine;
 using UnityEngine.Events;
+using Ixralin;
 
 /// <summary>
 /// Oxygen drains by max / m_drowningTime per second, times the summed multipliers. Example: 100

@@ -2,6 +2,7 @@ using Ixralin.Commands;
 using UnityEngine;
 using Gamekit2D;
 using System.Linq;
+using Ixralin;
 
 /// <summary>
 /// Energy store, clamped from 0 to the maximum. Consumption over the last five unpaused frames

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Ixralin;
 
 /// <summary>
 /// Holds one controller for each Animator parameter; the strings must match the parameter names in

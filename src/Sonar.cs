@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Ixralin;
 
 /*
  *  Sonar sends NOISE to OnNoise function on enemies so they can feel it

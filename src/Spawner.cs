@@ -1,4 +1,5 @@
 using UnityEngine;
+using Ixralin;
 
 public class Spawner : MonoBehaviour {
     public GameObject prefab_;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Gamekit2D;
 using UnityEngine;
+using Ixralin;
 
 /// <summary>
 /// Moves stress toward a target at a fixed rate, and passes the current value to the Breather as

@@ -125,13 +125,13 @@ public class TerminalCommands
     if (tags.Length == 1)
     {
       // The fresh events have no listeners, so accepting or declining only closes the choice.
-      DialogueController.Instance.ShowChoice(texts, onAccept, onDecline);
+      DialogueController.Instance.ShowChoice(texts, onAccept, onDecline, new DialogueController.ChoiceOptions());
       return;
     }
 
     if (tags.Length == 2)
     {
-      DialogueController.Instance.ShowNamedChoice(tags[0], tags[1], null,null);
+      DialogueController.Instance.ShowNamedChoice(tags[0], tags[1], null,null, new DialogueController.ChoiceOptions());
       return;
     }
     
@@ -192,7 +192,7 @@ public class TerminalCommands
 
     if (ItemManager.IsUsable(key))
     {
-      bool usedSomething = PlayerCharacter.PlayerInstance.GetComponent<InventoryController>().UseItem(key);
+      bool usedSomething = PlayerCharacter.PlayerInstance.GetComponent<InventoryController>().UseItem(key, null);
       if (usedSomething)
         Terminal.Log("{0} used.", key);
       else
@@ -457,7 +457,7 @@ public class TerminalCommands
   [RegisterCommand(Help = "Reports: Show Reports window", MaxArgCount = 0, MinArgCount = 0)]
   static void CommandReports(CommandArg[] args)
   {
-    UINotes.Instance.Show("INFORMES");
+    UINotes.Instance.Show("INFORMES", "", null);
   }
 
   [RegisterCommand(Help = "res width: Set Resolution width", MaxArgCount = 1, MinArgCount = 1)]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Ixralin;
 
 public class Teuthid_EscapeFiller : MonoBehaviour {
     public List<Transform> push_fillers_;

@@ -224,6 +224,39 @@ namespace Gamekit2D
             ));
     }
 
+    public class Data<T0, T1, T2, T3, T4> : Data
+    {
+        public T0 value0;
+        public T1 value1;
+        public T2 value2;
+        public T3 value3;
+        public T4 value4;
+
+        public Data()
+        {
+            num_fields = 5;
+        }
+
+        public Data(T0 value0, T1 value1, T2 value2, T3 value3, T4 value4)
+        {
+            num_fields = 5;
+            this.value0 = value0;
+            this.value1 = value1;
+            this.value2 = value2;
+            this.value3 = value3;
+            this.value4 = value4;
+        }
+
+        public override string SerializeToStrings() =>
+            JsonHelper.Serialize(new Data<string, string, string, string, string>(
+                JsonHelper.Serialize(value0),
+                JsonHelper.Serialize(value1),
+                JsonHelper.Serialize(value2),
+                JsonHelper.Serialize(value3),
+                JsonHelper.Serialize(value4)
+            ));
+    }
+
     public class PersistentDataManager
     {
         public static PersistentDataManager Instance = new PersistentDataManager();

@@ -341,7 +341,7 @@ namespace Gamekit2D
             if (IsDead)
                 return;
             if (PlayerInput.Instance.ChestLight.Down)
-                chestLight.TrySwitch(force: false);
+                chestLight.TrySwitch(direct: false);
             CheckAndSetHiddenState();
         }
 

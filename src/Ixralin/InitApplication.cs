@@ -43,7 +43,7 @@ namespace Ixralin
             QualitySettings.vSyncCount = 0;
             Application.targetFrameRate = target_fps_;
 
-            ScreenFader.Instance?.FadeOut();
+            ScreenFader.Instance?.FadeOut(null, true, null);
 
             OnInit?.Invoke();
 

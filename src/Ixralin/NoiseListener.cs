@@ -5,7 +5,7 @@ namespace Ixralin
 {
 
     //Alarm Listener#2
-    public class NoiseListener : MonoBehaviour, ICoreNoiseListener
+    public class NoiseListener : MonoBehaviour, ICoreNoiseListener, INoiseListener
     {
         /// <summary>
         /// Picks the best audible noise spot and remembers where the last one was.

@@ -21,7 +21,7 @@ namespace Ixralin {
         Coroutine pause_cr_ = null;
         Coroutine unpause_cr_ = null;
 
-        TimePauser time_pauser_ = null;
+        TimePauser time_pauser_;
 
         [ReadOnly]
         public bool m_InPause = false;

@@ -5,11 +5,8 @@ using Ixralin.Teuthids;
 using UnityEngine;
 
 using Gamekit2D;
-using Gamekit2D.SceneLinked;
 using Ixralin.Passages;
-using Ixralin.Poderio;
 using Ixralin.Commands;
-using Ixralin.GUIDebugging;
 
 namespace Ixralin
 {
@@ -137,7 +134,7 @@ namespace Ixralin
         [Tooltip("Segundos que tarda el enemigo a recuperarse de un stuneo")]
         public float m_StunnedDuration = 3f;
 
-        public FSM fsm_;
+        public Teuthids.FSM fsm_;
         public AnimController anim_controller_;
 
         public Vector2 m_SpriteForward;
@@ -291,7 +288,7 @@ namespace Ixralin
             }
 
             // The FSM is built in Awake so LoadData, which may run before Start, already finds it.
-            fsm_ = new FSM(this);
+            fsm_ = new Teuthids.FSM(this);
         }
 
         private void Start()

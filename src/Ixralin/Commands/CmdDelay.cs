@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Ixralin.Reflexion;
 
 namespace Ixralin.Commands
 {

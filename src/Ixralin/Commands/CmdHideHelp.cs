@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gamekit2DExtra;
 
 
 namespace Ixralin.Commands

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Ixralin.UnityX;
 
 namespace Ixralin.Commands
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gamekit2DExtra;
 using Ixralin.Utils;
 
 namespace Ixralin.Commands
@@ -19,10 +18,10 @@ namespace Ixralin.Commands
 
         public override void ExecAction()
         {
-            // Refreshes the state from storage first; Default means never set, so the door's
+            // Refreshes the state from storage first; Unexplored (0) means never set, so the door's
             // configured first state is applied before branching.
             m_Door.DoorState = m_Door.ReadDoorState();
-            if( m_Door.DoorState == Door.eDoorState.Default )
+            if( m_Door.DoorState == Door.eDoorState.Unexplored )
             {
                 m_Door.SetDoorState( (Door.eDoorState)m_Door.FirstDoorState );
             }            
@@ -42,7 +41,7 @@ namespace Ixralin.Commands
                     // first, then the panel reports via OnCodeReaded or OnCodeCancelled.
                     if( m_Door.CodeAsset )
                     {
-                        m_Door.OnPreCodePanel.ExecSafe( required_action: () =>
+                        m_Door.OnPreCodePanel.ExecSafe( null, () =>
                         {
                             UICodePanel.Instance?.ReadCode( this, m_Door.CodeAsset );                            
                         });

@@ -1,4 +1,3 @@
-using System.Runtime.Remoting.Contexts;
 using UnityEngine.Events;
 
 namespace Ixralin.EscotillaInternal

@@ -1,6 +1,5 @@
 using System.Collections;
 
-using Ixralin.Audio;
 
 using UnityEngine;
 

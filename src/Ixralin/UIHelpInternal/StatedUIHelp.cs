@@ -1,5 +1,4 @@
 using System.Collections;
-using Ixralin.Audio;
 
 using UnityEngine;
 

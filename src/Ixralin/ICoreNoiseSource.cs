@@ -1,0 +1,6 @@
+namespace Ixralin
+{
+    public interface ICoreNoiseSource : INoiseSource, INoiseSpot, IRangeX
+    {
+    }
+}

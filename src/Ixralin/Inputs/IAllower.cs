@@ -1,0 +1,6 @@
+namespace Ixralin.Inputs
+{
+    public interface IAllower
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Ixralin.Passages
+{
+    public interface IPassageMotivator : IGetX
+    {
+    }
+}

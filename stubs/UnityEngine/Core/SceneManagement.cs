@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine.SceneManagement: a scene is a builder that the host registers under the scene's name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal Scene(string name) { this.name = name; }
+        public string name { get; }
+        public bool isLoaded => name != null;
+        public int buildIndex => SceneManager.s_Builders.Keys.ToList().IndexOf(name);
+        public bool IsValid() => name != null;
+        public GameObject[] GetRootGameObjects()
+        {
+            string n = name;
+            return Engine.AllGameObjects().Where(g => g.transform.parent == null && (g.m_Scene ?? "DontDestroyOnLoad") == n).ToArray();
+        }
+        public static bool operator ==(Scene a, Scene b) => a.name == b.name;
+        public static bool operator !=(Scene a, Scene b) => a.name != b.name;
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => name?.GetHashCode() ?? 0;
+    }
+
+    public static class SceneManager
+    {
+        internal static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
+        static string s_Active = "";
+        static string s_Pending;
+        /// <summary>The scene whose objects are being made: new objects belong to it.</summary>
+        internal static string s_LoadingScene = "";
+        internal static float s_LoadTime;
+
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>The host registers the builder that makes a scene's objects.</summary>
+        public static void Register(string sceneName, Action builder) => s_Builders[sceneName] = builder;
+
+        public static Scene GetActiveScene() => new Scene(s_Active);
+        public static int sceneCount => 1;
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (!s_Builders.ContainsKey(sceneName))
+            {
+                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
+            s_Pending = sceneName;
+            if (!Engine.s_InFrame) ProcessPending();
+        }
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(s_Builders.Keys.ElementAt(sceneBuildIndex));
+
+        internal static void ProcessPending()
+        {
+            if (s_Pending == null) return;
+            string name = s_Pending;
+            s_Pending = null;
+            foreach (var go in Engine.AllGameObjects().Where(g => g.transform.parent == null && g.m_Scene != null).ToList())
+                Engine.DestroyNow(go);
+            s_Active = s_LoadingScene = name;
+            s_LoadTime = Time.time;
+            s_Builders[name]();
+            Engine.Safe(() => sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single));
+        }
+
+        internal static void Reset()
+        {
+            s_Pending = null;
+            s_Active = s_LoadingScene = "";
+            sceneLoaded = null;
+        }
+    }
+}

@@ -1,0 +1,255 @@
+// Stand-in for UnityEngine rendering types: renderers, sprites, textures, render textures, cameras, canvases and
+// particle systems keep plain values; nothing is drawn (a camera renders nothing, ReadPixels reads a blank image).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        static readonly List<string> s_SortingLayers = new List<string> { "Default" };
+
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] int m_SortingLayerID;
+        [SerializeField] int m_SortingOrder;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        /// <summary>True while enabled on an object active in the hierarchy.</summary>
+        public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
+        public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+
+        /// <summary>Layer names map to ids in the order they are first used ("Default" is 0).</summary>
+        public string sortingLayerName
+        {
+            get => m_SortingLayerID >= 0 && m_SortingLayerID < s_SortingLayers.Count ? s_SortingLayers[m_SortingLayerID] : "";
+            set
+            {
+                int id = s_SortingLayers.IndexOf(value ?? "Default");
+                if (id < 0) { id = s_SortingLayers.Count; s_SortingLayers.Add(value); }
+                m_SortingLayerID = id;
+            }
+        }
+    }
+
+    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] bool m_FlipX, m_FlipY;
+        [SerializeField] Vector2 m_Size = Vector2.one;
+        [SerializeField] SpriteDrawMode m_DrawMode;
+
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
+        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
+        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
+        public Vector2 size { get => m_Size; set => m_Size = value; }
+        public SpriteDrawMode drawMode { get => m_DrawMode; set => m_DrawMode = value; }
+    }
+
+    public sealed class Sprite : Object
+    {
+        Texture2D m_Texture;
+        Rect m_Rect;
+        Vector2 m_Pivot;
+        float m_PixelsPerUnit = 100f;
+
+        Sprite() { }
+
+        public Texture2D texture => m_Texture;
+        public Rect rect => m_Rect;
+        /// <summary>In pixels from the rect's bottom-left corner.</summary>
+        public Vector2 pivot => m_Pivot;
+        public float pixelsPerUnit => m_PixelsPerUnit;
+
+        /// <summary>pivot is relative to the rect (0..1), as Unity takes it.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            return new Sprite
+            {
+                m_Texture = texture,
+                m_Rect = rect,
+                m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                m_PixelsPerUnit = pixelsPerUnit,
+                name = texture != null ? texture.name : "",
+            };
+        }
+    }
+
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+
+    public class Texture : Object
+    {
+        internal int m_Width, m_Height;
+
+        public virtual int width => m_Width;
+        public virtual int height => m_Height;
+        public TextureWrapMode wrapMode { get; set; }
+    }
+
+    /// <summary>A texture with its pixels kept in memory (row by row from the bottom, as Unity orders them).</summary>
+    public sealed class Texture2D : Texture
+    {
+        Color32[] m_Pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            m_Width = width;
+            m_Height = height;
+            format = textureFormat;
+            m_Pixels = new Color32[Math.Max(0, width) * Math.Max(0, height)];
+        }
+
+        public TextureFormat format { get; }
+
+        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
+
+        public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
+
+        /// <summary>
+        /// Copies the given rect of the active render target to (destX, destY). Nothing is ever drawn in the stand-in,
+        /// so the region becomes blank (transparent black).
+        /// </summary>
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+        {
+            int w = (int)source.width, h = (int)source.height;
+            for (int y = Math.Max(0, destY); y < Math.Min(m_Height, destY + h); y++)
+                for (int x = Math.Max(0, destX); x < Math.Min(m_Width, destX + w); x++)
+                    m_Pixels[y * m_Width + x] = default;
+        }
+
+        /// <summary>Uploads the pixels to the GPU in Unity; the stand-in keeps them in memory only.</summary>
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
+    }
+
+    public class RenderTexture : Texture
+    {
+        bool m_Created;
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            m_Width = width;
+            m_Height = height;
+            this.depth = depth;
+            this.format = format;
+        }
+
+        /// <summary>The render target that ReadPixels reads from; null is the screen.</summary>
+        public static RenderTexture active { get; set; }
+
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
+        public int antiAliasing { get; set; } = 1;
+        public bool useMipMap { get; set; }
+
+        public bool Create() => m_Created = true;
+        public bool IsCreated() => m_Created;
+        public void Release() => m_Created = false;
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        static readonly List<Camera> s_Enabled = new List<Camera>();
+
+        [SerializeField] float m_OrthographicSize = 5f;
+        [SerializeField] bool m_Orthographic = true;
+        [SerializeField] RenderTexture m_TargetTexture;
+
+        /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                s_Enabled.RemoveAll(c => c == null);
+                return s_Enabled.Find(c => c.CompareTag("MainCamera")) ?? (s_Enabled.Count > 0 ? s_Enabled[0] : null);
+            }
+        }
+
+        public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
+        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
+        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+
+        /// <summary>Renders into targetTexture in Unity; the stand-in draws nothing.</summary>
+        public void Render() { }
+
+        void OnEnable() => s_Enabled.Add(this);
+        void OnDisable() => s_Enabled.Remove(this);
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] RenderMode m_RenderMode;
+
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] float m_Alpha = 1f;
+        [SerializeField] bool m_Interactable = true;
+        [SerializeField] bool m_BlocksRaycasts = true;
+
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
+    }
+
+    /// <summary>Play state and emission rate only; no particles are simulated.</summary>
+    public sealed class ParticleSystem : Component
+    {
+        [NonSerialized] bool m_Playing, m_Paused;
+        [SerializeField] bool m_EmissionEnabled = true;
+        [SerializeField] float m_RateOverTime = 10f;
+
+        public bool isPlaying => m_Playing && !m_Paused;
+        public bool isPaused => m_Paused;
+        public bool isStopped => !m_Playing && !m_Paused;
+
+        public void Play() => Play(true);
+        public void Play(bool withChildren) => ForEach(withChildren, ps => { ps.m_Playing = true; ps.m_Paused = false; });
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren) => ForEach(withChildren, ps => { ps.m_Playing = false; ps.m_Paused = false; });
+        public void Pause() => Pause(true);
+        public void Pause(bool withChildren) => ForEach(withChildren, ps => { if (ps.m_Playing) ps.m_Paused = true; });
+
+        void ForEach(bool withChildren, Action<ParticleSystem> action)
+        {
+            if (!withChildren) { action(this); return; }
+            foreach (var ps in GetComponentsInChildren<ParticleSystem>(true)) action(ps);
+        }
+
+        public EmissionModule emission => new EmissionModule(this);
+
+        /// <summary>A view on the system's emission settings: writes go through to the system.</summary>
+        public struct EmissionModule
+        {
+            readonly ParticleSystem m_System;
+            internal EmissionModule(ParticleSystem system) { m_System = system; }
+
+            public bool enabled { get => m_System.m_EmissionEnabled; set => m_System.m_EmissionEnabled = value; }
+            public MinMaxCurve rateOverTime { get => new MinMaxCurve(m_System.m_RateOverTime); set => m_System.m_RateOverTime = value.constant; }
+            /// <summary>With a constant rate the multiplier is the rate itself.</summary>
+            public float rateOverTimeMultiplier { get => m_System.m_RateOverTime; set => m_System.m_RateOverTime = value; }
+        }
+
+        [Serializable]
+        public struct MinMaxCurve
+        {
+            [SerializeField] float m_Constant;
+            public MinMaxCurve(float constant) { m_Constant = constant; }
+            public float constant { get => m_Constant; set => m_Constant = value; }
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+    }
+}
