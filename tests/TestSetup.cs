@@ -24,7 +24,7 @@ namespace Tests
             for (float t = 0; t < seconds - 1e-4f; t += dt) Engine.Frame(dt);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Engine.Reset();
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);

@@ -111,6 +111,7 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             var o = LoadPath(path);
+            if (o is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance)) return prefab.GetComponent(systemTypeInstance);
             return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
         }
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;

@@ -15,7 +15,6 @@ namespace UnityEngine
         static readonly List<(Object obj, float at)> s_ToDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static float s_FixedAccumulator;
-        internal static bool s_InFrame;
 
         /// <summary>Writes one line to standard output (the stand-in's screen and log).</summary>
         public static void Print(string line)
@@ -304,6 +303,28 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>For the host, as a blank prefab would hold them: each unset serialized field of an engine type
+        /// (GameObject, Transform, Image, TMP text, CanvasGroup, Animator, AudioSource...) gets a blank child object
+        /// named after the field. The project's own components are left for the builder to link.</summary>
+        public static T Blanks<T>(T component) where T : Component
+        {
+            foreach (var f in SerializedFields(component.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.GetValue(component) as Object != null) continue;
+                if (t != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly)) continue;
+                Type concrete = !t.IsAbstract ? t : t.Assembly.GetTypes().FirstOrDefault(x => x.IsSubclassOf(t) && !x.IsAbstract);
+                if (concrete == null) continue;
+                var child = new GameObject(f.Name);
+                child.transform.SetParent(component.transform, false);
+                object value = t == typeof(GameObject) ? child
+                    : typeof(Transform).IsAssignableFrom(t) ? child.transform
+                    : child.GetComponent(concrete) ?? child.AddComponent(concrete);
+                f.SetValue(component, value);
+            }
+            return component;
+        }
+
         // ---- the frame ------------------------------------------------------------------------------------
         static void RunStarts()
         {
@@ -325,34 +346,29 @@ namespace UnityEngine
         /// <summary>Runs one frame of <paramref name="dt"/> unscaled seconds.</summary>
         public static void Frame(float dt)
         {
-            s_InFrame = true;
-            try
+            Time.BeginFrame(dt);
+            Coroutines.s_UpdateStarted = false;
+            Input.BeginFrame();
+            RunStarts();
+            s_FixedAccumulator += Time.deltaTime;
+            int steps = 0;
+            while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 50)
             {
-                Time.BeginFrame(dt);
-                Coroutines.s_UpdateStarted = false;
-                Input.BeginFrame();
-                RunStarts();
-                s_FixedAccumulator += Time.deltaTime;
-                int steps = 0;
-                while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f && steps++ < 50)
-                {
-                    s_FixedAccumulator -= Time.fixedDeltaTime;
-                    Time.BeginFixed();
-                    CallAll("FixedUpdate");
-                    Physics2D.Step();
-                    Coroutines.Resume(Coroutines.Phase.FixedUpdate);
-                    Time.EndFixed();
-                }
-                RunStarts();
-                Coroutines.s_UpdateStarted = true;
-                CallAll("Update");
-                Coroutines.Resume(Coroutines.Phase.Update);
-                foreach (var a in s_Behaviours.OfType<Animator>().ToList()) if (a.isActiveAndEnabled) Safe(a.Step);
-                CallAll("LateUpdate");
-                Coroutines.Resume(Coroutines.Phase.EndOfFrame);
-                EndOfFrame();
+                s_FixedAccumulator -= Time.fixedDeltaTime;
+                Time.BeginFixed();
+                CallAll("FixedUpdate");
+                Physics2D.Step();
+                Coroutines.Resume(Coroutines.Phase.FixedUpdate);
+                Time.EndFixed();
             }
-            finally { s_InFrame = false; }
+            RunStarts();
+            Coroutines.s_UpdateStarted = true;
+            CallAll("Update");
+            Coroutines.Resume(Coroutines.Phase.Update);
+            foreach (var a in s_Behaviours.OfType<Animator>().ToList()) if (a.m_Started && a.isActiveAndEnabled) Safe(a.Step);
+            CallAll("LateUpdate");
+            Coroutines.Resume(Coroutines.Phase.EndOfFrame);
+            EndOfFrame();
         }
 
         static void EndOfFrame()

@@ -51,7 +51,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             s_Pending = sceneName;
-            if (!Engine.s_InFrame) ProcessPending();
         }
         public static void LoadScene(int sceneBuildIndex) => LoadScene(s_Builders.Keys.ElementAt(sceneBuildIndex));
 

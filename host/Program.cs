@@ -1,0 +1,85 @@
+// The start: does the engine's part and no more. It registers the scene builders, loads the first scene and runs
+// frames in real time (60 a second). Standard input, a line at a time between frames: "key NAME [SECONDS]" presses
+// a key for one frame or holds it that long; any other line goes to the in-game terminal. End of input or
+// Application.Quit ends the program with exit code 0.
+using System;
+using System.Collections.Concurrent;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Program
+    {
+        public const float FrameTime = 1f / 60f;
+
+        public static int Main()
+        {
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.First);
+            var input = new HostInput();
+            var clock = Stopwatch.StartNew();
+            long frame = 0;
+            while (!Application.QuitRequested)
+            {
+                while (input.Ready && lines.TryTake(out string line)) input.Take(line);
+                if (input.Ready && lines.IsCompleted) break;
+                Engine.Frame(FrameTime);
+                input.AfterFrame(FrameTime);
+                frame++;
+                int wait = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
+                if (wait > 0) Thread.Sleep(wait);
+            }
+            return 0;
+        }
+    }
+
+    /// <summary>Turns input lines into key presses and terminal lines. A key line holds the next lines back
+    /// until its key is released, so a script's keys and commands keep their order.</summary>
+    public class HostInput
+    {
+        KeyCode held_;
+        float hold_left_;
+
+        public bool Ready => held_ == KeyCode.None;
+
+        public void Take(string line)
+        {
+            string[] parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return;
+            if (parts[0] == "key" && parts.Length >= 2)
+            {
+                if (!Enum.TryParse(parts[1], true, out KeyCode key))
+                {
+                    Debug.LogError("Unknown key: " + parts[1]);
+                    return;
+                }
+                held_ = key;
+                hold_left_ = parts.Length > 2 && float.TryParse(parts[2], System.Globalization.NumberStyles.Float,
+                    System.Globalization.CultureInfo.InvariantCulture, out float seconds) ? seconds : 0f;
+                Input.SetKey(key, true);
+                return;
+            }
+            CommandTerminal.Terminal.Shell.RunCommand(line);
+        }
+
+        public void AfterFrame(float dt)
+        {
+            if (held_ == KeyCode.None) return;
+            hold_left_ -= dt;
+            if (hold_left_ > 1e-4f) return;
+            Input.SetKey(held_, false);
+            held_ = KeyCode.None;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+// The level that starting a game leads to: the player with its state behaviours, the spawn points, the object
+// tagged "Level", and the world objects the player uses.
+using Gamekit2D;
+using Ixralin;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void BuildLevel()
+        {
+            var level = Obj("Level", null, false);
+            level.tag = "Level";
+            var data = Add<LevelData>(level);
+            data.sector = 1;
+            data.floor = 1;
+            data.Left.localPosition = new Vector3(-20, 0, 0);
+            data.Right.localPosition = new Vector3(20, 0, 0);
+            level.AddComponent<LevelConfig>();
+            Destination(level.transform, SceneTransitionDestination.DestinationTag.A, 0f);
+            Destination(level.transform, SceneTransitionDestination.DestinationTag.B, 10f);
+
+            BuildPlayer(level.transform);
+            BuildItem(level.transform, "O2Pack", 3f);
+            BuildHidingPlace(level.transform, 6f);
+            BuildEnergyBox(level.transform, 9f);
+            BuildDoor(level.transform, 12f);
+            BuildHatch(level.transform, 16f);
+            BuildScript(level.transform, -4f);
+            BuildEnemy(level.transform, -12f);
+            level.SetActive(true);
+        }
+
+        static void Destination(Transform parent, SceneTransitionDestination.DestinationTag tag, float x)
+        {
+            var go = Obj("Destination " + tag, parent);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            go.AddComponent<SceneTransitionDestination>().transitionDestinationTag = tag;
+        }
+
+    }
+}
