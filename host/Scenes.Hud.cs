@@ -1,4 +1,5 @@
-// The player's HUD in the first scene.
+// The player's HUD in the first scene, the settings of the player's oxygen, energy and stress, and the level's
+// hiding place.
 using Gamekit2D;
 using Ixralin;
 using Ixralin.Inventory;
@@ -17,6 +18,15 @@ namespace Host
             var player_hud = Add<PlayerHud>(hud);
             player_hud.MinStress = Asset<AssetFloat>("Stats/MinStress");
             player_hud.MaxStress = Asset<AssetFloat>("Stats/MaxStress");
+        }
+
+        /// <summary>The player's Breather, Energy and Stress settings, as the player prefab holds them.</summary>
+        static void ConfigurePlayerStats(GameObject player)
+        {
+        }
+
+        static void BuildHidingPlace(Transform level, float x)
+        {
         }
     }
 }

@@ -54,10 +54,7 @@ namespace Host
             var animator = player.GetComponent<Animator>();
             animator.AddState("Locomotion", ScriptableObject.CreateInstance<LocomotionSMB>());
             AddCaptureStates(animator);
-        }
-
-        static void BuildHidingPlace(Transform level, float x)
-        {
+            ConfigurePlayerStats(player);
         }
 
         static void BuildEnergyBox(Transform level, float x)
