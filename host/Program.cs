@@ -1,6 +1,7 @@
 // The start: does the engine's part and no more. It registers the scene builders, loads the first scene and runs
 // frames in real time (60 a second). Standard input, a line at a time between frames: "key NAME [SECONDS]" presses
-// a key for one frame or holds it that long; any other line goes to the in-game terminal. End of input or
+// a key for one frame or holds it that long; "key NAME down" holds it, while the next lines go on, until "key NAME
+// up"; any other line goes to the in-game terminal. End of input or
 // Application.Quit ends the program with exit code 0.
 using System;
 using System.Collections.Concurrent;
@@ -29,15 +30,17 @@ namespace Host
             SceneManager.LoadScene(Scenes.First);
             var input = new HostInput();
             var clock = Stopwatch.StartNew();
-            long frame = 0;
+            double due = 0;
             while (!Application.QuitRequested)
             {
                 while (input.Ready && lines.TryTake(out string line)) input.Take(line);
                 if (input.Ready && lines.IsCompleted) break;
-                Engine.Frame(FrameTime);
-                input.AfterFrame(FrameTime);
-                frame++;
-                int wait = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
+                // As in Unity, a target frame rate set by the game paces the frames.
+                float dt = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : FrameTime;
+                Engine.Frame(dt);
+                input.AfterFrame(dt);
+                due += dt;
+                int wait = (int)(due * 1000 - clock.ElapsedMilliseconds);
                 if (wait > 0) Thread.Sleep(wait);
             }
             return 0;
@@ -62,6 +65,11 @@ namespace Host
                 if (!Enum.TryParse(parts[1], true, out KeyCode key))
                 {
                     Debug.LogError("Unknown key: " + parts[1]);
+                    return;
+                }
+                if (parts.Length > 2 && (parts[2] == "down" || parts[2] == "up"))
+                {
+                    Input.SetKey(key, parts[2] == "down");
                     return;
                 }
                 held_ = key;

@@ -1,10 +1,10 @@
-// The player's HUD in the first scene, the settings of the player's oxygen, energy and stress, and the level's
-// hiding place.
+// The player's HUD in the first scene, the settings of the player's oxygen, energy and stress, the game-over screen,
+// and the level's hiding place.
 using Gamekit2D;
 using Ixralin;
-using Ixralin.Inventory;
+using Ixralin.Commands;
+using Ixralin.Events;
 using UnityEngine;
-using UnityEngine.UI;
 using TMPro;
 
 namespace Host
@@ -15,18 +15,70 @@ namespace Host
         {
             var hud = Obj("HUD", ui);
             hud.AddComponent<Animator>();
-            var player_hud = Add<PlayerHud>(hud);
+            var player_hud = hud.AddComponent<PlayerHud>();
             player_hud.MinStress = Asset<AssetFloat>("Stats/MinStress");
             player_hud.MaxStress = Asset<AssetFloat>("Stats/MaxStress");
+            // The readouts and warnings sit under HudBase, which SetVisible shows and hides.
+            var hud_base = Obj("HudBase", hud.transform);
+            player_hud.HudBase = hud_base;
+            player_hud.OxygenText = Obj("OxygenText", hud_base.transform).AddComponent<TextMeshProUGUI>();
+            player_hud.EnergyText = Obj("EnergyText", hud_base.transform).AddComponent<TextMeshProUGUI>();
+            Engine.Blanks(player_hud);
+            var low_o2 = HiddenText(hud_base.transform, "LowOxygen", "Low oxygen");
+            var low_energy = HiddenText(hud_base.transform, "LowEnergy", "Low energy");
+
+            // The threshold commands show or hide the warnings.
+            var cmds = Obj("Commands", hud.transform).transform;
+            Set(player_hud, "on_oxygen_low_", SetActiveCmd(Obj("OxygenLow", cmds), low_o2, true));
+            Set(player_hud, "on_oxygen_normal_", SetActiveCmd(Obj("OxygenNormal", cmds), low_o2, false));
+            Set(player_hud, "on_energy_low_", SetActiveCmd(Obj("EnergyLow", cmds), low_energy, true));
+            Set(player_hud, "on_energy_normal_", SetActiveCmd(Obj("EnergyNormal", cmds), low_energy, false));
+            var both = Obj("EnergyAndOxygenLow", cmds);
+            SetActiveCmd(both, low_o2, true);
+            SetActiveCmd(both, low_energy, true);
+            Set(player_hud, "on_energy_and_o2_low_", both.AddComponent<CmdParallel>());
+        }
+
+        /// <summary>A text on its own object, hidden until a command shows it.</summary>
+        static GameObject HiddenText(Transform parent, string name, string text)
+        {
+            var go = Obj(name, parent, false);
+            go.AddComponent<TextMeshProUGUI>().text = text;
+            return go;
+        }
+
+        static CmdSetActive SetActiveCmd(GameObject go, GameObject target, bool active)
+        {
+            var cmd = go.AddComponent<CmdSetActive>();
+            cmd.target = new CmdGObjectParam("Target", target);
+            cmd.set = active ? CmdSetActive.Active.Actived : CmdSetActive.Active.Deactived;
+            return cmd;
+        }
+
+        /// <summary>The player's death shows the game-over screen.</summary>
+        static void BuildGameOver(Transform ui, GameOver game_over)
+        {
+            var screen = HiddenText(ui, "GameOver", "Game over");
+            game_over.on_player_died_.AddListener(() => screen.SetActive(true));
         }
 
         /// <summary>The player's Breather, Energy and Stress settings, as the player prefab holds them.</summary>
         static void ConfigurePlayerStats(GameObject player)
         {
+            var character = player.GetComponent<PlayerCharacter>();
+            character.breather.OnOxygenEmpty.AddListener(character.OnDie);
+            character.ev_player_dies_ = Asset<AssetBasicEvent>("Events/PlayerDies");
+            character.ev_player_warning_ = Asset<AssetBasicEvent>("Events/PlayerWarning");
+            character.ev_player_alert_ = Asset<AssetBasicEvent>("Events/PlayerAlert");
+            character.ev_player_calm_ = Asset<AssetBasicEvent>("Events/PlayerCalm");
         }
 
         static void BuildHidingPlace(Transform level, float x)
         {
+            var go = Obj("HidingPlace", level);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            var place = go.AddComponent<HidingPlace>();
+            Labelled(Usable(go, 1f)).on_interact_.AddListener(place.Hide);
         }
     }
 }

@@ -29,6 +29,8 @@ namespace Host
             BuildHatch(level.transform, 16f);
             BuildScript(level.transform, -4f);
             BuildEnemy(level.transform, -12f);
+            BuildMapTerminal(level.transform, -1.5f);
+            BuildPresentation(level.transform);
             level.SetActive(true);
         }
 

@@ -1,6 +1,7 @@
 // The player with its components and state behaviours, and the world objects it picks up, hides in and recharges from.
 using Gamekit2D;
 using Ixralin;
+using Ixralin.Commands;
 using Ixralin.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,32 +20,58 @@ namespace Host
             return Add<Interactable>(go);
         }
 
+        /// <summary>The usable thing's prompt with its translated label, "E: use".</summary>
+        static Interactable Labelled(Interactable usable)
+        {
+            usable.prompt_.AddComponent<TextMeshProUGUI>();
+            usable.prompt_.AddComponent<TextMeshProIdiomatic>().IdiomaticText.key = "Input.Btn.Interact";
+            return usable;
+        }
+
+        /// <summary>A translated hint shown for two seconds, as a designer wires one from a sequence.</summary>
+        static CmdDefinition Hint(Transform parent, string name, string key)
+        {
+            var sequence = Cmd<CmdSequence>(parent, name);
+            Set(sequence.gameObject.AddComponent<CmdShowHelp>(), "text", new CmdStringParam("Text", key));
+            sequence.gameObject.AddComponent<CmdDelay>().delayTime.Set(2f);
+            sequence.gameObject.AddComponent<CmdHideHelp>();
+            return sequence;
+        }
+
         static void BuildItem(Transform parent, string key, float x)
         {
             var go = Obj("Item " + key, parent);
             go.transform.localPosition = new Vector3(x, 0, 0);
             var item = go.AddComponent<InventoryItem>();
             item.inventoryKey = key;
-            Usable(go, 1f).on_interact_.AddListener(item.Catch);
+            item.disableOnCatch = true;
+            Labelled(Usable(go, 1f)).on_interact_.AddListener(item.Catch);
         }
 
         static void BuildPlayer(Transform parent)
         {
             var player = Obj("Player", parent);
             player.tag = "Player";
+            player.layer = LayerMask.NameToLayer("Player");
             player.AddComponent<Rigidbody2D>().isKinematic = true;
             player.AddComponent<CapsuleCollider2D>().size = new Vector2(1f, 2f);
             player.AddComponent<PlayerInput>();
             var inventory = player.AddComponent<InventoryController>();
             var character = Add<PlayerCharacter>(player);
-            var body = character.spriteRenderer.gameObject;
-            character.breather = player.AddComponent<Breather>();
-            character.energy = player.AddComponent<Energy>();
-            character.stress = player.AddComponent<Stress>();
+            character.maxSpeed = 3f;
+            character.ev_player_aim_ = Asset<Ixralin.Events.AssetBasicEvent>("Events/PlayerAim");
+            character.ev_player_unaim_ = Asset<Ixralin.Events.AssetBasicEvent>("Events/PlayerUnaim");
+            character.ConsumeEnergySpeedWithGas = 2f;
+            character.ConsumeEnergySpeedWithInvisibility = 1f;
+            // Each persister on its own child: its hierarchy path is its save key.
+            character.breather = Obj("Breather", player.transform).AddComponent<Breather>();
+            character.energy = Obj("Energy", player.transform).AddComponent<Energy>();
+            character.stress = Obj("Stress", player.transform).AddComponent<Stress>();
             character.stress.breather = character.breather;
-            var light = Add<ChestLight>(player);
+            var light = Add<ChestLight>(Obj("ChestLight", player.transform));
             Set(light, "m_Energy", character.energy);
             character.chestLight = light;
+            light.cmd_light_fail_ = character.cmd_gas_fail_ = Hint(player.transform, "NoEnergy", "Tuto.NoEnergy");
             foreach (var name in new[] { "MinStress", "WarningStress", "MaxStress", "CapturedDrowningFactor" })
                 Set(character, name, Asset<AssetFloat>("Stats/" + name));
             character.stress.MinStress = character.MinStress;
@@ -52,13 +79,59 @@ namespace Host
             Set(inventory, "SpawnItemsTransform", player.transform);
 
             var animator = player.GetComponent<Animator>();
-            animator.AddState("Locomotion", ScriptableObject.CreateInstance<LocomotionSMB>());
+            AddPlayerStates(animator);
             AddCaptureStates(animator);
             ConfigurePlayerStats(player);
         }
 
+        static T Behaviour<T>() where T : StateMachineBehaviour => ScriptableObject.CreateInstance<T>();
+
+        /// <summary>The player's states as its controller asset holds them, on PlayerAnimController's parameters:
+        /// walking, gas, crouching and standing up; raising the weapon, aiming, shooting and reloading; death.</summary>
+        static void AddPlayerStates(Animator animator)
+        {
+            animator.AddState("Locomotion", Behaviour<LocomotionSMB>());
+            animator.AddState("Gas", Behaviour<GasLocomotionSMB>());
+            animator.AddState("Crouch", Behaviour<LocomotionSMB>());
+            animator.AddState("StandingUp", 0.3f, Behaviour<StandingUpSMB>());
+            animator.AddState("PrepareAim", 0.2f, Behaviour<PrepareAimSMB>());
+            animator.AddState("Aiming", Behaviour<AimingSMB>());
+            animator.AddState("Shooting", 0.3f);
+            animator.AddState("Reloading", 1f, Behaviour<ReloadingSMB>());
+            animator.AddState("Dead");
+
+            System.Func<Animator, bool> gas = a => a.GetFloat("Gas") > 0f, crouch = a => a.GetBool("Crouch"), aim = a => a.GetBool("Aim");
+            animator.AddTransition(null, "Dead", a => a.GetBool("Dead"));
+            animator.AddTransition("Locomotion", "Gas", gas);
+            animator.AddTransition("Crouch", "Gas", gas);
+            animator.AddTransition("Gas", "Locomotion", a => !gas(a));
+            animator.AddTransition("Locomotion", "Crouch", crouch);
+            animator.AddTransition("Crouch", "StandingUp", a => !crouch(a));
+            animator.AddTransition("StandingUp", "Locomotion", null, 0.3f);
+            animator.AddTransition("Locomotion", "PrepareAim", aim);
+            animator.AddTransition("PrepareAim", "Locomotion", a => !aim(a));
+            animator.AddTransition("PrepareAim", "Aiming", aim, 0.2f);
+            animator.AddTransition("Aiming", "Locomotion", a => !aim(a));
+            animator.AddTransition("Aiming", "Shooting", a => a.GetBool("Shot"));
+            animator.AddTransition("Aiming", "Reloading", a => a.GetBool("Reload"));
+            animator.AddTransition("Shooting", "Aiming", null, 0.3f);
+            animator.AddTransition("Reloading", "Aiming", null, 1f);
+        }
+
         static void BuildEnergyBox(Transform level, float x)
         {
+            var go = Obj("EnergyBox", level);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            var box = go.AddComponent<EnergyBox>();
+            Set(box, "max_reserve_", 30f);
+            Set(box, "reserve_", 30f);
+            Set(box, "speed_charge_", 10f);
+            var empty = Hint(go.transform, "Empty", "Msg.EnergyBox.Empty");
+            Set(box, "on_interact_empty_", empty);
+            Set(box, "on_finish_reserve_finished_", empty);
+            var usable = Labelled(Usable(go, 1f));
+            usable.on_interact_.AddListener(box.Interact);
+            usable.on_interact_.AddListener(box.StartCharge);
         }
     }
 }

@@ -192,7 +192,7 @@ public class TerminalCommands
 
     if (ItemManager.IsUsable(key))
     {
-      bool usedSomething = PlayerCharacter.PlayerInstance.GetComponent<InventoryController>().UseItem(key, null);
+      bool usedSomething = PlayerCharacter.PlayerInstance.GetComponent<InventoryController>().UseItem(key, Ixralin.Inventory.InventoryUI.Instance);
       if (usedSomething)
         Terminal.Log("{0} used.", key);
       else

@@ -21,16 +21,27 @@ namespace Tests
         protected GameTest()
         {
             Console.SetOut(output_);
+            Boot();
+        }
+
+        /// <summary>Starts the program again on the same data folder.</summary>
+        protected static void Boot()
+        {
+            Engine.Reset();
             Host.Scenes.Register();
-            SceneManager.LoadScene(Host.Scenes.First);
-            Engine.Frame(Host.Program.FrameTime);
-            if (s_BootedBefore) RenewStaticManagers();
+            bool renewed = !s_BootedBefore;
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (!renewed) RenewStaticManagers();
+                renewed = true;
+            };
             s_BootedBefore = true;
+            SceneManager.LoadScene(Host.Scenes.First);
             Frames(10);
         }
 
         /// <summary>The game's static managers subscribe once to the UpdateCaller of the run; after a reset of the
-        /// engine between tests they are made again, as a new run would.</summary>
+        /// engine between tests they are made again, as a new run would, once the first scene's UpdateCaller is awake.</summary>
         static void RenewStaticManagers()
         {
             foreach (var type in new[] { typeof(PersistentDataManager), typeof(Ixralin.Passages.PassageManager), typeof(TimeCounterManager), typeof(PersistentSpawner) })

@@ -369,6 +369,7 @@ namespace Ixralin
 		public void Clear()
 		{
 			m_InventoryItems.Clear();
+			foreach (var slot in AllSlotsGroups) slot.Clear();
 		}
 
 		//Tag the data to control where the data is to be stored in the save file.

@@ -103,7 +103,7 @@ namespace Ixralin
                             // A worse priority value is skipped even when the source is nearer.
                             if (sor_priority <= res_priority)
                             {
-                                if (RangeX.Distance(listener, sor.Key) <= res_distance) //when noise are comming from same space
+                                if (sor_priority < res_priority || RangeX.Distance(listener, sor.Key) <= res_distance) //when noise are comming from same space
                                 {
                                     res = sor.Key;
                                     res_priority = sor_priority;

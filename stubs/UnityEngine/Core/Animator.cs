@@ -123,6 +123,17 @@ namespace UnityEngine
         public void AddTransition(string from, string to, Func<Animator, bool> when, float exitTime = 0f) =>
             m_Transitions.Add(new Transition { from = from, to = to, when = when, exitTime = exitTime });
 
+        /// <summary>Instantiate: the copy gets the same states and transitions, each behaviour instantiated for it,
+        /// as Unity makes a controller's behaviours per Animator.</summary>
+        internal void CopyControllerTo(Animator copy)
+        {
+            var made = new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
+            foreach (var s in m_States)
+                copy.m_States.Add(new State { name = s.name, length = s.length, behaviours = s.behaviours
+                    .Select(b => made.TryGetValue(b, out var c) ? c : made[b] = Object.Instantiate(b)).ToArray() });
+            copy.m_Transitions.AddRange(m_Transitions);
+        }
+
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => m_States.SelectMany(s => s.behaviours).OfType<T>().Distinct().ToArray();
         public string currentStateName => m_Current?.name;
 

@@ -83,6 +83,9 @@ namespace UnityEngine
         /// <summary>The host registers an asset (a prefab, a made-up asset) under a Resources path.</summary>
         public static void Register(string path, Object asset) => s_Assets[path] = asset;
 
+        /// <summary>A fresh run (tests) loads the assets again and registers its own prefabs.</summary>
+        internal static void Reset() => s_Assets.Clear();
+
         static IEnumerable<string> Files() => Directory.Exists(Root)
             ? Directory.GetFiles(Root, "*.json", SearchOption.AllDirectories)
                 .Select(f => Path.GetRelativePath(Root, f).Replace('\\', '/'))

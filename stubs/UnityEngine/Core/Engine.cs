@@ -205,7 +205,10 @@ namespace UnityEngine
             place?.Invoke(root.transform);
             foreach (var pair in map)
                 if (pair.Key is Component src && src is not Transform)
+                {
                     CopyFields(src, pair.Value, map);
+                    if (src is Animator animator) animator.CopyControllerTo((Animator)pair.Value);
+                }
             root.SetActive(srcRoot.activeSelf);
             return map[original];
         }
@@ -272,7 +275,8 @@ namespace UnityEngine
                 return list;
             }
             if (!t.IsSerializable || typeof(IEnumerable).IsAssignableFrom(t)) return v;
-            object clone = t.IsValueType ? v : Activator.CreateInstance(t, true);
+            object clone = t.IsValueType ? v : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             foreach (var f in SerializedFields(t)) f.SetValue(clone, DeepCopy(f.GetValue(v), map, depth + 1));
             return clone;
         }
@@ -349,6 +353,8 @@ namespace UnityEngine
             Time.BeginFrame(dt);
             Coroutines.s_UpdateStarted = false;
             Input.BeginFrame();
+            // What was asked for between frames (by the host's terminal line) takes effect before this frame.
+            EndOfFrame();
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
             int steps = 0;
@@ -381,7 +387,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.ProcessPending();
         }
 
-        /// <summary>Destroys every object and resets time, input, prefs cache and scenes (a fresh run, for tests).</summary>
+        /// <summary>Destroys every object and resets time, input, prefs cache, loaded assets and scenes (a fresh run, for tests).</summary>
         public static void Reset()
         {
             foreach (var go in s_Objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
@@ -393,6 +399,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
+            Resources.Reset();
             Physics2D.Reset();
             SceneManagement.SceneManager.Reset();
             Application.QuitRequested = false;

@@ -1,0 +1,226 @@
+using System;
+using System.Linq;
+using Gamekit2D;
+using Ixralin;
+using Ixralin.Passages;
+using Ixralin.Teuthids;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class EnemyTests : GameTest
+    {
+        static Teuthid LevelTeuthid => UnityEngine.Object.FindObjectsOfType<Teuthid>().First(t => t.name == "Teuthid");
+        static PlayerCharacter Player => PlayerCharacter.PlayerInstance;
+        static string PlayerState => Player.GetComponent<Animator>().currentStateName;
+
+        /// <summary>Runs frames until the condition holds, for at most the given game seconds.</summary>
+        static bool Until(Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 60 && !condition(); i++) Frames(1);
+            return condition();
+        }
+
+        [Fact]
+        public void TeuthidCapturesThePlayerWhoBreaksFreeByMashingThenByElectro()
+        {
+            StartNewGame();
+            Type("statson");
+            var teuthid = LevelTeuthid;
+            int uncaptured = 0;
+            Action count = () => uncaptured++;
+            PlayerCharacter.OnPlayerUncaptured += count;
+            try
+            {
+                Assert.True(Until(() => Player.stress.TargetStress == Player.WarningStress.Value, 10f));
+                Assert.True(Until(() => PlayerState == "Captured", 20f));
+                Assert.Equal(Player.MaxStress.Value, Player.stress.TargetStress);
+                Assert.Contains("[screen] Level/Teuthid/EscapeUI/Mash: [X] Break free", Output);
+                Assert.False(PlayerInput.Instance.Map.GettingInput);
+
+                // Mashing X at 8 a second: the bar fills and the teuthid lets go in about 5 seconds.
+                var fill = teuthid.transform.Find("EscapeUI/Bar/Fill");
+                for (int i = 0; i < 60 && PlayerState == "Captured"; i++) { Type("key X"); Frames(6); }
+                Assert.Equal("Escape", PlayerState);
+                Assert.True(fill.localScale.y > 0.9f);
+                Frames(40);
+                Assert.Equal(1, uncaptured);
+                Assert.True(PlayerInput.Instance.Map.GettingInput);
+
+                // Caught again once the immunity is over; the electro costs energy and stuns the teuthid.
+                Assert.True(Until(() => PlayerState == "Captured", 10f));
+                Frames(40);
+                Type("key Space");
+                Frames(2);
+                Assert.Equal("EscapeElectro", PlayerState);
+                Assert.Equal(85f, Player.energy.CurrentEnergy);
+                Assert.Equal(80, teuthid.m_HP);
+                Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StStunned, 2f));
+                Assert.Equal(2, uncaptured);
+            }
+            finally
+            {
+                PlayerCharacter.OnPlayerUncaptured -= count;
+            }
+        }
+
+        [Fact]
+        public void TerminalKillsTheVisibleTeuthidsAndTurnsThemOff()
+        {
+            StartNewGame();
+            Type("kill");
+            Type("getgint TeuthidsKilled");
+            Assert.Contains("TeuthidsKilled: 1", Output);
+            Assert.IsType<StDead>(LevelTeuthid.fsm_.GetCurrent());
+
+            var teuthid = LevelTeuthid;
+            Type("teuthidsoff");
+            Assert.False(teuthid.gameObject.activeSelf);
+            Type("teuthidson");
+            Assert.True(TeuthidManager.Instance.TeuthidsEnabled);
+            Assert.False(teuthid.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void HatchAlarmSendsTheTeuthidTowardsTheSound()
+        {
+            StartNewGame();
+            var teuthid = LevelTeuthid;
+            var hatch = UnityEngine.Object.FindObjectOfType<Escotilla>();
+            hatch.GetComponent<Alarm>().ActivateAlarm();
+            Frames(2);
+            Assert.IsType<StSeekSoundDetect>(teuthid.fsm_.GetCurrent());
+            Assert.Same(hatch.GetComponent<NoiseSource>(), teuthid.m_AlarmListener.GetSpot());
+            Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StSeekSoundGo, 1f));
+            float x = teuthid.transform.position.x;
+            Seconds(1f);
+            Assert.True(teuthid.transform.position.x > x);
+        }
+
+        [Fact]
+        public void TheLevelIsOneConnectedSectionOnceLoaded()
+        {
+            StartNewGame();
+            Assert.True(SectionsManager.AreConnected(LevelTeuthid.transform, Player.transform));
+            SectionsManager.GetCurrentRange(0f, 1f, out float min, out float max);
+            Assert.Equal(float.NegativeInfinity, min);
+            Assert.Equal(float.PositiveInfinity, max);
+        }
+
+        [Fact]
+        public void SpawnedTeuthidComesBackAfterALoad()
+        {
+            StartNewGame();
+            Type("setgint SpawnTeuthid 1");
+            Type("save 1");
+            Type("load 1");
+            Seconds(2f);
+            var spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
+            Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
+            Assert.InRange(spawned[0].transform.position.x, 15f, 19f); // made at the hatch (17), patrolling since
+
+            // Remembered by the spawner, it is made again on the next load; the special spawn is used up.
+            Type("save 1");
+            Type("load 1");
+            Seconds(2f);
+            spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
+            Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
+        }
+
+        [Fact]
+        public void OldEnemyWakesChasesAndHitsThePlayer()
+        {
+            StartNewGame();
+            Type("teuthidsoff");
+            Type("statson");
+            var enemy = UnityEngine.Object.FindObjectOfType<EnemyBaseBehaviour>();
+            enemy.transform.position = Player.transform.position + new Vector3(2.5f, 0, 0);
+            var animator = enemy.GetComponent<Animator>();
+            Assert.True(Until(() => animator.currentStateName == "Chase", 7f));
+            Assert.True(Until(() => animator.currentStateName == "MeleeAttack", 3f));
+            Assert.True(Until(() => Player.breather.m_oxygen < 81f, 1f));
+        }
+
+        [Fact]
+        public void NoiseListenerTakesTheFirstTypeOfItsListThenTheNearest()
+        {
+            StartNewGame();
+            Type("teuthidsoff");
+            var go = new GameObject("Listener");
+            go.SetActive(false);
+            var listener = go.AddComponent<NoiseListener>();
+            listener.preset_ = Resources.Load<NoiseListenerPreset>("Noise/Teuthid");
+            go.SetActive(true);
+            INoiseListener ears = listener;
+
+            NoiseSource Source(float x, NoiseType type, float range)
+            {
+                var preset = ScriptableObject.CreateInstance<NoiseSourcePreset>();
+                preset.type_ = type;
+                preset.range_x_ = range;
+                preset.duration_ = 5f;
+                var s = new GameObject("Noise" + x).AddComponent<NoiseSource>();
+                s.transform.position = new Vector3(x, 0, 0);
+                s.preset_ = preset;
+                s.MakeNoise();
+                return s;
+            }
+            var dux = Source(1f, NoiseType.Dux, 2f);
+            var shot = Source(2f, NoiseType.Shot, 2f);
+            var alarm_far = Source(12f, NoiseType.Alarm, 2f);
+            var alarm_near = Source(-6f, NoiseType.Alarm, 2f);
+            Source(-18f, NoiseType.Alarm, 2f); // 18 away: beyond 15 + 2
+
+            Assert.True(ears.Listen());
+            Assert.Same(alarm_near, ears.GetSpot());
+            Assert.False(ears.Listen());
+            ((INoiseSource)alarm_near).StopRinging();
+            Assert.True(ears.Listen());
+            Assert.Same(alarm_far, ears.GetSpot());
+            ((INoiseSource)alarm_far).StopRinging();
+            ears.Listen();
+            Assert.Same(shot, ears.GetSpot());
+            ((INoiseSource)shot).StopRinging();
+            ears.Listen();
+            Assert.Same(dux, ears.GetSpot());
+
+            // The noise ends after its duration; the listener keeps where it was.
+            Seconds(5f);
+            Assert.True(ears.Listen());
+            Assert.Null(ears.GetSpot());
+            Assert.Equal(1f, ears.GetLastSpotX());
+        }
+
+        class Motivator : IPassageMotivator
+        {
+            public float x;
+            public float GetX() => x;
+        }
+
+        [Fact]
+        public void OpenPassageIsMotivatedByItsOwnSpeedAndByMotivatorsInRange()
+        {
+            StartNewGame();
+            Type("teuthidsoff");
+            var hatch = UnityEngine.Object.FindObjectOfType<Escotilla>();
+            var passage = hatch.GetComponent<Passage>();
+            var chase = Resources.Load<PassageSpeedMotivation>("Passages/Chase");
+            float x = hatch.transform.position.x;
+            PassageManager.Instance.SetExtraMotivationSpeed(new Motivator { x = x - 30f }, chase);
+            PassageManager.Instance.SetExtraMotivationSpeed(new Motivator { x = x - 31f }, chase);
+            Seconds(1f);
+            Assert.Equal(0f, PassageManager.Instance.GetMotivation(passage));
+
+            // Open: 0.005 a second of its own, and 0.005 from the one motivator within 30.
+            ((IEscotillaTerminal)hatch).Open();
+            Seconds(2f);
+            Assert.Equal(0.02f, PassageManager.Instance.GetMotivation(passage), 3);
+
+            // Closed: it loses its own speed and no motivator reaches it.
+            ((IEscotillaTerminal)hatch).Close();
+            Seconds(1f);
+            Assert.Equal(0.015f, PassageManager.Instance.GetMotivation(passage), 3);
+        }
+    }
+}
