@@ -1,7 +1,6 @@
 // The code panel of the first scene, the level's doors and the level's scripted sequence.
 using System;
 using System.Collections.Generic;
-using Gamekit2D;
 using Ixralin;
 using Ixralin.Commands;
 using Ixralin.UICodePanelInternal;
@@ -82,7 +81,7 @@ namespace Host
             door2.RequiredItem = "Key1";
             door2.ConsumeItem = true;
             // The unlock message comes from the door in the command's context: "Dialog.Door.UnlockByItem$<item>".
-            var unlocked = DialogCmd(door2.transform, "OnUnlockedByItem", null);
+            var unlocked = Cmd<CmdShowDialog>(door2.transform, "OnUnlockedByItem");
             unlocked.phraseKey.type = CmdParamType.ContextVar;
             unlocked.phraseKey.varName = "Message";
             door2.OnUnlockedByItem = unlocked;

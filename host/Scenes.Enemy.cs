@@ -58,9 +58,10 @@ namespace Host
             return detector;
         }
 
-        static CmdSetActive EnemySetActiveCmd(Transform parent, string name, GameObject target, bool active)
+        /// <summary>A SetActive command on the given object (several on one object run together with a CmdParallel).</summary>
+        static CmdSetActive EnemySetActive(GameObject holder, GameObject target, bool active)
         {
-            var cmd = Cmd<CmdSetActive>(parent, name);
+            var cmd = Add<CmdSetActive>(holder);
             cmd.target = new CmdGObjectParam("target", target);
             cmd.set = active ? CmdSetActive.Active.Actived : CmdSetActive.Active.Deactived;
             return cmd;
@@ -111,14 +112,17 @@ namespace Host
             escape.AddComponent<Teuthid_EscapeFiller>().push_fillers_ = new List<Transform> { fill };
             escape.AddComponent<Teuthid_EscapeOptions>().electro_option_ = electro;
 
-            // A sign over it once it has noticed the player.
+            // A sign over it from noticing the player until it catches them.
             var noticed = Obj("Noticed", t, false);
             noticed.AddComponent<TextMeshPro>().text = "!";
 
             var sequences = Obj("Sequences", t).transform;
-            teuthid._onDetectPlayer = EnemySetActiveCmd(sequences, "ShowNoticed", noticed, true);
-            teuthid._onAttackPrepare = EnemySetActiveCmd(sequences, "ShowEscape", escape, true);
-            teuthid._onEscapeNormal = teuthid._onEscapeElectro = EnemySetActiveCmd(sequences, "HideEscape", escape, false);
+            teuthid._onDetectPlayer = teuthid._onStartChase = EnemySetActive(Obj("ShowNoticed", sequences), noticed, true);
+            var caught = Obj("OnAttackPrepare", sequences);
+            EnemySetActive(caught, noticed, false);
+            EnemySetActive(caught, escape, true);
+            teuthid._onAttackPrepare = caught.AddComponent<CmdParallel>();
+            teuthid._onEscapeNormal = teuthid._onEscapeElectro = EnemySetActive(Obj("HideEscape", sequences), escape, false);
             var killed = Cmd<CmdSetGlobalVar>(sequences, "CountKill");
             killed.varName.Set("TeuthidsKilled");
             killed.increment = true;

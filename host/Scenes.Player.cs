@@ -71,7 +71,7 @@ namespace Host
             var light = Add<ChestLight>(Obj("ChestLight", player.transform));
             Set(light, "m_Energy", character.energy);
             character.chestLight = light;
-            light.cmd_light_fail_ = character.cmd_gas_fail_ = Hint(player.transform, "NoEnergy", "Tuto.NoEnergy");
+            character.cmd_gas_fail_ = Hint(player.transform, "NoEnergy", "Tuto.NoEnergy");
             foreach (var name in new[] { "MinStress", "WarningStress", "MaxStress", "CapturedDrowningFactor" })
                 Set(character, name, Asset<AssetFloat>("Stats/" + name));
             character.stress.MinStress = character.MinStress;

@@ -28,7 +28,7 @@ namespace Tests
             Assert.Contains("Error: Trying to add [Foo] such doesn't exist!", OutputLines);
 
             Type("allitems");
-            Assert.Equal(new[] { "O2Pack x3", "Medkit x3", "Sonar x2", "Bullet.SPP x12", "Tank x1", "Valve x2" }, Slots(Inventory.CommonSlots));
+            Assert.Equal(new[] { "O2Pack x3", "Medkit x3", "Sonar x2", "Bullet.SPP x12", "Tank x1", "Valve x2", "DUX x1" }, Slots(Inventory.CommonSlots));
             Assert.Equal(new[] { "Key1 x1", "Keycard x1", "Pistol x1" }, Slots(Inventory.KeySlots));
             Assert.Equal(new[] { "Reports x1", "Note1 x1", "Note2 x1" }, Slots(Inventory.NoteSlots));
         }
@@ -60,6 +60,20 @@ namespace Tests
             Type("use Sonar");
             Assert.Contains("Tank  is not usable.", OutputLines);
             Assert.Contains("Has not Sonar item.", OutputLines);
+        }
+
+        [Fact]
+        public void UsingTheDeviceItemPlacesTheDeviceAtThePlayer()
+        {
+            StartNewGame();
+            PlayerCharacter.PlayerInstance.transform.position = new UnityEngine.Vector3(4f, 0f, 0f);
+            Type("add DUX");
+            Type("use DUX");
+            Assert.Contains("DUX used.", OutputLines);
+            var device = UnityEngine.Object.FindObjectOfType<DUX>();
+            Assert.NotNull(device);
+            Assert.Equal(4f, device.transform.position.x);
+            Assert.False(Inventory.HasItem("DUX"));
         }
 
         [Fact]
