@@ -1,8 +1,8 @@
 // The start: does the engine's part and no more. It registers the scene builders, loads the first scene and runs
 // frames in real time (60 a second). Standard input, a line at a time between frames: "key NAME [SECONDS]" presses
 // a key for one frame or holds it that long; "key NAME down" holds it, while the next lines go on, until "key NAME
-// up"; any other line goes to the in-game terminal. End of input or
-// Application.Quit ends the program with exit code 0.
+// up"; any other line goes to the in-game terminal. End of input or Application.Quit ends the program with exit
+// code 0.
 using System;
 using System.Collections.Concurrent;
 using Stopwatch = System.Diagnostics.Stopwatch;
@@ -48,13 +48,14 @@ namespace Host
     }
 
     /// <summary>Turns input lines into key presses and terminal lines. A key line holds the next lines back
-    /// until its key is released, so a script's keys and commands keep their order.</summary>
+    /// until its key is released and a frame has seen it up, so a script's keys and commands keep their order.</summary>
     public class HostInput
     {
         KeyCode held_;
         float hold_left_;
+        bool releasing_;
 
-        public bool Ready => held_ == KeyCode.None;
+        public bool Ready => held_ == KeyCode.None && !releasing_;
 
         public void Take(string line)
         {
@@ -83,11 +84,13 @@ namespace Host
 
         public void AfterFrame(float dt)
         {
+            releasing_ = false;
             if (held_ == KeyCode.None) return;
             hold_left_ -= dt;
             if (hold_left_ > 1e-4f) return;
             Input.SetKey(held_, false);
             held_ = KeyCode.None;
+            releasing_ = true;
         }
     }
 }

@@ -194,7 +194,6 @@ namespace Host
         static void BuildHatchPassage(Transform level)
         {
             var hatch = level.Find("Hatch");
-            if (hatch == null) return;
             // Beside the hatch's own components, after them: it takes the hatch as its passage data.
             var passage = hatch.gameObject.AddComponent<Passage>();
             passage.motivation_direction = MotivationDirection.Chase;

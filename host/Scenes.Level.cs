@@ -31,6 +31,7 @@ namespace Host
             BuildEnemy(level.transform, -12f);
             BuildMapTerminal(level.transform, -1.5f);
             BuildPresentation(level.transform);
+            BuildWorkshop(level.transform, 7.5f);
             level.SetActive(true);
         }
 

@@ -47,6 +47,7 @@ namespace Tests
                 Frames(40);
                 Assert.Equal(1, uncaptured);
                 Assert.True(PlayerInput.Instance.Map.GettingInput);
+                Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StAttackWait, 1f));
 
                 // Caught again once the immunity is over; the electro costs energy and stuns the teuthid.
                 Assert.True(Until(() => PlayerState == "Captured", 10f));
@@ -58,6 +59,7 @@ namespace Tests
                 Assert.Equal(80, teuthid.m_HP);
                 Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StStunned, 2f));
                 Assert.Equal(2, uncaptured);
+                Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StDetectPlayer, 4f));
             }
             finally
             {
@@ -119,6 +121,7 @@ namespace Tests
             var spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
             Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
             Assert.InRange(spawned[0].transform.position.x, 15f, 19f); // made at the hatch (17), patrolling since
+            Assert.Equal("Swim", spawned[0].GetComponent<Animator>().currentStateName);
 
             // Remembered by the spawner, it is made again on the next load; the special spawn is used up.
             Type("save 1");
@@ -129,7 +132,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OldEnemyWakesChasesAndHitsThePlayer()
+        public void OldEnemyWakesChasesHitsAndSeeksThePlayer()
         {
             StartNewGame();
             Type("teuthidsoff");
@@ -140,6 +143,11 @@ namespace Tests
             Assert.True(Until(() => animator.currentStateName == "Chase", 7f));
             Assert.True(Until(() => animator.currentStateName == "MeleeAttack", 3f));
             Assert.True(Until(() => Player.breather.m_oxygen < 81f, 1f));
+
+            // Lost out of reach, it goes to look where the player was, and finds them again.
+            Player.transform.position += new Vector3(10f, 0, 0);
+            Assert.True(Until(() => animator.currentStateName == "SeekInit", 1f));
+            Assert.True(Until(() => animator.currentStateName == "Chase", 5f));
         }
 
         [Fact]

@@ -13,13 +13,14 @@ namespace Tests
     {
         static Escotilla Hatch => Object.FindObjectOfType<Escotilla>();
 
-        /// <summary>A new game, with the player moved in front of the terminal (dx = 2: over the hatch itself).</summary>
-        void AtHatch(float dx = 0f)
+        /// <summary>A new game, with the player moved in front of the hatch's terminal.</summary>
+        void AtHatch()
         {
             StartNewGame();
-            Place(dx);
+            Place(0f);
         }
 
+        /// <summary>Moves the player dx from the terminal (2: over the hatch itself).</summary>
         static void Place(float dx)
         {
             PlayerCharacter.PlayerInstance.transform.position = Hatch.transform.position + new Vector3(dx, 0, 0);
@@ -72,6 +73,7 @@ namespace Tests
             AtHatch();
             StartMiniGame();
             Type("key " + Prompt());
+            Frames(1);
             Assert.Contains("/Prompts/Prompt2/Key: ", Output);
             string wrong = new[] { "X", "V", "B" }.First(k => k != Prompt());
             ClearOutput();
