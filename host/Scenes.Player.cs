@@ -87,7 +87,8 @@ namespace Host
         static T Behaviour<T>() where T : StateMachineBehaviour => ScriptableObject.CreateInstance<T>();
 
         /// <summary>The player's states as its controller asset holds them, on PlayerAnimController's parameters:
-        /// walking, gas, crouching and standing up; raising the weapon, aiming, shooting and reloading; death.</summary>
+        /// walking, gas, crouching and standing up; holding the arm up while the inventory or the map is open, and
+        /// lowering it; raising the weapon, aiming, shooting and reloading; death.</summary>
         static void AddPlayerStates(Animator animator)
         {
             animator.AddState("Locomotion", Behaviour<LocomotionSMB>());
@@ -98,10 +99,15 @@ namespace Host
             animator.AddState("Aiming", Behaviour<AimingSMB>());
             animator.AddState("Shooting", 0.3f);
             animator.AddState("Reloading", 1f, Behaviour<ReloadingSMB>());
+            animator.AddState("Arm");
+            animator.AddState("ArmDown", 0.2f);
             animator.AddState("Dead");
 
             System.Func<Animator, bool> gas = a => a.GetFloat("Gas") > 0f, crouch = a => a.GetBool("Crouch"), aim = a => a.GetBool("Aim");
             animator.AddTransition(null, "Dead", a => a.GetBool("Dead"));
+            animator.AddTransition("Locomotion", "Arm", a => a.GetBool("Arm"));
+            animator.AddTransition("Arm", "ArmDown", a => !a.GetBool("Arm"));
+            animator.AddTransition("ArmDown", "Locomotion", null, 0.2f);
             animator.AddTransition("Locomotion", "Gas", gas);
             animator.AddTransition("Crouch", "Gas", gas);
             animator.AddTransition("Gas", "Locomotion", a => !gas(a));

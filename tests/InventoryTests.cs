@@ -115,6 +115,15 @@ namespace Tests
             Type("key X");
             Seconds(0.5f);
             Assert.False(InventoryUI.Instance.InventoryRoot.activeSelf);
+            // Space closes it too, and opens it again.
+            Type("key Space");
+            Seconds(1f);
+            Type("key Space");
+            Seconds(1f);
+            Assert.False(InventoryUI.Instance.InventoryRoot.activeSelf);
+            Type("key Space");
+            Seconds(1f);
+            Assert.True(InventoryUI.Instance.InventoryRoot.activeSelf);
         }
 
         [Fact]
