@@ -88,7 +88,8 @@ namespace Host
 
         /// <summary>The player's states as its controller asset holds them, on PlayerAnimController's parameters:
         /// walking, gas, crouching and standing up; holding the arm up while the inventory or the map is open, and
-        /// lowering it; raising the weapon, aiming, shooting and reloading; death.</summary>
+        /// lowering it; raising the weapon, aiming, shooting and reloading; a scripted custom animation with its
+        /// closing part (CustomAnimationPreset's parameters); death.</summary>
         static void AddPlayerStates(Animator animator)
         {
             animator.AddState("Locomotion", Behaviour<LocomotionSMB>());
@@ -101,6 +102,8 @@ namespace Host
             animator.AddState("Reloading", 1f, Behaviour<ReloadingSMB>());
             animator.AddState("Arm");
             animator.AddState("ArmDown", 0.2f);
+            animator.AddState("Custom", Behaviour<CustomSMB>());
+            animator.AddState("CustomPost", 0.5f, Behaviour<CustomPostSMB>());
             animator.AddState("Dead");
 
             System.Func<Animator, bool> gas = a => a.GetFloat("Gas") > 0f, crouch = a => a.GetBool("Crouch"), aim = a => a.GetBool("Aim");
@@ -108,6 +111,12 @@ namespace Host
             animator.AddTransition("Locomotion", "Arm", a => a.GetBool("Arm"));
             animator.AddTransition("Arm", "ArmDown", a => !a.GetBool("Arm"));
             animator.AddTransition("ArmDown", "Locomotion", null, 0.2f);
+            animator.AddTransition("Locomotion", "Custom", a => a.GetBool("CustomStart"));
+            animator.AddTransition("Custom", "CustomPost", a => a.GetBool("CustomPost") && !a.GetBool("CustomKeep"), 1f);
+            animator.AddTransition("Custom", "Locomotion", a => !a.GetBool("CustomPost") && !a.GetBool("CustomKeep"), 1f);
+            animator.AddTransition("Custom", "CustomPost", a => a.GetBool("CustomEnd") && a.GetBool("CustomPost"));
+            animator.AddTransition("Custom", "Locomotion", a => a.GetBool("CustomEnd"));
+            animator.AddTransition("CustomPost", "Locomotion", null, 0.5f);
             animator.AddTransition("Locomotion", "Gas", gas);
             animator.AddTransition("Crouch", "Gas", gas);
             animator.AddTransition("Gas", "Locomotion", a => !gas(a));
