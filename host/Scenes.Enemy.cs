@@ -236,20 +236,18 @@ namespace Host
             go.SetActive(true);
         }
 
-        static T EnemySmb<T>() where T : StateMachineBehaviour => ScriptableObject.CreateInstance<T>();
-
         static void AddOldEnemyStates(Animator animator)
         {
-            animator.AddState("WakingUp", EnemySmb<EnemyBase_WakingUp_SMB>());
-            animator.AddState("PatrolInit", EnemySmb<EnemyBase_PatrolInit_SMB>());
-            animator.AddState("PatrolIdle", EnemySmb<EnemyBase_PatrolIdle_SMB>());
-            animator.AddState("PatrolMoving", EnemySmb<EnemyBase_PatrolMoving_SMB>());
-            animator.AddState("AlertInit", EnemySmb<EnemyBase_AlertInit_SMB>());
-            animator.AddState("Chase", EnemySmb<EnemyBase_Chase_SMB>());
-            animator.AddState("MeleeAttack", EnemySmb<EnemyBase_MeleeAttack_SMB>());
-            animator.AddState("MeleeHidden", EnemySmb<EnemyBase_MeleeHidden_SMB>());
-            animator.AddState("SeekInit", EnemySmb<EnemyBase_SeekInit_SMB>());
-            animator.AddState("SeekPatrol", 10f, EnemySmb<EnemyBase_Seek_SMB>());
+            animator.AddState("WakingUp", Behaviour<EnemyBase_WakingUp_SMB>());
+            animator.AddState("PatrolInit", Behaviour<EnemyBase_PatrolInit_SMB>());
+            animator.AddState("PatrolIdle", Behaviour<EnemyBase_PatrolIdle_SMB>());
+            animator.AddState("PatrolMoving", Behaviour<EnemyBase_PatrolMoving_SMB>());
+            animator.AddState("AlertInit", Behaviour<EnemyBase_AlertInit_SMB>());
+            animator.AddState("Chase", Behaviour<EnemyBase_Chase_SMB>());
+            animator.AddState("MeleeAttack", Behaviour<EnemyBase_MeleeAttack_SMB>());
+            animator.AddState("MeleeHidden", Behaviour<EnemyBase_MeleeHidden_SMB>());
+            animator.AddState("SeekInit", Behaviour<EnemyBase_SeekInit_SMB>());
+            animator.AddState("SeekPatrol", 10f, Behaviour<EnemyBase_Seek_SMB>());
             animator.AddState("Dead");
 
             animator.AddTransition(null, "Dead", a => a.GetBool("Died"));
