@@ -55,8 +55,10 @@ namespace UnityEngine
         }
         public bool isActiveAndEnabled => m_Enabled && m_Awoken && !m_Destroyed && m_GameObject != null && m_GameObject.activeInHierarchy;
 
-        /// <summary>Called by the stand-in each time the behaviour becomes enabled and active in the hierarchy.</summary>
+        /// <summary>Called by the stand-in each time the behaviour becomes enabled and active in the hierarchy, once the
+        /// other components of its object have had their OnEnable; shown until it is disabled.</summary>
         internal virtual void OnShown() { }
+        [System.NonSerialized] internal bool m_Shown;
     }
 
     public class MonoBehaviour : Behaviour

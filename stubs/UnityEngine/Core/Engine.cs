@@ -80,12 +80,14 @@ namespace UnityEngine
         {
             FillSerialized(c);
             if (c is Behaviour b) s_Behaviours.Add(b);
-            if (c.gameObject.activeInHierarchy) Wake(c);
+            if (c.gameObject.activeInHierarchy) Show(Wake(c));
         }
 
-        static void Wake(Component c)
+        /// <summary>Awake and OnEnable; returns the behaviour that became enabled, to be shown once its object's
+        /// other components have woken too (as the frame is drawn after them).</summary>
+        static Behaviour Wake(Component c)
         {
-            if (c.m_Destroyed) return;
+            if (c.m_Destroyed) return null;
             if (!c.m_Awoken)
             {
                 c.m_Awoken = true;
@@ -95,15 +97,23 @@ namespace UnityEngine
             {
                 b.m_EnableSent = true;
                 Send(b, "OnEnable", null);
-                Safe(b.OnShown);
+                return b;
             }
+            return null;
+        }
+
+        static void Show(Behaviour b)
+        {
+            if (b == null || !b.m_EnableSent) return;
+            b.m_Shown = true;
+            Safe(b.OnShown);
         }
 
         static void Sleep(Component c)
         {
             if (c is Behaviour b && b.m_EnableSent)
             {
-                b.m_EnableSent = false;
+                b.m_EnableSent = b.m_Shown = false;
                 Send(b, "OnDisable", null);
             }
             if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
@@ -114,11 +124,15 @@ namespace UnityEngine
             var objects = active ? go.SelfAndDescendants(false).ToList()
                                  : ActiveBranch(go).ToList();
             foreach (var g in objects)
+            {
+                var woken = new List<Behaviour>();
                 foreach (var c in g.m_Components.ToList())
                 {
                     if (active && !g.activeInHierarchy) break;
-                    if (active) Wake(c); else Sleep(c);
+                    if (active) woken.Add(Wake(c)); else Sleep(c);
                 }
+                woken.ForEach(Show);
+            }
         }
 
         /// <summary>The object and the descendants that are active under it (those that were shown before it went off).</summary>
@@ -140,8 +154,8 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             if (b.m_Destroyed || !b.gameObject.activeInHierarchy) return;
-            if (b.enabled) Wake(b);
-            else if (b.m_EnableSent) { b.m_EnableSent = false; Send(b, "OnDisable", null); }
+            if (b.enabled) Show(Wake(b));
+            else if (b.m_EnableSent) { b.m_EnableSent = b.m_Shown = false; Send(b, "OnDisable", null); }
         }
 
         // ---- destruction ----------------------------------------------------------------------------------

@@ -34,7 +34,7 @@ namespace TMPro
                 value = value ?? "";
                 if (value == m_text) return;
                 m_text = value;
-                if (isActiveAndEnabled) ScreenText.Print(this, m_text);
+                if (m_Shown) ScreenText.Print(this, m_text);
             }
         }
 

@@ -70,7 +70,7 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (value == m_Text) return;
                 m_Text = value;
-                if (isActiveAndEnabled) ScreenText.Print(this, m_Text);
+                if (m_Shown) ScreenText.Print(this, m_Text);
             }
         }
 
