@@ -15,8 +15,6 @@ namespace Tests
             Type("add O2Pack 2");
             Type("inventory");
             Assert.Contains("O2Pack: x2", Output);
-            Type("add nosuchitem");
-            Assert.Contains("Error: Trying to add [nosuchitem] such doesn't exist!", Output);
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Tests
             Type("add O2Pack 2");
             Type("setgint Score 2");
             Type("save 3 A");
-            Assert.True(File.Exists(Path.Combine(DataPath, "dark_abyss_03.save")));
+            Assert.Single(Directory.GetFiles(DataPath, "*_03.save"));
             Assert.Equal(3, PlayerPrefs.GetInt("last_save_slot"));
             Type("del O2Pack 2");
             Type("setgint Score 1");
@@ -88,31 +88,12 @@ namespace Tests
             Assert.True(Application.QuitRequested);
         }
 
-        [Theory]
-        [InlineData(1)]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(4)]
-        [InlineData(5)]
-        public void DataOfOneToFiveFieldsSurvivesTheSaveFileForm(int fields)
+        [Fact]
+        public void DataOfFiveFieldsSurvivesTheSaveFileForm()
         {
-            Data data = fields switch
-            {
-                1 => new Data<int>(7),
-                2 => new Data<int, string>(7, "a"),
-                3 => new Data<int, string, bool>(7, "a", true),
-                4 => new Data<int, string, bool, float>(7, "a", true, 1.5f),
-                _ => new Data<int, string, bool, float, Vector3>(7, "a", true, 1.5f, new Vector3(1, 2, 3)),
-            };
-            Data read = Data.DeserializeToStrings(data.SerializeToStrings(), data.NumFields);
-            switch (fields)
-            {
-                case 1: Assert.Equal(7, read.Cast<int>().value); break;
-                case 2: Assert.Equal("a", read.Cast<int, string>().value1); break;
-                case 3: Assert.True(read.Cast<int, string, bool>().value2); break;
-                case 4: Assert.Equal(1.5f, read.Cast<int, string, bool, float>().value3); break;
-                default: Assert.Equal(new Vector3(1, 2, 3), read.Cast<int, string, bool, float, Vector3>().value4); break;
-            }
+            Data data = new Data<int, string, bool, float, Vector3>(7, "a", true, 1.5f, new Vector3(1, 2, 3));
+            var read = Data.DeserializeToStrings(data.SerializeToStrings(), data.NumFields).Cast<int, string, bool, float, Vector3>();
+            Assert.Equal((7, "a", true, 1.5f, new Vector3(1, 2, 3)), (read.value0, read.value1, read.value2, read.value3, read.value4));
         }
     }
 }

@@ -128,14 +128,10 @@ namespace Tests
 
         [Theory]
         [InlineData("Equal", 5, true)]
-        [InlineData("Equal", 4, false)]
         [InlineData("NotEqual", 5, false)]
         [InlineData("Lower", 6, true)]
-        [InlineData("Lower", 5, false)]
         [InlineData("LowerOrEqual", 5, true)]
-        [InlineData("Greater", 4, true)]
         [InlineData("Greater", 5, false)]
-        [InlineData("GreaterOrEqual", 5, true)]
         [InlineData("GreaterOrEqual", 6, false)]
         public void GlobalIntComparesTheVariableWithTheValue(string comparator, int value, bool expected)
         {

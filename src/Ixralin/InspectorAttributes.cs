@@ -10,7 +10,7 @@ namespace Ixralin
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class DrawIfAttribute : PropertyAttribute
     {
-        public enum DisablingType { ReadOnly, DontDraw }
+        public enum DisablingType { DontDraw }
 
         public string comparedPropertyName;
         public object comparedValue;
@@ -25,7 +25,7 @@ namespace Ixralin
     }
 
     /// <summary>
-    /// The inverse of DrawIf: the field is hidden (or read-only) while the compared field holds the
+    /// The inverse of DrawIf: the field is hidden while the compared field holds the
     /// compared value.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
