@@ -1,12 +1,14 @@
 // The start: does the engine's part and no more. It registers the scene builders, loads the first scene and runs
 // frames in real time (60 a second). Standard input, a line at a time between frames: "key NAME [SECONDS]" presses
 // a key for one frame or holds it that long; "key NAME down" holds it, while the next lines go on, until "key NAME
-// up"; any other line goes to the in-game terminal. End of input or Application.Quit ends the program with exit
-// code 0.
+// up"; "pad NAME" attaches a game pad of that name ("pad" alone detaches it) and "button CONTROL [SECONDS|down|up]"
+// presses one of its controls as "key" does; any other line goes to the in-game terminal. End of input or
+// Application.Quit ends the program with exit code 0.
 using System;
 using System.Collections.Concurrent;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Threading;
+using InControl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -47,15 +49,15 @@ namespace Host
         }
     }
 
-    /// <summary>Turns input lines into key presses and terminal lines. A key line holds the next lines back
-    /// until its key is released and a frame has seen it up, so a script's keys and commands keep their order.</summary>
+    /// <summary>Turns input lines into key and game pad presses and terminal lines. A press holds the next lines back
+    /// until it is released and a frame has seen it up, so a script's keys and commands keep their order.</summary>
     public class HostInput
     {
-        KeyCode held_;
+        Action<bool> held_;
         float hold_left_;
         bool releasing_;
 
-        public bool Ready => held_ == KeyCode.None && !releasing_;
+        public bool Ready => held_ == null && !releasing_;
 
         public void Take(string line)
         {
@@ -68,28 +70,52 @@ namespace Host
                     Debug.LogError("Unknown key: " + parts[1]);
                     return;
                 }
-                if (parts.Length > 2 && (parts[2] == "down" || parts[2] == "up"))
+                Press(parts, held => Input.SetKey(key, held));
+                return;
+            }
+            if (parts[0] == "pad")
+            {
+                if (parts.Length > 1) InputManager.AttachDevice(new InputDevice(string.Join(" ", parts, 1, parts.Length - 1)));
+                else InputManager.DetachDevice(InputManager.ActiveDevice);
+                return;
+            }
+            if (parts[0] == "button" && parts.Length >= 2)
+            {
+                InputDevice pad = InputManager.ActiveDevice;
+                if (pad == InputDevice.Null || !Enum.TryParse(parts[1], true, out InputControlType control))
                 {
-                    Input.SetKey(key, parts[2] == "down");
+                    Debug.LogError(pad == InputDevice.Null ? "No game pad attached" : "Unknown control: " + parts[1]);
                     return;
                 }
-                held_ = key;
-                hold_left_ = parts.Length > 2 && float.TryParse(parts[2], System.Globalization.NumberStyles.Float,
-                    System.Globalization.CultureInfo.InvariantCulture, out float seconds) ? seconds : 0f;
-                Input.SetKey(key, true);
+                Press(parts, held => pad.SetControl(control, held));
                 return;
             }
             CommandTerminal.Terminal.Shell.RunCommand(line);
         }
 
+        /// <summary>Holds a key or control for one frame or SECONDS, or, with down|up, holds or releases it while the
+        /// next lines go on.</summary>
+        void Press(string[] parts, Action<bool> set)
+        {
+            if (parts.Length > 2 && (parts[2] == "down" || parts[2] == "up"))
+            {
+                set(parts[2] == "down");
+                return;
+            }
+            held_ = set;
+            hold_left_ = parts.Length > 2 && float.TryParse(parts[2], System.Globalization.NumberStyles.Float,
+                System.Globalization.CultureInfo.InvariantCulture, out float seconds) ? seconds : 0f;
+            set(true);
+        }
+
         public void AfterFrame(float dt)
         {
             releasing_ = false;
-            if (held_ == KeyCode.None) return;
+            if (held_ == null) return;
             hold_left_ -= dt;
             if (hold_left_ > 1e-4f) return;
-            Input.SetKey(held_, false);
-            held_ = KeyCode.None;
+            held_(false);
+            held_ = null;
             releasing_ = true;
         }
     }

@@ -1,5 +1,7 @@
-// Stand-in for InControl's InputDevice: a game pad's controls; on this keyboard-only machine only the null device exists.
+// Stand-in for InControl's InputDevice: a game pad's controls, pressed by the host; the null device when none is attached.
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace InControl
 {
@@ -11,18 +13,24 @@ namespace InControl
         public static readonly InputDevice Null = new InputDevice("NullInputDevice");
 
         readonly Dictionary<InputControlType, InputControl> controls_ = new Dictionary<InputControlType, InputControl>();
+        readonly TwoAxisInputControl left_stick_, right_stick_;
+        int frame_ = -1;
 
         public InputDevice(string name)
         {
             Name = name;
-            LeftStick = new TwoAxisInputControl();
-            RightStick = new TwoAxisInputControl();
+            foreach (InputControlType type in Enum.GetValues(typeof(InputControlType)))
+                controls_[type] = new InputControl(type);
+            left_stick_ = new TwoAxisInputControl(controls_[InputControlType.LeftStickLeft], controls_[InputControlType.LeftStickRight],
+                controls_[InputControlType.LeftStickDown], controls_[InputControlType.LeftStickUp]);
+            right_stick_ = new TwoAxisInputControl(controls_[InputControlType.RightStickLeft], controls_[InputControlType.RightStickRight],
+                controls_[InputControlType.RightStickDown], controls_[InputControlType.RightStickUp]);
         }
 
         public string Name { get; }
 
-        public TwoAxisInputControl LeftStick { get; }
-        public TwoAxisInputControl RightStick { get; }
+        public TwoAxisInputControl LeftStick { get { Update(); return left_stick_; } }
+        public TwoAxisInputControl RightStick { get { Update(); return right_stick_; } }
 
         public float DPadX { get { return DPadRight.Value - DPadLeft.Value; } }
         public float DPadY { get { return DPadUp.Value - DPadDown.Value; } }
@@ -64,6 +72,7 @@ namespace InControl
         {
             get
             {
+                Update();
                 foreach (InputControl control in controls_.Values)
                 {
                     if (control.WasPressed)
@@ -75,13 +84,28 @@ namespace InControl
 
         public InputControl GetControl(InputControlType type)
         {
-            InputControl control;
-            if (!controls_.TryGetValue(type, out control))
-            {
-                control = new InputControl(type);
-                controls_[type] = control;
-            }
-            return control;
+            Update();
+            return controls_[type];
+        }
+
+        /// <summary>
+        /// The host presses (true) or releases (false) a control; it counts from the next frame.
+        /// </summary>
+        public void SetControl(InputControlType type, bool held)
+        {
+            controls_[type].Set(held);
+        }
+
+        /// <summary>
+        /// Once a frame, at the first read, each control takes the reading the host set.
+        /// </summary>
+        void Update()
+        {
+            if (frame_ == Time.frameCount)
+                return;
+            frame_ = Time.frameCount;
+            foreach (InputControl control in controls_.Values)
+                control.Commit();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for InControl's InputManager (with this project's input-type additions): a machine with a keyboard and no game pad.
+// Stand-in for InControl's InputManager (with this project's input-type additions): a machine with a keyboard and at most one game pad, which the host attaches.
 using System;
 using Ixralin.Inputs;
 using UnityEngine;
@@ -6,17 +6,32 @@ using UnityEngine;
 namespace InControl
 {
     /// <summary>
-    /// Gives the active device and tells which kind of input was seen last. No game pad is
-    /// attached, so the active device is the null device; the last input type changes only when
-    /// a check sees input of the other kind, and each change is announced once.
+    /// Gives the active device and tells which kind of input was seen last. The active device is
+    /// the attached game pad, else the null device; the last input type changes only when a check
+    /// sees input of the other kind, and each change is announced once.
     /// </summary>
     public static class InputManager
     {
         static InputType last_input_type_ = InputType.Keyboard;
+        static InputDevice active_device_ = InputDevice.Null;
 
         public static event Action<InputType> OnLastInputTypeChanged;
 
-        public static InputDevice ActiveDevice { get { return InputDevice.Null; } }
+        public static InputDevice ActiveDevice { get { return active_device_; } }
+
+        /// <summary>
+        /// The host plugs in a game pad; it replaces the one attached before.
+        /// </summary>
+        public static void AttachDevice(InputDevice device)
+        {
+            active_device_ = device;
+        }
+
+        public static void DetachDevice(InputDevice device)
+        {
+            if (active_device_ == device)
+                active_device_ = InputDevice.Null;
+        }
 
         /// <summary>
         /// True when a control of the active device went down this frame.

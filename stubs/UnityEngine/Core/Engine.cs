@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: lifecycle messages, the frame (fixed steps, Update, coroutines,
-// animators, LateUpdate, end of frame), deferred destruction, Instantiate's deep copy, and the host's entry points.
+// animators, LateUpdate, OnGUI, end of frame), deferred destruction, Instantiate's deep copy, and the host's entry points.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -387,6 +387,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutines.Phase.Update);
             foreach (var a in s_Behaviours.OfType<Animator>().ToList()) if (a.m_Started && a.isActiveAndEnabled) Safe(a.Step);
             CallAll("LateUpdate");
+            CallAll("OnGUI");
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             EndOfFrame();
         }
