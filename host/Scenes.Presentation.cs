@@ -1,13 +1,18 @@
 // The first scene's screen fader (every arrival at a scene fades in), audio outputs, main camera with the screenshot
-// maker, pause menu (with the language buttons) and screenshot listener; in the level, a radio and a lift that use
-// the audio and fade commands, and the quality check on arriving.
+// maker, pause menu (with the language buttons), screenshot listener and development-build label; in the level, the
+// virtual camera following the player, the intro video's timeline, a radio and a lift that use the audio and fade
+// commands, and the quality check on arriving.
 using System.Collections.Generic;
+using Cinemachine;
 using Gamekit2D;
 using Ixralin;
 using Ixralin.AudioCore;
 using Ixralin.Commands;
+using Ixralin.Development;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 using UnityEngine.UI;
 using TMPro;
 
@@ -106,13 +111,53 @@ namespace Host
             listener.onScreenShot.AddListener(flash.Invoke);
         }
 
+        /// <summary>A label shown from the start in a development build.</summary>
+        static void BuildDevelopmentBuild(Transform ui)
+        {
+            var label = Obj("DevelopmentBuild", ui, false);
+            label.AddComponent<TextMeshProUGUI>().text = "Development Build";
+            Obj("OnDevelopmentBuild", ui).AddComponent<OnDevelopmentBuild>().on_development_build_.AddListener(() => label.SetActive(true));
+        }
+
         // ---- in the level ------------------------------------------------------------------------------------
         static void BuildPresentation(Transform level)
         {
+            BuildCameraFollow(level);
+            BuildIntroVideo(level);
             BuildRadio(level, 1.5f);
             BuildLift(level, 4.5f);
             var quality = Obj("QualityCheck", level);
             quality.AddComponent<OnLoadedScene>().on_loaded_scene_ = Cmd<CmdSetQualityAuto>(quality.transform, "SetQualityAuto");
+        }
+
+        /// <summary>The level's virtual camera, which the camera manager points at the player's follow target: a point
+        /// that leads up to 2 units ahead of the player as it walks or aims.</summary>
+        static void BuildCameraFollow(Transform level)
+        {
+            var camera = Obj("CameraManager", level).AddComponent<CameraManager>();
+            camera.virtualCamera = Obj("VirtualCamera", camera.transform).AddComponent<CinemachineVirtualCamera>();
+            camera.virtualCamera.transform.localPosition = new Vector3(0, 0, -10);
+            var target = Obj("CameraFollowTarget", level.Find("Player")).AddComponent<PJCameraFollowTarget>();
+            target.max_offset_ = 2f;
+            target.max_normal_speed_ = 2f;
+            target.max_aim_speed_ = 4f;
+            target.max_fast_speed_ = 4f;
+            target.smooth_normal_level_ = target.smooth_fast_level_ = 0.9f;
+            target.smooth_aim_level_ = 0.8f;
+        }
+
+        /// <summary>The intro's timeline, played on entering the level: its video track has one clip, prepared a
+        /// second ahead, playing from 2 to 5 seconds.</summary>
+        static void BuildIntroVideo(Transform level)
+        {
+            var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+            var clip = timeline.CreateTrack<VideoScriptPlayableTrack>("Video").CreateClip<VideoScriptPlayableAsset>();
+            clip.start = 2;
+            clip.duration = 3;
+            var video = (VideoScriptPlayableAsset)clip.asset;
+            video.name = "Intro";
+            video.preloadTime = 1;
+            Obj("IntroTimeline", level).AddComponent<PlayableDirector>().playableAsset = timeline;
         }
 
         /// <summary>Each use moves it on: on (its broadcast plays to the end), turned down 10 dB, off. When the broadcast

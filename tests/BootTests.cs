@@ -10,6 +10,7 @@ namespace Tests
         [Fact]
         public void NewGameFromTheMenuThenTerminalLines()
         {
+            Assert.Contains("[screen] Managers/UI/DevelopmentBuild: Development Build", Output);
             Assert.Contains("[screen] Menu/Continue/Label: New game", Output);
             StartNewGame();
             Type("add O2Pack 2");

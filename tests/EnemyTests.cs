@@ -71,6 +71,11 @@ namespace Tests
         public void TerminalKillsTheVisibleTeuthidsAndTurnsThemOff()
         {
             StartNewGame();
+            Type("kill"); // left of the camera's view around the player
+            Assert.IsNotType<StDead>(LevelTeuthid.fsm_.GetCurrent());
+            float camera_x = Camera.main.transform.position.x;
+            Type("key A 2"); // the camera follows the player towards it
+            Assert.True(Camera.main.transform.position.x < camera_x - 4f);
             Type("kill");
             Type("getgint TeuthidsKilled");
             Assert.Contains("TeuthidsKilled: 1", Output);

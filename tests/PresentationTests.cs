@@ -36,6 +36,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLevelsTimelinePreparesPlaysAndStopsTheIntroVideoAsItsTimePassesTheClip()
+        {
+            System.Func<UnityEngine.Playables.PlayableDirector> director = Object.FindObjectOfType<UnityEngine.Playables.PlayableDirector>;
+            System.Func<string[]> video = () => System.Array.FindAll(OutputLines, l => l.StartsWith("[video]"));
+            Type("key E");
+            for (int i = 0; i < 120 && director() == null; i++) Frames(1);
+            Seconds(1.5f);
+            Assert.Equal(new[] { "[video] Intro: prepared" }, video());
+            Seconds(1f);
+            Assert.Equal(new[] { "[video] Intro: prepared", "[video] Intro: playing" }, video());
+            Seconds(3f);
+            Assert.Equal(5, director().time);
+            Assert.Equal(new[] { "[video] Intro: prepared", "[video] Intro: playing", "[video] Intro: stopped" }, video());
+        }
+
+        [Fact]
         public void EscapePausesTimeAndSoundsWithTheMenuThenResumes()
         {
             StartNewGame();

@@ -1,4 +1,4 @@
-// Stand-in for the Timeline "Default Playables" video clip asset: makes the clip's VideoPlayableBehaviour.
+// Stand-in for the Timeline "Default Playables" video clip asset: makes the clip's VideoPlayableBehaviour, named after the asset.
 using System;
 using UnityEngine.Playables;
 
@@ -13,6 +13,7 @@ namespace UnityEngine.Timeline
         {
             ScriptPlayable<VideoPlayableBehaviour> playable = ScriptPlayable<VideoPlayableBehaviour>.Create(graph);
             playable.GetBehaviour().preloadTime = preloadTime;
+            playable.GetBehaviour().videoName = name;
             return playable;
         }
     }

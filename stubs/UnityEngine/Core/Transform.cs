@@ -10,7 +10,14 @@ namespace UnityEngine
         internal readonly List<Transform> m_Children = new List<Transform>();
         Transform m_Parent;
 
-        public Vector3 localPosition { get; set; } = Vector3.zero;
+        Vector3 m_LocalPosition = Vector3.zero;
+
+        /// <summary>A position that is not a number is refused, as Unity refuses it (there with an error line).</summary>
+        public Vector3 localPosition
+        {
+            get => m_LocalPosition;
+            set { if (!float.IsNaN(value.x) && !float.IsNaN(value.y) && !float.IsNaN(value.z)) m_LocalPosition = value; }
+        }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 

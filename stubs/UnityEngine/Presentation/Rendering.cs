@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine rendering types: renderers, sprites, textures, render textures, cameras, canvases and
-// particle systems keep plain values; nothing is drawn (a camera renders nothing, ReadPixels reads a blank image).
+// particle systems keep plain values; nothing is drawn (a camera renders nothing, ReadPixels reads a blank image), but
+// a renderer is visible only inside the main camera's view.
 using System;
 using System.Collections.Generic;
 
@@ -14,8 +15,9 @@ namespace UnityEngine
         [SerializeField] int m_SortingOrder;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        /// <summary>True while enabled on an object active in the hierarchy.</summary>
-        public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
+        /// <summary>True while enabled on an object active in the hierarchy with its bounds in the main camera's view.
+        /// Nothing here has a picture with a size, so the bounds are the point at its position.</summary>
+        public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy && Camera.main != null && Camera.main.Sees(transform.position);
         public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
 
@@ -175,6 +177,15 @@ namespace UnityEngine
         public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+
+        /// <summary>Within the orthographic view around the camera's position: orthographicSize above and below, that
+        /// times the screen's aspect either side.</summary>
+        internal bool Sees(Vector3 point)
+        {
+            Vector3 at = transform.position;
+            float halfWidth = m_OrthographicSize * Screen.width / Screen.height;
+            return Mathf.Abs(point.x - at.x) <= halfWidth && Mathf.Abs(point.y - at.y) <= m_OrthographicSize;
+        }
 
         /// <summary>Renders into targetTexture in Unity; the stand-in draws nothing.</summary>
         public void Render() { }
