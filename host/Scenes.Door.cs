@@ -104,9 +104,9 @@ namespace Host
             return door;
         }
 
-        /// <summary>The level's script. On loading: start the play-time counter, count the visit, wait, show the
-        /// light hint, wait for the light, then a hint that depends on having Key1. The console beside it starts
-        /// up on its first use and then reports the time on board.</summary>
+        /// <summary>The level's script. On loading: start the play-time counter on a new game's first visit, count the
+        /// visit, wait, show the light hint, wait for the light, then a hint that depends on having Key1. The console
+        /// beside it starts up on its first use and then reports the time on board.</summary>
         static void BuildScript(Transform level, float x)
         {
             var script = Obj("Script", level, false);
@@ -114,7 +114,9 @@ namespace Host
             var timer = script.AddComponent<TimeCounter>();
 
             var intro = Cmd<CmdSequence>(script.transform, "Intro");
-            EventCmd(intro.gameObject, timer.StartCount).wait = false;
+            var first_visit = intro.gameObject.AddComponent<CmdBranch>();
+            Set(first_visit, "m_Condition", GlobalIntIs("Level.Visits", 0));
+            Set(first_visit, "m_OnTrue", new CmdCommandParam("On True", EventCmd(Obj("NewGame", intro.transform), timer.StartCount)));
             var visits = intro.gameObject.AddComponent<CmdSetGlobalVar>();
             visits.varName.Set("Level.Visits");
             visits.increment = true;

@@ -5,6 +5,7 @@ using Ixralin;
 using Ixralin.Commands;
 using Ixralin.Events;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using TMPro;
 
 namespace Host
@@ -55,11 +56,19 @@ namespace Host
             return cmd;
         }
 
-        /// <summary>The player's death shows the game-over screen.</summary>
+        /// <summary>The player's death shows the game-over screen with Continue selected: Continue goes back to the
+        /// last save, Restart begins a new game at the level's start.</summary>
         static void BuildGameOver(Transform ui, GameOver game_over)
         {
             var screen = HiddenText(ui, "GameOver", "Game over");
+            var cont = MenuButton(screen.transform, "Continue", "Continue");
+            cont.onClick.AddListener(screen.AddComponent<PersistenceDataWrapper>().ContinueGame);
+            var restart = MenuButton(screen.transform, "Restart", "Restart");
+            var cmd = Add<CmdRestartApplication>(restart.gameObject);
+            Set(cmd, "destination", Asset<SceneDestinationPreset>("Destinations/LevelStart"));
+            restart.onClick.AddListener(cmd.Invoke);
             game_over.on_player_died_.AddListener(() => screen.SetActive(true));
+            game_over.on_player_died_.AddListener(() => EventSystem.current.SetSelectedGameObject(cont.gameObject));
         }
 
         /// <summary>The player's Breather, Energy and Stress settings, as the player prefab holds them.</summary>

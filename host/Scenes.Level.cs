@@ -2,6 +2,7 @@
 // tagged "Level", and the world objects the player uses.
 using Gamekit2D;
 using Ixralin;
+using Ixralin.Commands;
 using UnityEngine;
 
 namespace Host
@@ -20,6 +21,10 @@ namespace Host
             level.AddComponent<LevelConfig>();
             Destination(level.transform, SceneTransitionDestination.DestinationTag.A, 0f);
             Destination(level.transform, SceneTransitionDestination.DestinationTag.B, 10f);
+            // Arriving runs the scene controller's default transition as the level's own load.
+            var preloader = level.AddComponent<ScenePreloader>();
+            preloader.m_UseDefaultLoad = false;
+            preloader.m_OnCustomLoad = Cmd<CmdTransitionDefault>(level.transform, "CustomLoad");
 
             BuildPlayer(level.transform);
             BuildItem(level.transform, "O2Pack", 3f);
@@ -32,6 +37,7 @@ namespace Host
             BuildMapTerminal(level.transform, -1.5f);
             BuildPresentation(level.transform);
             BuildWorkshop(level.transform, 7.5f);
+            BuildSavePoint(level.transform, 10.5f);
             level.SetActive(true);
         }
 
@@ -40,6 +46,16 @@ namespace Host
             var go = Obj("Destination " + tag, parent);
             go.transform.localPosition = new Vector3(x, 0, 0);
             go.AddComponent<SceneTransitionDestination>().transitionDestinationTag = tag;
+        }
+
+        /// <summary>The save point, used with E: it writes slot 1 with its own destination, G, where a continue
+        /// resumes.</summary>
+        static void BuildSavePoint(Transform level, float x)
+        {
+            Destination(level, SceneTransitionDestination.DestinationTag.G, x);
+            var go = Obj("SavePoint", level);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            Labelled(Usable(go, 1f)).on_interact_.AddListener(go.AddComponent<GameSaver>().SaveGame);
         }
 
     }

@@ -48,6 +48,8 @@ namespace Tests
                 type.GetField("Instance").SetValue(null, Activator.CreateInstance(type, true));
             typeof(NoiseManager).GetField("instance_", BindingFlags.Static | BindingFlags.NonPublic)
                 .SetValue(null, Activator.CreateInstance(typeof(NoiseManager), true));
+            // The first scene's globals registered with the manager replaced here.
+            foreach (var globals in UnityEngine.Object.FindObjectsOfType<GlobalVars>()) PersistentDataManager.RegisterStaticPersister(globals);
         }
 
         protected static void Frames(int count)

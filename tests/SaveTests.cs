@@ -81,6 +81,48 @@ namespace Tests
         }
 
         [Fact]
+        public void ContinueOnTheGameOverScreenBringsBackTheSavePointsGameAndItsCount()
+        {
+            StartNewGame();
+            Type("teuthidsoff");
+            Type("add O2Pack 2");
+            Type("key D 3.5");
+            Type("key E");
+            float saved = TimeCounterManager.Instance.GetElapsed("Timer.Main");
+            Type("add O2Pack 1");
+            Type("die");
+            Type("key E");
+            Seconds(2f);
+            Assert.DoesNotContain("Error", Output);
+            Assert.Equal(10.5f, PlayerCharacter.PlayerInstance.transform.position.x);
+            Assert.InRange(TimeCounterManager.Instance.GetElapsed("Timer.Main") - saved, 1.5f, 3f);
+            ClearOutput();
+            Type("inventory");
+            Assert.Contains("O2Pack: x2", Output);
+        }
+
+        [Fact]
+        public void ThePlayTimeCountFollowsTheGameSpeedAndRestartBeginsItAgain()
+        {
+            StartNewGame();
+            float before = TimeCounterManager.Instance.GetElapsed("Timer.Main");
+            Type("speed 10");
+            Seconds(1f);
+            Type("speed 1");
+            Assert.InRange(TimeCounterManager.Instance.GetElapsed("Timer.Main") - before, 10f, 10.5f);
+            Type("add O2Pack 1");
+            Type("die");
+            Type("key S");
+            Type("key E");
+            Seconds(2f);
+            Assert.Equal(0f, PlayerCharacter.PlayerInstance.transform.position.x);
+            Assert.InRange(TimeCounterManager.Instance.GetElapsed("Timer.Main"), 0.5f, 2f);
+            ClearOutput();
+            Type("inventory");
+            Assert.DoesNotContain("O2Pack", Output);
+        }
+
+        [Fact]
         public void QuitOnTheMenuEndsTheRun()
         {
             Type("key S");

@@ -333,13 +333,13 @@ namespace Gamekit2D
         private event Action schedule;
 
         /// <summary>
-        /// Runs at construction and again on every InitApplication.OnInit. It clears registrations,
-        /// stored data and any queued load, then rereads the saved preferences.
+        /// Runs at construction and again on every InitApplication.OnInit. It clears the scene
+        /// registrations, stored data and any queued load, then rereads the saved preferences. The
+        /// static persisters stay registered: the process-wide managers register only once.
         /// </summary>
         private void Init()
         {
             m_ScenePersisters.Clear();
-            m_StaticPersisters.Clear();
             m_StoreScene.Clear();
             m_StoreStatic.Clear();
             schedule = null;

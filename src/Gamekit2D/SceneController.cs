@@ -110,9 +110,14 @@ namespace Gamekit2D
 
             m_LastTimeInScene[CurrentZoneScene.name] = Time.time;
 
-            // The load takes effect at the end of the frame.
+            // The load takes effect at the end of a frame; what follows waits for it, as one yield from a Start
+            // (the transition after a reset) comes back before that frame ends.
+            bool scene_loaded = false;
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> on_scene_loaded = (scene, mode) => scene_loaded = true;
+            SceneManager.sceneLoaded += on_scene_loaded;
             SceneManager.LoadScene(newSceneName);
-            yield return null;
+            yield return new WaitUntil(() => scene_loaded);
+            SceneManager.sceneLoaded -= on_scene_loaded;
 
             EventManager.TriggerEvent("ScenePreload");
 

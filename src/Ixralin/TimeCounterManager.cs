@@ -143,7 +143,7 @@ namespace Ixralin
             {
                 // A stopped timer keeps its elapsed value.
                 if (!running) return;
-                elapsed += UnityEngine.Time.deltaTime * (unscaled ? 1 : UnityEngine.Time.timeScale);
+                elapsed += UnityEngine.Time.unscaledDeltaTime * (unscaled ? 1 : UnityEngine.Time.timeScale);
             }
         }
     }
