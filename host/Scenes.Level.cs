@@ -1,5 +1,5 @@
 // The level that starting a game leads to: the player with its state behaviours, the spawn points, the object
-// tagged "Level", and the world objects the player uses.
+// tagged "Level", the world objects the player uses, and the walls at its ends.
 using Gamekit2D;
 using Ixralin;
 using UnityEngine;
@@ -32,7 +32,18 @@ namespace Host
             BuildMapTerminal(level.transform, -1.5f);
             BuildPresentation(level.transform);
             BuildWorkshop(level.transform, 7.5f);
+            Wall(level.transform, "Wall Left", -33f);
+            Wall(level.transform, "Wall Right", 21f);
             level.SetActive(true);
+        }
+
+        /// <summary>A solid wall on the Platform layer: it stops the player and splits the level's sections.</summary>
+        static void Wall(Transform parent, string name, float x)
+        {
+            var go = Obj(name, parent);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            go.layer = LayerMask.NameToLayer("Platform");
+            go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 4f);
         }
 
         static void Destination(Transform parent, SceneTransitionDestination.DestinationTag tag, float x)

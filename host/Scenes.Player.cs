@@ -53,8 +53,10 @@ namespace Host
             var player = Obj("Player", parent);
             player.tag = "Player";
             player.layer = LayerMask.NameToLayer("Player");
-            player.AddComponent<Rigidbody2D>().isKinematic = true;
+            // A dynamic body, so that walls stop it; walking to a spot stops at a wall too.
+            player.AddComponent<Rigidbody2D>();
             player.AddComponent<CapsuleCollider2D>().size = new Vector2(1f, 2f);
+            player.AddComponent<SideCollisionChecker>().m_BlockingLayers = LayerMask.GetMask("Platform");
             player.AddComponent<PlayerInput>();
             var inventory = player.AddComponent<InventoryController>();
             var character = Add<PlayerCharacter>(player);

@@ -101,13 +101,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLevelIsOneConnectedSectionOnceLoaded()
+        public void TheWallsAtTheLevelsEndsBoundTheTeuthidsSectionAndStopThePlayer()
         {
             StartNewGame();
-            Assert.True(SectionsManager.AreConnected(LevelTeuthid.transform, Player.transform));
-            SectionsManager.GetCurrentRange(0f, 1f, out float min, out float max);
-            Assert.Equal(float.NegativeInfinity, min);
-            Assert.Equal(float.PositiveInfinity, max);
+            Type("save 1 B");
+            Type("load 1");
+            Frames(2);
+            // Put back at random in its section: between where the sections' line meets the walls (-33.5 and 20.5),
+            // less half its size of 4.
+            Assert.InRange(LevelTeuthid.transform.position.x, -31.5f, 18.5f);
+
+            Type("teuthidsoff");
+            Type("key D 4");
+            Assert.Equal(20f, Player.transform.position.x, 3);
         }
 
         [Fact]

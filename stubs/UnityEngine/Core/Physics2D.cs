@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: no dynamics. Colliders have box bounds; OnTriggerEnter2D/Exit2D (and
 // OnCollisionEnter2D/Exit2D between solid colliders) are sent when boxes start or stop overlapping, where one side
-// has a Rigidbody2D; Rigidbody2D moves the transform; raycasts hit nothing.
+// has a Rigidbody2D; Rigidbody2D moves the transform, and a dynamic body's move stops at the first solid box in its
+// way; raycasts test the active colliders' boxes.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,7 +23,7 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
-        public void MovePosition(Vector2 p) => position = p;
+        public void MovePosition(Vector2 p) => position = bodyType == RigidbodyType2D.Dynamic && simulated ? position + Physics2D.Sweep(this, p - position) : p;
         public void MoveRotation(float angle) => rotation = angle;
         public void AddForce(Vector2 force) { }
         public void Sleep() { }
@@ -98,7 +99,6 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Transform transform => collider?.transform;
         public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -116,13 +116,68 @@ namespace UnityEngine
         public static bool queriesHitTriggers { get; set; } = true;
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth = Mathf.Infinity) => default;
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -5) => new RaycastHit2D[0];
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = -5) => default;
+        /// <summary>The nearest hit, or none.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
+
+        /// <summary>Every active collider on the mask whose box the ray meets within distance, nearest first; one the
+        /// ray starts inside is hit at distance 0. Triggers count while queriesHitTriggers is set.</summary>
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            Vector2 d = direction.normalized;
+            var hits = new List<RaycastHit2D>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+                if (c.isActiveAndEnabled && (layerMask & 1 << c.gameObject.layer) != 0 && (queriesHitTriggers || !c.isTrigger)
+                    && Enter(c.bounds, origin, d, out float t, out Vector2 normal) && t <= distance)
+                    hits.Add(new RaycastHit2D { collider = c, point = origin + d * Mathf.Max(t, 0f), normal = t < 0f ? -d : normal, distance = Mathf.Max(t, 0f) });
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
         public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) { }
+
+        /// <summary>Where a ray along the unit direction d enters the box: the distance (below 0 when it starts inside) and
+        /// the normal of the side it enters by; false when it misses the box or the box is behind it.</summary>
+        static bool Enter(Bounds box, Vector2 o, Vector2 d, out float enter, out Vector2 normal)
+        {
+            enter = float.NegativeInfinity;
+            normal = Vector2.zero;
+            float exit = float.PositiveInfinity;
+            for (int i = 0; i < 2; i++)
+            {
+                float lo = box.min[i] - o[i], hi = box.max[i] - o[i];
+                if (d[i] == 0f)
+                {
+                    if (lo > 0f || hi < 0f) return false;
+                    continue;
+                }
+                float near = (d[i] > 0f ? lo : hi) / d[i], far = (d[i] > 0f ? hi : lo) / d[i];
+                if (near > enter)
+                {
+                    enter = near;
+                    normal = Vector2.zero;
+                    normal[i] = -Mathf.Sign(d[i]);
+                }
+                exit = Mathf.Min(exit, far);
+            }
+            return enter <= exit && exit >= 0f;
+        }
+
+        /// <summary>The part of a move that a body's solid boxes make before one meets another solid box; boxes that
+        /// already overlap let it go on.</summary>
+        internal static Vector2 Sweep(Rigidbody2D body, Vector2 move)
+        {
+            float allowed = move.magnitude;
+            if (allowed == 0f) return move;
+            Vector2 d = move / allowed;
+            var solid = Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled && !c.isTrigger).ToList();
+            foreach (var own in solid.Where(c => c.attachedRigidbody == body))
+                foreach (var other in solid.Where(c => c.attachedRigidbody != body))
+                {
+                    Bounds a = own.bounds, b = other.bounds;
+                    if (Enter(new Bounds(b.center, b.size + a.size), a.center, d, out float t, out _) && t > -0.001f && t < allowed)
+                        allowed = Mathf.Max(t, 0f);
+                }
+            return d * allowed;
+        }
 
         internal static bool Overlaps(Collider2D a, Collider2D b)
         {
