@@ -6,6 +6,7 @@ using Gamekit2D;
 using Ixralin;
 using Ixralin.Commands;
 using Ixralin.Passages;
+using Ixralin.Teuthids;
 using Ixralin.Utils;
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,25 +21,23 @@ namespace Host
 
         static void BuildEnemy(Transform level, float x)
         {
-            var sections = Obj("Sections", level).AddComponent<SectionsManager>();
-            sections.mask = LayerMask.GetMask("Platform");
-            Add<QuickEventInput>(Obj("QuickEventInput", level));
+            BuildSections(level);
 
             var teuthid = BuildTeuthid(level, "Teuthid");
             teuthid.transform.localPosition = new Vector3(x, 0, 0);
             // Its sprite is flipped in the scene: it starts facing right, along its patrol towards the start.
             teuthid.transform.Find("m_SpriteRenderer").GetComponent<SpriteRenderer>().flipX = true;
 
-            if (s_TeuthidPrefab == null)
-            {
-                // The prefab is active, under an inactive holder, so that it runs only as its copies.
-                var holder = Obj("Prefabs.Teuthid", null, false);
-                Object.DontDestroyOnLoad(holder);
-                s_TeuthidPrefab = BuildTeuthid(holder.transform, TeuthidPrefab);
-                Resources.Register(TeuthidPrefab, s_TeuthidPrefab);
-            }
-            BuildHatchPassage(level);
+            BuildHatchPassage(level, true);
             BuildOldEnemy(level, x - 18f);
+        }
+
+        /// <summary>What the teuthids need in a level: its sections and the capture's quick-event input.</summary>
+        static void BuildSections(Transform level)
+        {
+            var sections = Obj("Sections", level).AddComponent<SectionsManager>();
+            sections.mask = LayerMask.GetMask("Platform");
+            Add<QuickEventInput>(Obj("QuickEventInput", level));
         }
 
         static T EnemyTrigger<T>(Transform parent, string name, Vector2 position, Vector2 size) where T : Component
@@ -189,10 +188,20 @@ namespace Host
             animator.AddTransition("EscapeElectro", "Locomotion", null, electro);
         }
 
-        /// <summary>The hatch is a passage the teuthids travel through; its spawner, run when the level has loaded,
-        /// sends a teuthid through once the level's script asks for one (global int SpawnTeuthid = 1).</summary>
-        static void BuildHatchPassage(Transform level)
+        /// <summary>The hatch is a passage the teuthids travel through; its spawner, run when the scene has loaded,
+        /// lets through a teuthid drawn into the passage at its other end, or, where asked, a new one once the level's
+        /// script asks for one (global int SpawnTeuthid = 1). The spawned teuthid has its appear mode.</summary>
+        static void BuildHatchPassage(Transform level, bool asked_spawn)
         {
+            if (s_TeuthidPrefab == null)
+            {
+                // The prefab is active, under an inactive holder, so that it runs only as its copies.
+                var holder = Obj("Prefabs.Teuthid", null, false);
+                Object.DontDestroyOnLoad(holder);
+                s_TeuthidPrefab = BuildTeuthid(holder.transform, TeuthidPrefab);
+                s_TeuthidPrefab.GetComponent<Teuthid>().appear_mode_ = Asset<TeuthidAppearMode>("Teuthids/Appear");
+                Resources.Register(TeuthidPrefab, s_TeuthidPrefab);
+            }
             var hatch = level.Find("Hatch");
             // Beside the hatch's own components, after them: it takes the hatch as its passage data.
             var passage = hatch.gameObject.AddComponent<Passage>();
@@ -202,18 +211,19 @@ namespace Host
             spawner.transform.localPosition = new Vector3(1f, 0, 0);
             spawner.prefab_ = s_TeuthidPrefab;
             spawner.passage_ = passage;
+            var on_loaded = spawner.gameObject.AddComponent<OnLoadedScene>();
+            var try_spawn = Cmd<CmdUnityEvent>(spawner.transform, "TrySpawn");
+            try_spawn.unityEvent = new UnityEvent();
+            try_spawn.unityEvent.AddListener(spawner.TrySpawn);
+            on_loaded.on_loaded_scene_ = try_spawn;
+            if (!asked_spawn) return;
+
             var asked = new Condition();
             var check = typeof(Condition).GetField("m_Check", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             check.SetValue(asked, System.Enum.ToObject(check.FieldType, 20)); // GlobalInt, compared Equal
             Set(asked, "m_VarName", "SpawnTeuthid");
             Set(asked, "m_IntValue", 1);
             spawner.special_spawns_ = new List<TeuthidAutoSpawner.SpecialSpawn> { new TeuthidAutoSpawner.SpecialSpawn { conditions = new List<Condition> { asked } } };
-
-            var on_loaded = spawner.gameObject.AddComponent<OnLoadedScene>();
-            var try_spawn = Cmd<CmdUnityEvent>(spawner.transform, "TrySpawn");
-            try_spawn.unityEvent = new UnityEvent();
-            try_spawn.unityEvent.AddListener(spawner.TrySpawn);
-            on_loaded.on_loaded_scene_ = try_spawn;
         }
 
         /// <summary>An enemy of the older kind at the far left, guarding its spot (no patrol area), with its controller.</summary>
@@ -248,6 +258,7 @@ namespace Host
             animator.AddState("MeleeHidden", Behaviour<EnemyBase_MeleeHidden_SMB>());
             animator.AddState("SeekInit", Behaviour<EnemyBase_SeekInit_SMB>());
             animator.AddState("SeekPatrol", 10f, Behaviour<EnemyBase_Seek_SMB>());
+            animator.AddState("SeekSound", Behaviour<EnemyBase_SeekSound_SMB>());
             animator.AddState("Dead");
 
             animator.AddTransition(null, "Dead", a => a.GetBool("Died"));
@@ -256,8 +267,11 @@ namespace Host
             animator.AddTransition("PatrolInit", "PatrolIdle", a => !a.GetBool("Moving"));
             animator.AddTransition("PatrolIdle", "PatrolMoving", a => a.GetBool("Moving"));
             animator.AddTransition("PatrolMoving", "PatrolIdle", a => !a.GetBool("Moving"));
-            foreach (var from in new[] { "PatrolInit", "PatrolIdle", "PatrolMoving", "SeekInit", "SeekPatrol" })
+            foreach (var from in new[] { "PatrolInit", "PatrolIdle", "PatrolMoving", "SeekInit", "SeekPatrol", "SeekSound" })
                 animator.AddTransition(from, "AlertInit", a => a.GetBool("Alerted"));
+            foreach (var from in new[] { "PatrolInit", "PatrolIdle", "PatrolMoving" })
+                animator.AddTransition(from, "SeekSound", a => a.GetBool("SeekSound"));
+            animator.AddTransition("SeekSound", "PatrolInit", a => a.GetBool("SeekSoundArrived"));
             animator.AddTransition("AlertInit", "MeleeAttack", a => a.GetBool("OnMeleeAttackRange"));
             animator.AddTransition("AlertInit", "Chase", a => !a.GetBool("OnMeleeAttackRange"));
             animator.AddTransition("Chase", "MeleeAttack", a => a.GetBool("OnMeleeAttackRange"));

@@ -77,6 +77,12 @@ namespace Host
             character.stress.MinStress = character.MinStress;
             character.stress.MaxStress = character.MaxStress;
             Set(inventory, "SpawnItemsTransform", player.transform);
+            // The sonar's range: a trigger that meets the enemies' layer only.
+            var sonar = Obj("Sonar", player.transform).AddComponent<BoxCollider2D>();
+            sonar.isTrigger = true;
+            sonar.size = new Vector2(12f, 2f);
+            sonar.excludeLayers = ~LayerMask.GetMask("Enemy");
+            character.sonar = sonar.gameObject.AddComponent<Sonar>();
 
             var animator = player.GetComponent<Animator>();
             AddPlayerStates(animator);

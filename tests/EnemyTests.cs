@@ -5,6 +5,7 @@ using Ixralin;
 using Ixralin.Passages;
 using Ixralin.Teuthids;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -125,8 +126,9 @@ namespace Tests
             Seconds(2f);
             var spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
             Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
-            Assert.InRange(spawned[0].transform.position.x, 15f, 19f); // made at the hatch (17), patrolling since
-            Assert.Equal("Swim", spawned[0].GetComponent<Animator>().currentStateName);
+            Assert.InRange(spawned[0].transform.position.x, 15f, 19f); // made at the hatch (17), appeared since
+            Assert.True(spawned[0].appeared_);
+            Assert.Equal(17f, spawned[0].m_PatrolArea.GetGlobalArea().center.x, 0); // its area around it
 
             // Remembered by the spawner, it is made again on the next load; the special spawn is used up.
             Type("save 1");
@@ -134,6 +136,28 @@ namespace Tests
             Seconds(2f);
             spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
             Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
+        }
+
+        [Fact]
+        public void TeuthidThatSeesThePlayerCrossTheHatchFollowsIntoTheSceneBelow()
+        {
+            StartNewGame();
+            var hatch = UnityEngine.Object.FindObjectOfType<Escotilla>();
+            ((IEscotillaTerminal)hatch).Open();
+            Player.transform.position = hatch.transform.position + new Vector3(2f, 0, 0);
+            var teuthid = LevelTeuthid;
+            teuthid.transform.position = hatch.transform.position + new Vector3(-1f, 0, 0);
+            Frames(1);
+            teuthid.SetFacingData(false);
+            Assert.True(Until(() => teuthid.fsm_.GetCurrent() is StDetectPlayer, 1f));
+
+            Type("key E");
+            Seconds(2f);
+            Assert.Equal(Host.Scenes.Lower, SceneManager.GetActiveScene().name);
+            var follower = Assert.Single(UnityEngine.Object.FindObjectsOfType<Teuthid>());
+            Assert.Equal("Teuthid_Spawned_0", follower.name);
+            Assert.True(follower.appeared_);
+            Assert.InRange(follower.transform.position.x, -3f, 1f); // out of the hatch, at -1
         }
 
         [Fact]
@@ -153,6 +177,29 @@ namespace Tests
             Player.transform.position += new Vector3(10f, 0, 0);
             Assert.True(Until(() => animator.currentStateName == "SeekInit", 1f));
             Assert.True(Until(() => animator.currentStateName == "Chase", 5f));
+        }
+
+        [Fact]
+        public void SonarSendsTheOldEnemyToWhereItSoundedThenBackHome()
+        {
+            StartNewGame();
+            Type("teuthidsoff");
+            Type("add Sonar");
+            var enemy = UnityEngine.Object.FindObjectOfType<EnemyBaseBehaviour>();
+            var animator = enemy.GetComponent<Animator>();
+            float home = enemy.transform.position.x;
+            Assert.True(Until(() => animator.currentStateName == "PatrolIdle", 6f));
+
+            // Behind it, out of its sight but within the sonar's range; then off, before it comes.
+            Player.transform.position = enemy.transform.position + new Vector3(5f, 0, 0);
+            Frames(2);
+            Type("use Sonar");
+            Assert.True(Until(() => animator.currentStateName == "SeekSound", 1f));
+            Player.transform.position += new Vector3(10f, 0, 0);
+            Assert.True(Until(() => animator.currentStateName == "PatrolMoving", 5f));
+            Assert.Equal(home + 5f, enemy.transform.position.x, 0);
+            Assert.True(Until(() => animator.currentStateName == "PatrolIdle", 5f));
+            Assert.Equal(home, enemy.transform.position.x, 0);
         }
 
         [Fact]

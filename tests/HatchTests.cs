@@ -62,9 +62,9 @@ namespace Tests
             Assert.Contains("[screen] Level/Hatch/Cross/prompt_: Go through", Output);
             Type("key E");
             Seconds(2f);
-            Assert.Equal(Host.Scenes.Level, SceneManager.GetActiveScene().name);
-            Assert.Equal(10f, PlayerCharacter.PlayerInstance.transform.position.x, 3);
-            Assert.True(((IEscotillaTerminal)Hatch).IsUnlocked());
+            Assert.Equal(Host.Scenes.Lower, SceneManager.GetActiveScene().name);
+            Assert.Equal(0f, PlayerCharacter.PlayerInstance.transform.position.x, 3);
+            Assert.True(Hatch.IsOpened()); // its other end, open too
         }
 
         [Fact]

@@ -87,7 +87,7 @@ namespace Ixralin
             GameObject go;
 
             // The prefab must be loadable from Resources by its object name.
-            go = MonoBehaviour.Instantiate(Resources.Load<GameObject>(name));
+            go = MonoBehaviour.Instantiate(Resources.Load<GameObject>(name), spawn_data.position, spawn_data.rotation);
 
             go.name = MakeName(name, id);
             go.transform.position = spawn_data.position;

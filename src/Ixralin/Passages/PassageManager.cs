@@ -244,6 +244,7 @@ namespace Ixralin.Passages
 		}
 		public void AddExtraMotivation(IPassageMotivator motivator, PassageDirectMotivation motivation)
 		{
+			AddExtraMotivationInternal(motivator, motivation);
 		}
 
 		/// <summary>

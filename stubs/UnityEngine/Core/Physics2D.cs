@@ -34,6 +34,8 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public bool usedByEffector { get; set; }
+        /// <summary>The layers whose colliders this one never meets: no trigger or collision between them.</summary>
+        public LayerMask excludeLayers { get; set; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal virtual Vector2 LocalSize => Vector2.zero;
         public Bounds bounds
@@ -166,7 +168,7 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (ra == null && rb == null || ra == rb) continue;
+                    if (ra == null && rb == null || ra == rb || Excludes(a, b) || Excludes(b, a)) continue;
                     if (Overlaps(a, b)) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
                 }
             foreach (var pair in s_Overlaps.Where(p => !now.Contains(p)).ToList())
@@ -180,6 +182,8 @@ namespace UnityEngine
                 Notify(pair.Item1, pair.Item2, true);
             }
         }
+
+        static bool Excludes(Collider2D a, Collider2D b) => (a.excludeLayers.value & (1 << b.gameObject.layer)) != 0;
 
         internal static void Reset() => s_Overlaps.Clear();
     }
