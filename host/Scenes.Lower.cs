@@ -1,5 +1,6 @@
 // The small level below the hatch: the hatch's other end, crossed back up, whose passage lets through the teuthids
-// that travel down and whose spawner sends them in; the player, its spawn point and the object tagged "Level".
+// that travel down and whose spawner sends them in; the player, its spawn point, the object tagged "Level" and the
+// walls at its ends.
 using Gamekit2D;
 using Ixralin;
 using Ixralin.Commands;
@@ -31,6 +32,8 @@ namespace Host
             BuildHatchPassage(level.transform, false);
             // Arriving from above, the player comes out of the hatch.
             Destination(level.transform, SceneTransitionDestination.DestinationTag.A, 0f);
+            Wall(level.transform, "Wall Left", -11f);
+            Wall(level.transform, "Wall Right", 11f);
             level.SetActive(true);
         }
     }
