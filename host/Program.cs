@@ -2,7 +2,8 @@
 // frames in real time (60 a second). Standard input, a line at a time between frames: "key NAME [SECONDS]" presses
 // a key for one frame or holds it that long; "key NAME down" holds it, while the next lines go on, until "key NAME
 // up"; "pad NAME" attaches a game pad of that name ("pad" alone detaches it) and "button CONTROL [SECONDS|down|up]"
-// presses one of its controls as "key" does; any other line goes to the in-game terminal. End of input or
+// presses one of its controls as "key" does; "pointer PATH" moves the pointer over the object at that hierarchy path
+// ("pointer" alone moves it off); any other line goes to the in-game terminal. End of input or
 // Application.Quit ends the program with exit code 0.
 using System;
 using System.Collections.Concurrent;
@@ -88,6 +89,14 @@ namespace Host
                     return;
                 }
                 Press(parts, held => pad.SetControl(control, held));
+                return;
+            }
+            if (parts[0] == "pointer")
+            {
+                string path = string.Join(" ", parts, 1, parts.Length - 1);
+                GameObject over = path.Length > 0 ? GameObject.Find(path) : null;
+                if (path.Length > 0 && over == null) Debug.LogError("No active object: " + path);
+                Input.SetPointerOver(over);
                 return;
             }
             CommandTerminal.Terminal.Shell.RunCommand(line);

@@ -46,6 +46,8 @@ namespace Host
             var help = Obj("Help", ui).AddComponent<UIHelp>();
             var root = Obj("Box", help.transform, false);   // hidden until a hint slides it in
             Set(help, "root_", root);
+            // While a hint is shown, the UI's accept raises Events/HelpAccept.
+            Set(root.AddComponent<UIInputNotifier>(), "on_accept_down_", Asset<Ixralin.Events.AssetBasicEvent>("Events/HelpAccept"));
             Set(help, "text_mesh_", TextChild("Text", root.transform));
             Set(help, "timings_", new UIHelp.Timings { Appear = 0.3f, Hide = 0.3f, TextSpeed = 40f });
         }

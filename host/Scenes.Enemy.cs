@@ -1,6 +1,7 @@
-// The level's enemies: the teuthid (its animator states, detector areas, noise listener, patrol area, escape prompt and
-// sequences), the sections of the level, the capture's quick-event input, the hatch's passage with its teuthid spawner
-// (and the teuthid prefab it spawns), and an enemy of the older kind with its state behaviours.
+// The level's enemies: the teuthid (its animator states, detector areas, noise listener, patrol area, escape prompt,
+// sequences, debug tag and the pack it leaves), the sections of the level, the capture's quick-event input, the
+// hatch's passage with its teuthid spawner (and the teuthid prefab it spawns), and an enemy of the older kind with its
+// state behaviours.
 using System.Collections.Generic;
 using Gamekit2D;
 using Ixralin;
@@ -39,6 +40,23 @@ namespace Host
             }
             BuildHatchPassage(level);
             BuildOldEnemy(level, x - 18f);
+        }
+
+        static GameObject s_DropPrefab;
+
+        /// <summary>What a killed teuthid leaves: an oxygen pack, as a prefab loaded by its name (active under an
+        /// inactive holder).</summary>
+        static GameObject DropPrefab()
+        {
+            if (s_DropPrefab == null)
+            {
+                var holder = Obj("Prefabs.Drop", null, false);
+                Object.DontDestroyOnLoad(holder);
+                BuildItem(holder.transform, "O2Pack", 0f);
+                s_DropPrefab = holder.transform.GetChild(0).gameObject;
+                Resources.Register(s_DropPrefab.name, s_DropPrefab);
+            }
+            return s_DropPrefab;
         }
 
         static T EnemyTrigger<T>(Transform parent, string name, Vector2 position, Vector2 size) where T : Component
@@ -112,9 +130,16 @@ namespace Host
             escape.AddComponent<Teuthid_EscapeFiller>().push_fillers_ = new List<Transform> { fill };
             escape.AddComponent<Teuthid_EscapeOptions>().electro_option_ = electro;
 
-            // A sign over it from noticing the player until it catches them.
-            var noticed = Obj("Noticed", t, false);
+            // A sign before its head from noticing the player until it catches them, kept unmirrored as it turns.
+            var noticed = Obj("Noticed", front, false);
+            noticed.transform.localPosition = new Vector3(0.5f, 1f, 0);
             noticed.AddComponent<TextMeshPro>().text = "!";
+            noticed.AddComponent<KeepAbsoluteRotation>();
+            // Its debug tag, named after it.
+            var tag = Obj("Tag", t);
+            tag.transform.localPosition = new Vector3(0, 2.25f, 0);
+            tag.AddComponent<TextMeshPro>().text = "TEUTHID";
+            tag.AddComponent<DebugTag>();
 
             var sequences = Obj("Sequences", t).transform;
             teuthid._onDetectPlayer = teuthid._onStartChase = EnemySetActive(Obj("ShowNoticed", sequences), noticed, true);
@@ -123,11 +148,16 @@ namespace Host
             EnemySetActive(caught, escape, true);
             teuthid._onAttackPrepare = caught.AddComponent<CmdParallel>();
             teuthid._onEscapeNormal = teuthid._onEscapeElectro = EnemySetActive(Obj("HideEscape", sequences), escape, false);
-            var killed = Cmd<CmdSetGlobalVar>(sequences, "CountKill");
+            // Its death is counted and leaves a pack beside it, out of its interaction denier, remembered with the game.
+            var killed = Cmd<CmdSetGlobalVar>(sequences, "OnDie");
             killed.varName.Set("TeuthidsKilled");
             killed.increment = true;
             killed.value = new TypedObject(typeof(int), 1);
-            teuthid._onDie = killed;
+            var drop = Obj("Drop", t).AddComponent<Spawner>();
+            drop.transform.localPosition = new Vector3(3f, 0, 0);
+            drop.prefab_ = DropPrefab();
+            EventCmd(killed.gameObject, drop.Spawn);
+            teuthid._onDie = killed.gameObject.AddComponent<CmdParallel>();
             return go;
         }
 

@@ -148,6 +148,12 @@ namespace Host
             leave.unityEvent.AddListener(selection.PopSelected);
             cancel_locked.onClick.AddListener(leave.Invoke);
             cancel_unlocked.onClick.AddListener(leave.Invoke);
+            // The cancel key presses a shown menu's Cancel, and so does what loses the mini-game (death, capture).
+            foreach (var cancel in new[] { cancel_locked, cancel_unlocked })
+            {
+                cancel.gameObject.AddComponent<UIButtonKeyTrigger>().triggerKey = UIButtonKeyTrigger.eKey.Cancel;
+                cancel.gameObject.AddComponent<UIButtonEventTrigger>().event_ = game.ev_external_lose_;
+            }
             var open_close_cmd = HatchEventCmd(commands, "OpenClose", ui_hatch.OnPressOpenClose);
             open_close_cmd.unityEvent.AddListener(selection.PopSelected);
             open_close.onClick.AddListener(open_close_cmd.Invoke);

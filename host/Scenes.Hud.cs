@@ -79,6 +79,45 @@ namespace Host
             go.transform.localPosition = new Vector3(x, 0, 0);
             var place = go.AddComponent<HidingPlace>();
             Labelled(Usable(go, 1f)).on_interact_.AddListener(place.Hide);
+            BuildLockerDoor(go, place);
+        }
+
+        /// <summary>The hiding place is a locker whose door, drawn on the locker's layer, swings open as the player goes
+        /// in or comes out and shut behind them (its controller shows the open door by the bool "Open"); one reaction
+        /// list opens it, one shuts it, each shared by two of the place's events. Inside, the view darkens.</summary>
+        static void BuildLockerDoor(GameObject locker, HidingPlace place)
+        {
+            locker.AddComponent<SpriteRenderer>().sortingLayerName = "Props";
+            var door = Obj("Door", locker.transform, false);
+            door.AddComponent<SpriteRenderer>();
+            door.AddComponent<OrderLayerInheritance>();
+            var animator = door.AddComponent<Animator>();
+            var open = ScriptableObject.CreateInstance<HatchPanels>();
+            open.panels_ = new[] { WorldSign(door.transform, "Open", "DOOR OPEN", false) };
+            animator.AddState("Shut");
+            animator.AddState("Open", open);
+            animator.AddTransition("Shut", "Open", a => a.GetBool("Open"));
+            animator.AddTransition("Open", "Shut", a => !a.GetBool("Open"));
+            var door_anim = door.AddComponent<AnimatorExtension>();
+            var swing = door.AddComponent<TransformModifier>();
+
+            var opens = Obj("OpenDoor", locker.transform).AddComponent<UnityEventInvoker>();
+            opens.unnamedEvent.AddListener(() => door_anim.SetBoolTrue("Open"));
+            opens.unnamedEvent.AddListener(swing.FlipX);
+            var shuts = Obj("ShutDoor", locker.transform).AddComponent<UnityEventInvoker>();
+            shuts.unnamedEvent.AddListener(() => door_anim.SetBoolFalse("Open"));
+            shuts.unnamedEvent.AddListener(swing.FlipX);
+            place.OnPreHide.AddListener(opens.Invoke);
+            place.OnPreShowUp.AddListener(opens.Invoke);
+            place.OnHidden.AddListener(shuts.Invoke);
+            place.OnShowUp.AddListener(shuts.Invoke);
+
+            var darkness = Obj("Darkness", locker.transform).AddComponent<UnityEngine.UI.Image>();
+            darkness.color = new Color(0, 0, 0, 0);
+            var dim = darkness.gameObject.AddComponent<ImageExtension>();
+            place.OnHidden.AddListener(() => dim.SetAlpha255(200));
+            place.OnPreShowUp.AddListener(() => dim.SetAlpha(0));
+            door.SetActive(true);
         }
     }
 }

@@ -1,5 +1,5 @@
-// The inventory screen of the first scene: the sliding root with the three tabs, the scrolling panel of item boxes,
-// the item info texts and the choice menu; and the item box prefab the screen fills its panel with.
+// The inventory screen of the first scene: the sliding root with the three tabs, the scrolling panel of item boxes and
+// its scroll bar, the item info texts and the choice menu; and the item box prefab the screen fills its panel with.
 using System.Collections.Generic;
 using Gamekit2D;
 using Ixralin;
@@ -39,6 +39,15 @@ namespace Host
                 ScrollWidth = 460,
             };
             inventory.m_PrefabItemBox = BuildItemBox();
+            // The scroll bar beside the panel shows the page: its cap, body and end, along a track 200 units long.
+            inventory.m_ScrollBar = Obj("ScrollBar", root).AddComponent<ScrollBar>();
+            var bar = inventory.m_ScrollBar.transform;
+            bar.localPosition = new Vector3(260, 100, 0);
+            inventory.m_ScrollBar.Begin = (RectTransform)Obj("Begin", bar).transform;
+            inventory.m_ScrollBar.Middle = (RectTransform)Obj("Middle", bar).transform;
+            inventory.m_ScrollBar.Middle.sizeDelta = new Vector2(8, 200);
+            inventory.m_ScrollBar.End = (RectTransform)Obj("End", bar).transform;
+            inventory.m_ScrollBar.End.localPosition = new Vector3(0, -200, 0);
             inventory.m_Timings = new InventoryUI.Timings();
 
             inventory.InfoRoot.transform.SetParent(root, false);

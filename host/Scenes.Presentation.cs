@@ -64,13 +64,17 @@ namespace Host
             camera.AddComponent<ScreenShotMaker>();
         }
 
-        /// <summary>Shown on pause with Resume selected, hidden on resume. The title follows the language at once, the
-        /// Resume label each time the menu shows; the language buttons switch it.</summary>
+        /// <summary>Shown on pause, hidden on resume: its buttons are a group that takes the selection, on Resume, while
+        /// the menu is shown and gives it back when it hides. The title follows the language at once, the Resume label
+        /// each time the menu shows; the language buttons switch it.</summary>
         static void BuildPauseMenu(Transform ui)
         {
             var pause = ui.parent.GetComponent<PauseManager>();
             var menu = Obj("PauseMenu", ui, false);
-            var selection = menu.AddComponent<UIEventSystemWrapper>();
+            var group = menu.AddComponent<UIButtonGroup>();
+            var shown = menu.AddComponent<BasicEventListener>();
+            shown.m_OnEnable.AddListener(group.Focus);
+            shown.m_OnDisable.AddListener(group.Unfocus);
             var title = Obj("Title", menu.transform);
             title.AddComponent<TextMeshProUGUI>();
             title.AddComponent<TextMeshProIdiomatic>().IdiomaticText.key = "UI.Pause.Title";
@@ -80,16 +84,17 @@ namespace Host
             MenuButton(menu.transform, "English", "English").onClick.AddListener(() => Translator.SetLanguage("English"));
             MenuButton(menu.transform, "Spanish", "Español").onClick.AddListener(() => Translator.SetLanguage("Spanish"));
             pause.on_pause_.AddListener(() => menu.SetActive(true));
-            pause.on_pause_.AddListener(() => selection.PushSelected(resume.gameObject));
-            pause.on_resume_.AddListener(selection.PopSelected);
             pause.on_resume_.AddListener(() => menu.SetActive(false));
         }
 
+        /// <summary>A button that the pointer selects as it passes over it.</summary>
         static Button MenuButton(Transform parent, string name, string text)
         {
             var go = Obj(name, parent);
             Obj("Label", go.transform).AddComponent<TextMeshProUGUI>().text = text;
-            return go.AddComponent<Button>();
+            var button = go.AddComponent<Button>();
+            go.AddComponent<HighlightFix>();
+            return button;
         }
 
         /// <summary>The screenshot's listener puts the picture in a photo and shows a note for a second.</summary>

@@ -17,7 +17,8 @@ namespace Host
         /// (at once: local var Power = 1, the lamp, the screens, the fan started through its state machine, a second's
         /// wait), hands out an oxygen pack (the pack's item data as context), says so and raises the asset event
         /// Events/WorkshopPowered; powered (Power = 1), it switches the fan on or off; with switch A set, it says there
-        /// is nothing left. The event starts the tutorial: open the inventory, use the pack, open the map, then A.</summary>
+        /// is nothing left. The event starts the tutorial: open the inventory, use the pack, open the map, then A; its
+        /// last hint stays until accepted.</summary>
         static void BuildWorkshop(Transform level, float x)
         {
             var go = Obj("Workshop", level, false);
@@ -87,6 +88,10 @@ namespace Host
             WaitEventCmd(steps, GameEvent.Name.Map, null);
             steps.AddComponent<CmdSetSwitch>().letter = SwitchEnum.A;
             HelpCmd(steps, "Tuto.Done");
+            var accept = new GameEvent { name_ = GameEvent.Name.AssetEvent };
+            Set(accept, "event_", Asset<AssetBasicEvent>("Events/HelpAccept"));
+            Set(steps.AddComponent<CmdWaitEvent>(), "event_", accept);
+            steps.AddComponent<CmdHideHelp>();
             var listener = steps.AddComponent<AssetEventListener>();
             listener.event_ = powered_event;
             listener.cmd_ = tutorial;

@@ -36,6 +36,7 @@ namespace Ixralin.Inventory
 		public ItemBoxesCorners m_ItemBoxesCorners;
 		public Transform m_ItemBoxesParent;
 		public Transform m_ItemPanel;
+		public ScrollBar m_ScrollBar;
 		public InventoryItemBox m_PrefabItemBox;
 
 		[Header("Item Info")] public GameObject InfoRoot;
@@ -254,6 +255,7 @@ namespace Ixralin.Inventory
 			// Resets the page scroll to the first page. StChangingItem then scrolls to the
 			// selected page from there.
 			m_ItemPanel.localPosition = Vector3.zero;
+			m_ScrollBar.SetPage(0, NumPages());
 		}
 
 		private void LoadSlotToBox(int slot, int box)
@@ -1077,6 +1079,7 @@ namespace Ixralin.Inventory
 				var NewPage = GetCurrentItem(m) / (m.NumItemsWidth * m.NumItemsHeight);
 
 				targetX = -NewPage * m.m_ItemBoxesCorners.ScrollWidth;
+				m.m_ScrollBar.SetPage(NewPage, m.NumPages());
 
 				m.on_move_.ExecSafe();
 			}

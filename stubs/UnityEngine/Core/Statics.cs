@@ -65,6 +65,11 @@ namespace UnityEngine
         /// <summary>The host presses (true) or releases (false) a key; it counts from the next frame.</summary>
         public static void SetKey(KeyCode key, bool held) { if (held) s_Held.Add(key); else s_Held.Remove(key); }
 
+        /// <summary>The host moves the pointer over an object (null: over none); the input module sends it the
+        /// pointer's exit and enter.</summary>
+        public static void SetPointerOver(GameObject over) => pointerOver = over;
+        internal static GameObject pointerOver;
+
         internal static void BeginFrame()
         {
             s_Down = new HashSet<KeyCode>(s_Held.Except(s_Prev));
@@ -72,7 +77,7 @@ namespace UnityEngine
             s_Prev.Clear();
             s_Prev.UnionWith(s_Held);
         }
-        internal static void Reset() { s_Held.Clear(); s_Prev.Clear(); s_Down.Clear(); s_Up.Clear(); }
+        internal static void Reset() { s_Held.Clear(); s_Prev.Clear(); s_Down.Clear(); s_Up.Clear(); pointerOver = null; }
 
         public static bool GetKey(KeyCode key) => s_Prev.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);

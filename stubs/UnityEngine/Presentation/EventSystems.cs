@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.EventSystems: UIBehaviour, event data, handler interfaces, the EventSystem (selected
 // object, select/deselect messages) and the standalone input module (Submit presses the selected Button, the
-// Horizontal/Vertical axes move the selection to the next or previous Selectable among its siblings).
+// Horizontal/Vertical axes move the selection to the next or previous Selectable among its siblings, the pointer
+// that the host moves over an object sends it the pointer's enter, and the exit to the object it leaves).
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -195,6 +196,7 @@ namespace UnityEngine.EventSystems
         [NonSerialized] int m_LastMove;          // -1 previous, +1 next, 0 none
         [NonSerialized] int m_ConsecutiveMoveCount;
         [NonSerialized] float m_NextMoveTime;    // unscaled time
+        [NonSerialized] GameObject m_PointerOver;
 
         const float k_MoveDeadZone = 0.6f;
 
@@ -208,9 +210,21 @@ namespace UnityEngine.EventSystems
         public override void Process()
         {
             EventSystem es = eventSystem;
-            if (es == null || es.currentSelectedGameObject == null) return;
+            if (es == null) return;
+            SendPointerEvents(es);
+            if (es.currentSelectedGameObject == null) return;
             SendMoveEventToSelectedObject(es);
             SendSubmitEventToSelectedObject(es);
+        }
+
+        void SendPointerEvents(EventSystem es)
+        {
+            GameObject over = Input.pointerOver;
+            if (over == m_PointerOver) return;
+            var data = new PointerEventData(es);
+            EventSystem.Execute<IPointerExitHandler>(m_PointerOver, h => h.OnPointerExit(data));
+            m_PointerOver = over;
+            EventSystem.Execute<IPointerEnterHandler>(over, h => h.OnPointerEnter(data));
         }
 
         void SendSubmitEventToSelectedObject(EventSystem es)
