@@ -104,9 +104,11 @@ namespace Host
             return door;
         }
 
-        /// <summary>The level's script. On loading: start the play-time counter, count the visit, wait, show the
-        /// light hint, wait for the light, then a hint that depends on having Key1. The console beside it starts
-        /// up on its first use and then reports the time on board.</summary>
+        /// <summary>The level's script. On loading: start the play-time counter, count the visit, show the HUD and let
+        /// the player's stats run, wait, show the light hint, wait for the light, then a hint that depends on having
+        /// Key1. The console beside it starts up on its first use; then, the player immune meanwhile, it reports the
+        /// time on board and offers the captain's log, which says to keep the lights off and so switches the chest
+        /// light off. The player's capture or death closes the inventory, map and dialogue.</summary>
         static void BuildScript(Transform level, float x)
         {
             var script = Obj("Script", level, false);
@@ -120,6 +122,9 @@ namespace Host
             visits.increment = true;
             visits.value = new Ixralin.Utils.TypedObject(typeof(int), 1);
             visits.wait = false;
+            // The game starts: the HUD shows, then the player's stats run.
+            intro.gameObject.AddComponent<CmdSetHudVisible>();
+            intro.gameObject.AddComponent<CmdSetStatsBlocked>().blocked.Set(false);
             intro.gameObject.AddComponent<CmdDelay>().delayTime.Set(1f);
             HelpCmd(intro.gameObject, "Tuto.Light");
             var torch = new GameEvent { name_ = GameEvent.Name.Torch };
@@ -140,14 +145,32 @@ namespace Host
             HelpCmd(start_up.gameObject, "Hint.ConsoleOn");
             EventCmd(start_up.gameObject, machine.NextState);
             var report = Cmd<CmdSequence>(console.transform, "Report");
+            report.gameObject.AddComponent<CmdSetImmunity>();
             EventCmd(report.gameObject, timer.GetElapsed);
             HelpCmd(report.gameObject, "Hint.Time");
+            var ask = report.gameObject.AddComponent<CmdShowChoice>();
+            ask.phraseKey.Set("Q.Log");
+            var read = Cmd<CmdSequence>(report.transform, "ReadLog");
+            read.gameObject.AddComponent<CmdHideHelp>();
+            read.gameObject.AddComponent<CmdShowNote>().noteContent.Set("ItemNote2.Content");
+            Set(read.gameObject.AddComponent<CmdTorch>(), "on_", false);
+            ask.onFirstOption.Set(read);
+            ask.onSecondOption.Set(Cmd<CmdHideHelp>(report.transform, "Close"));
+            report.gameObject.AddComponent<CmdSetImmunity>().immunity.Set(false);
             machine.States = new List<StateEventMachine.StateDefinition>
             {
                 new StateEventMachine.StateDefinition { stateName = "Off", invokeCommand = start_up },
                 new StateEventMachine.StateDefinition { stateName = "On", invokeCommand = report },
             };
             Labelled(Usable(console, 1f)).on_interact_.AddListener(machine.Invoke);
+
+            var close = Cmd<CmdCloseBottomUI>(script.transform, "CloseBottomUI");
+            foreach (var name in new[] { "Events/PlayerCaptured", "Events/PlayerDies" })
+            {
+                var listener = close.gameObject.AddComponent<Ixralin.Events.AssetEventListener>();
+                listener.event_ = Asset<Ixralin.Events.AssetBasicEvent>(name);
+                listener.cmd_ = close;
+            }
             script.SetActive(true);
         }
 

@@ -5,6 +5,7 @@ using Ixralin;
 using Ixralin.Commands;
 using Ixralin.Events;
 using UnityEngine;
+using UnityEngine.UI;
 using TMPro;
 
 namespace Host
@@ -26,6 +27,8 @@ namespace Host
             Engine.Blanks(player_hud);
             var low_o2 = HiddenText(hud_base.transform, "LowOxygen", "Low oxygen");
             var low_energy = HiddenText(hud_base.transform, "LowEnergy", "Low energy");
+            var stress_warning = HiddenText(hud_base.transform, "StressRising", "Stress rising");
+            var stress_danger = HiddenText(hud_base.transform, "StressCritical", "Stress critical");
 
             // The threshold commands show or hide the warnings.
             var cmds = Obj("Commands", hud.transform).transform;
@@ -37,6 +40,14 @@ namespace Host
             SetActiveCmd(both, low_o2, true);
             SetActiveCmd(both, low_energy, true);
             Set(player_hud, "on_energy_and_o2_low_", both.AddComponent<CmdParallel>());
+            // Stress past the warning shows the first sign, past the danger the second instead; below both, neither.
+            foreach (var (level, warning, danger) in new[] { ("normal", false, false), ("warning", true, false), ("danger", false, true) })
+            {
+                var go = Obj("Stress_" + level, cmds);
+                SetActiveCmd(go, stress_warning, warning);
+                SetActiveCmd(go, stress_danger, danger);
+                Set(player_hud, "on_stress_" + level + "_", go.AddComponent<CmdParallel>());
+            }
         }
 
         /// <summary>A text on its own object, hidden until a command shows it.</summary>
@@ -71,6 +82,14 @@ namespace Host
             character.ev_player_warning_ = Asset<AssetBasicEvent>("Events/PlayerWarning");
             character.ev_player_alert_ = Asset<AssetBasicEvent>("Events/PlayerAlert");
             character.ev_player_calm_ = Asset<AssetBasicEvent>("Events/PlayerCalm");
+            // Plain readouts of the raw stress and oxygen over the player, which their change events feed.
+            var readouts = Obj("Readouts", player.transform).transform;
+            var stress = Obj("Stress", readouts);
+            stress.AddComponent<Text>();
+            character.stress.OnStressChanged.AddListener(stress.AddComponent<StressUI>().OnStressChanged);
+            var oxygen = Obj("Oxygen", readouts);
+            oxygen.AddComponent<Text>();
+            character.breather.OnOxygenChanged.AddListener(oxygen.AddComponent<OxygenUI>().OnOxygenChanged);
         }
 
         static void BuildHidingPlace(Transform level, float x)

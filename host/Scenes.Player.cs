@@ -1,4 +1,5 @@
 // The player with its components and state behaviours, and the world objects it picks up, hides in and recharges from.
+using System.Collections.Generic;
 using Gamekit2D;
 using Ixralin;
 using Ixralin.Commands;
@@ -72,11 +73,17 @@ namespace Host
             Set(light, "m_Energy", character.energy);
             character.chestLight = light;
             character.cmd_gas_fail_ = Hint(player.transform, "NoEnergy", "Tuto.NoEnergy");
+            // The bubbles of its gas: playing while it is about, as dense as the gas it gives.
+            var bubbles = Obj("Bubbles", player.transform);
+            bubbles.AddComponent<ParticleSystem>();
+            bubbles.AddComponent<BubblePressureController>();
+            bubbles.AddComponent<BubblePressure>().particle = bubbles.GetComponent<ParticleSystem>();
             foreach (var name in new[] { "MinStress", "WarningStress", "MaxStress", "CapturedDrowningFactor" })
                 Set(character, name, Asset<AssetFloat>("Stats/" + name));
             character.stress.MinStress = character.MinStress;
             character.stress.MaxStress = character.MaxStress;
-            Set(inventory, "SpawnItemsTransform", player.transform);
+            // The items it holds turn with it.
+            Set(inventory, "SpawnItemsTransform", character.flippeables);
 
             var animator = player.GetComponent<Animator>();
             AddPlayerStates(animator);
@@ -144,6 +151,10 @@ namespace Host
             var empty = Hint(go.transform, "Empty", "Msg.EnergyBox.Empty");
             Set(box, "on_interact_empty_", empty);
             Set(box, "on_finish_reserve_finished_", empty);
+            // Its bar: a sliced sprite as tall as the share of the reserve left, red under a quarter.
+            go.AddComponent<SpriteRenderer>().drawMode = SpriteDrawMode.Sliced;
+            Set(go.AddComponent<EnergyBarDisplay>(), "value_colors_", new List<EnergyBarDisplay.ColorValue>
+                { new EnergyBarDisplay.ColorValue { color = Color.green }, new EnergyBarDisplay.ColorValue { value = 0.25f, color = Color.red } });
             var usable = Labelled(Usable(go, 1f));
             usable.on_interact_.AddListener(box.Interact);
             usable.on_interact_.AddListener(box.StartCharge);

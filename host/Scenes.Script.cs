@@ -17,7 +17,8 @@ namespace Host
         /// (at once: local var Power = 1, the lamp, the screens, the fan started through its state machine, a second's
         /// wait), hands out an oxygen pack (the pack's item data as context), says so and raises the asset event
         /// Events/WorkshopPowered; powered (Power = 1), it switches the fan on or off; with switch A set, it says there
-        /// is nothing left. The event starts the tutorial: open the inventory, use the pack, open the map, then A.</summary>
+        /// is nothing left. The event starts the tutorial, with the teuthids kept away: open the inventory, use the pack,
+        /// open the map, then A; its end fills the player's oxygen and lets teuthids in again.</summary>
         static void BuildWorkshop(Transform level, float x)
         {
             var go = Obj("Workshop", level, false);
@@ -79,6 +80,7 @@ namespace Host
 
             var tutorial = Cmd<CmdSequence>(go.transform, "Tutorial");
             var steps = tutorial.gameObject;
+            steps.AddComponent<CmdSetTeuthidsEnabled>();
             HelpCmd(steps, "Tuto.Inventory");
             WaitEventCmd(steps, GameEvent.Name.Inventory, null);
             HelpCmd(steps, "Tuto.UseO2");
@@ -87,6 +89,8 @@ namespace Host
             WaitEventCmd(steps, GameEvent.Name.Map, null);
             steps.AddComponent<CmdSetSwitch>().letter = SwitchEnum.A;
             HelpCmd(steps, "Tuto.Done");
+            steps.AddComponent<CmdSetOxygen>().oxygen.Set(100f);
+            steps.AddComponent<CmdSetTeuthidsEnabled>().teuthids_enabled = true;
             var listener = steps.AddComponent<AssetEventListener>();
             listener.event_ = powered_event;
             listener.cmd_ = tutorial;

@@ -27,6 +27,7 @@ public class Breather : MonoBehaviour, IScenePersister {
     [ReadOnly]
     public float m_drowningSpeedFinal;
     public UnityEvent OnOxygenEmpty;
+    public UnityEvent<Breather> OnOxygenChanged;
 
     [SerializeField]
     private float low_o2_ = 10.5f;
@@ -115,6 +116,7 @@ public class Breather : MonoBehaviour, IScenePersister {
             m_oxygen = new_o2;
 
             PlayerHud.Instance.OnOxygenChanged(this);
+            OnOxygenChanged.Invoke(this);
             // The empty event fires only on the step that crosses to 0, not every frame at 0.
             if (oldOxygen > 0 && new_o2 <= 0)
                 OnOxygenEmpty.Invoke();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Gamekit2D;
 using UnityEngine;
+using UnityEngine.Events;
 using Ixralin;
 
 /// <summary>
@@ -27,6 +28,7 @@ public class Stress : MonoBehaviour, IScenePersister {
     private float speed_down_;
 
     public bool blocked_ = true;
+    public UnityEvent<float> OnStressChanged;
     private Dictionary<IStresser, float> min_stressers_ = new Dictionary<IStresser, float>();
     public string DATA_TAG = "";
 
@@ -92,6 +94,7 @@ public class Stress : MonoBehaviour, IScenePersister {
         if (new_current != current_) {
             breather.ApplyDrowningMultiplier("Stress", new_current);
             PlayerHud.Instance?.OnStressChanged(new_current);
+            OnStressChanged.Invoke(new_current);
             current_ = new_current;
         }
     }
@@ -144,5 +147,6 @@ public class Stress : MonoBehaviour, IScenePersister {
     public void LoadNoData() {}
     public void PostLoad() {
         PlayerHud.Instance?.OnStressChanged(current_);
+        OnStressChanged.Invoke(current_);
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Gamekit2D;
 using Ixralin;
 using UnityEngine.SceneManagement;
@@ -23,10 +24,10 @@ namespace Tests
             Assert.True(PlayerCharacter.PlayerInstance.transform.position.x > x + 1f);
             Assert.Contains(Prompt + "A: use", Output);
             Type("key LeftControl");
-            Assert.EndsWith(Prompt + "E: use", Output.TrimEnd());
+            Assert.Equal(Prompt + "E: use", OutputLines.Last(l => l.StartsWith(Prompt)));
             Type("pad PlayStation Controller");
             Type("button DPadUp");
-            Assert.EndsWith(Prompt + "Cross: use", Output.TrimEnd());
+            Assert.Equal(Prompt + "Cross: use", OutputLines.Last(l => l.StartsWith(Prompt)));
             Type("key LeftControl");
             Type("pad Generic Gamepad");
             Type("button DPadUp");

@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>The player walks, gasses, crouches, lights, aims, shoots, reloads and uses things with the keys.</summary>
     public class PlayerTests : GameTest
     {
-        const string Ammo = "[screen] Level/Player/FireWeapon(Clone)/BulletInfo/Ammo: ";
+        const string Ammo = "[screen] Level/Player/flippeables/FireWeapon(Clone)/BulletInfo/Ammo: ";
         const string Hint = "[screen] Managers/UI/Help/Box/Text: ";
 
         static PlayerCharacter Player => PlayerCharacter.PlayerInstance;

@@ -15,6 +15,17 @@ namespace Tests
         static GameObject Warning(string name) => PlayerHud.Instance.HudBase.transform.Find(name).gameObject;
 
         [Fact]
+        public void ANewGameShowsTheHudAndDrainsOxygen()
+        {
+            StartNewGame();
+            Assert.True(PlayerHud.Instance.IsVisible());
+            float oxygen = Player.breather.m_oxygen;
+            Seconds(1f);
+            Assert.True(Player.breather.m_oxygen < oxygen);
+            Assert.Contains(Hud + "OxygenText: 98", Output);
+        }
+
+        [Fact]
         public void StatsCommandsDrainOxygenAndTheHudShowsTheValues()
         {
             StartNewGame();

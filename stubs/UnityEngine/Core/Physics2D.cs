@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: no dynamics. Colliders have box bounds; OnTriggerEnter2D/Exit2D (and
 // OnCollisionEnter2D/Exit2D between solid colliders) are sent when boxes start or stop overlapping, where one side
-// has a Rigidbody2D; Rigidbody2D moves the transform; raycasts hit nothing.
+// has a Rigidbody2D; Rigidbody2D moves the transform, by MovePosition or, unless static, by its velocity each step;
+// raycasts hit nothing.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -156,9 +157,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One physics step: finds the pairs of colliders that start or stop overlapping.</summary>
+        /// <summary>One physics step: moves the bodies by their velocity, then finds the pairs of colliders that start
+        /// or stop overlapping.</summary>
         internal static void Step()
         {
+            foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
+                if (body.simulated && body.bodyType != RigidbodyType2D.Static && body.velocity != Vector2.zero)
+                    body.position += body.velocity * Time.fixedDeltaTime;
             var colliders = Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
