@@ -496,9 +496,10 @@ namespace Gamekit2D
                             if (d != null)
                             {
                                 // Entries read from a file arrive as strings. Only the persister
-                                // knows its field types, so it does the conversion.
+                                // knows its field types, so it does the conversion, kept for a
+                                // save that finds the persister gone.
                                 if (d.StillSerialized)
-                                    d = persister.DeserializeData(d);
+                                    d = m_StoreScene[key] = persister.DeserializeData(d);
                                 persister.LoadData(d);
                             }
                         }
