@@ -31,6 +31,7 @@ namespace Host
             BuildHidingPlace(level.transform, 6f);
             BuildEnergyBox(level.transform, 9f);
             BuildDoor(level.transform, 12f);
+            BuildDoorPassage(level.transform);
             BuildHatch(level.transform, 16f);
             BuildScript(level.transform, -4f);
             BuildEnemy(level.transform, -12f);

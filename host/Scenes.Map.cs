@@ -59,12 +59,18 @@ namespace Host
             return label;
         }
 
-        /// <summary>A terminal in the level whose use makes the map of the current sector and floor available.</summary>
+        /// <summary>A terminal in the level whose use makes the map of the current sector and floor available and
+        /// lights its screen, which stays lit after a load.</summary>
         static void BuildMapTerminal(Transform level, float x)
         {
             var go = Obj("MapTerminal", level);
             go.transform.localPosition = new Vector3(x, 0, 0);
-            Usable(go, 1f).on_interact_.AddListener(go.AddComponent<MapDownloader>().GetMap);
+            var screen = Obj("Screen", go.transform).AddComponent<SpriteRenderer>();
+            screen.enabled = false;
+            screen.gameObject.AddComponent<SpriteRendererPersister>();
+            var usable = Usable(go, 1f);
+            usable.on_interact_.AddListener(go.AddComponent<MapDownloader>().GetMap);
+            usable.on_interact_.AddListener(() => screen.enabled = true);
         }
     }
 }

@@ -147,7 +147,8 @@ namespace Host
         }
 
         /// <summary>The intro's timeline, played on entering the level: its video track has one clip, prepared a
-        /// second ahead, playing from 2 to 5 seconds.</summary>
+        /// second ahead, playing from 2 to 5 seconds. It plays on the first visit only: saved as gone, a load hides
+        /// it.</summary>
         static void BuildIntroVideo(Transform level)
         {
             var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
@@ -157,7 +158,9 @@ namespace Host
             var video = (VideoScriptPlayableAsset)clip.asset;
             video.name = "Intro";
             video.preloadTime = 1;
-            Obj("IntroTimeline", level).AddComponent<PlayableDirector>().playableAsset = timeline;
+            var director = Obj("IntroTimeline", level);
+            director.AddComponent<PlayableDirector>().playableAsset = timeline;
+            director.AddComponent<PersistenceActive>().m_Active = false;
         }
 
         /// <summary>Each use moves it on: on (its broadcast plays to the end), turned down 10 dB, off. When the broadcast
