@@ -129,6 +129,7 @@ namespace Tests
             Type("setgint SpawnTeuthid 1");
             Type("save 1");
             Type("load 1");
+            Type("hideplayer"); // out of its sight, so that it stays by its spawn point
             Seconds(2f);
             var spawned = UnityEngine.Object.FindObjectsOfType<Teuthid>().Where(t => t.name != "Teuthid").ToList();
             Assert.Equal("Teuthid_Spawned_0", Assert.Single(spawned).name);
