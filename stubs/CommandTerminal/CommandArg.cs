@@ -41,18 +41,6 @@ namespace CommandTerminal
             }
         }
 
-        public bool Bool
-        {
-            get
-            {
-                bool value;
-                if (bool.TryParse(String, out value))
-                    return value;
-                TypeError("bool");
-                return false;
-            }
-        }
-
         public override string ToString()
         {
             return String;

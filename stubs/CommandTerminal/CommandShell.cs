@@ -16,8 +16,6 @@ namespace CommandTerminal
 
         readonly Dictionary<string, CommandInfo> commands_ = new Dictionary<string, CommandInfo>(StringComparer.OrdinalIgnoreCase);
 
-        public Dictionary<string, CommandInfo> Commands { get { return commands_; } }
-
         /// <summary>
         /// True once an error line was issued since the last command started: a refused line,
         /// a failed argument conversion or a command that threw.

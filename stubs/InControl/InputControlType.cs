@@ -1,10 +1,8 @@
-// Stand-in for InControl's InputControlType: the ids of a game pad's controls.
+// Stand-in for InControl's InputControlType: the ids of a game pad's controls that the game names.
 namespace InControl
 {
     public enum InputControlType
     {
-        None,
-
         LeftStickUp,
         LeftStickDown,
         LeftStickLeft,
@@ -31,23 +29,11 @@ namespace InControl
         Action2,
         Action3,
         Action4,
-
-        Back,
         Start,
-        Select,
-        System,
         Options,
         Pause,
         Menu,
         Share,
-        View,
-        Home,
-
-        LeftStickX,
-        LeftStickY,
-        RightStickX,
-        RightStickY,
-        DPadX,
-        DPadY
+        View
     }
 }

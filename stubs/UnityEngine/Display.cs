@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum FullScreenMode
     {
-        ExclusiveFullScreen = 0,
         FullScreenWindow = 1,
-        MaximizedWindow = 2,
         Windowed = 3,
     }
 
@@ -25,8 +23,6 @@ namespace UnityEngine
             get { return s_Mode != FullScreenMode.Windowed; }
             set { s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
-
-        public static FullScreenMode fullScreenMode { get { return s_Mode; } set { s_Mode = value; } }
 
         public static Resolution currentResolution
         {
@@ -49,12 +45,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int s_Level = 0;
-
         public static int vSyncCount { get; set; } = 1;
-        public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { s_Level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
     }
 
     public static class Gizmos
@@ -65,9 +56,7 @@ namespace UnityEngine
         public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public sealed class GUILayoutOption { }

@@ -14,25 +14,10 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, Animations.AnimatorControllerPlayable controller) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, Animations.AnimatorControllerPlayable controller) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex, Animations.AnimatorControllerPlayable controller) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     public struct AnimatorStateInfo
     {
-        internal string m_Name;
-        internal float m_Time, m_Length;
-        public bool IsName(string name) => name == m_Name || (m_Name != null && name.EndsWith("." + m_Name));
-        public bool IsTag(string tag) => false;
-        public int shortNameHash => Animator.StringToHash(m_Name ?? "");
-        public int fullPathHash => shortNameHash;
-        public int nameHash => shortNameHash;
-        public float length => m_Length;
-        public float normalizedTime => m_Length > 0 ? m_Time / m_Length : m_Time;
-        public float speed => 1f;
-        public float speedMultiplier => 1f;
-        public bool loop => false;
     }
 
     public class AnimationClip : Object
@@ -44,8 +29,6 @@ namespace UnityEngine
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
-
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     public class Animator : Behaviour
     {
@@ -75,9 +58,7 @@ namespace UnityEngine
 
         public bool logWarnings { get; set; } = true;
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
-        public AnimatorUpdateMode updateMode { get; set; }
 
         public static int StringToHash(string name)
         {
@@ -92,12 +73,10 @@ namespace UnityEngine
         // ---- parameters -----------------------------------------------------------------------------------
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => m_Floats[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => m_Floats.TryGetValue(id, out var v) ? v : 0f;
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) => m_Ints[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => m_Ints.TryGetValue(id, out var v) ? v : 0;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => m_Bools[id] = value;
@@ -109,8 +88,6 @@ namespace UnityEngine
         }
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => m_Triggers.Add(id);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => m_Triggers.Remove(id);
 
         // ---- states (given by the host, as the controller asset would) -------------------------------------
         /// <summary>Adds a state; the first one added is the default state. A length above 0 is the state's
@@ -136,37 +113,19 @@ namespace UnityEngine
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => m_States.SelectMany(s => s.behaviours).OfType<T>().Distinct().ToArray();
         public string currentStateName => m_Current?.name;
-
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            if (m_States.Any(s => s.name == stateName)) m_PendingPlay = stateName;
-            else if (logWarnings) Debug.LogWarning($"Animator.GotoState: State could not be found");
-        }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) =>
-            Play(m_States.FirstOrDefault(s => StringToHash(s.name) == stateNameHash)?.name ?? "", layer, normalizedTime);
-        public void CrossFade(string stateName, float duration) => Play(stateName);
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info();
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
-        public bool HasState(int layerIndex, int stateId) => m_States.Any(s => StringToHash(s.name) == stateId);
-        public void Rebind() { m_Current = null; m_Floats.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); }
         public void Update(float deltaTime) => Step();
 
-        AnimatorStateInfo Info() => new AnimatorStateInfo { m_Name = m_Current?.name, m_Time = m_TimeInState, m_Length = m_Current?.length ?? 0f };
 
         void Enter(State s)
         {
             if (m_Current != null)
             {
-                var info = Info();
+                var info = new AnimatorStateInfo();
                 foreach (var b in m_Current.behaviours) Engine.Safe(() => { b.OnStateExit(this, info, 0); b.OnStateExit(this, info, 0, default); });
             }
             m_Current = s;
             m_TimeInState = 0f;
-            var enter = Info();
+            var enter = new AnimatorStateInfo();
             foreach (var b in s.behaviours) Engine.Safe(() => { b.OnStateEnter(this, enter, 0); b.OnStateEnter(this, enter, 0, default); });
         }
 
@@ -194,12 +153,10 @@ namespace UnityEngine
                 Enter(m_States.First(x => x.name == t.to));
                 break;
             }
-            var info = Info();
+            var info = new AnimatorStateInfo();
             foreach (var b in m_Current.behaviours) Engine.Safe(() => { b.OnStateUpdate(this, info, 0); b.OnStateUpdate(this, info, 0, default); });
         }
     }
-
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 }
 
 namespace UnityEngine.Animations

@@ -58,16 +58,6 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            return JsonConvert.DeserializeObject(json, type, s_Settings);
-        }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
@@ -109,8 +99,6 @@ namespace UnityEngine
             Engine.Send(obj, "OnEnable", null);
             return obj;
         }
-
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             var o = LoadPath(path);
@@ -128,7 +116,5 @@ namespace UnityEngine
                 .OrderBy(p => p, StringComparer.Ordinal)
                 .Select(LoadPath).Where(o => o != null && systemTypeInstance.IsInstanceOfType(o)).ToArray();
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

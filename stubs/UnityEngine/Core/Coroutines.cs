@@ -15,7 +15,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal float m_ResumeAt;
-        internal bool m_Done, m_Invoke, m_YieldedAfterUpdate;
+        internal bool m_Done, m_YieldedAfterUpdate;
         internal int m_YieldFrame;
     }
 
@@ -74,7 +74,7 @@ namespace UnityEngine
         /// <summary>Set by the frame once Update has begun: what yields from then on waits for the next frame.</summary>
         internal static bool s_UpdateStarted;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, bool invoke = false)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -82,7 +82,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Invoke = invoke };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Running.Add(co);
             Advance(co);
@@ -90,13 +90,9 @@ namespace UnityEngine
         }
 
         internal static void Stop(Coroutine co) { if (co != null) co.m_Done = true; }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopAll(MonoBehaviour owner)
         {
-            foreach (var co in s_Running) if (co.m_Owner == (object)owner && co.m_Stack.Contains(routine)) co.m_Done = true;
-        }
-        internal static void StopAll(MonoBehaviour owner, bool invokesOnly = false)
-        {
-            foreach (var co in s_Running) if (ReferenceEquals(co.m_Owner, owner) && (!invokesOnly || co.m_Invoke)) co.m_Done = true;
+            foreach (var co in s_Running) if (ReferenceEquals(co.m_Owner, owner)) co.m_Done = true;
         }
         internal static void Clear() => s_Running.Clear();
 

@@ -55,8 +55,6 @@ namespace UnityEngine
             return s_Methods[key] = m;
         }
 
-        internal static bool HasMethod(object target, string name, int argc = 0) => FindMethod(target.GetType(), name, argc) != null;
-
         /// <summary>Sends a Unity message; an exception is written as an error line, as Unity does.</summary>
         internal static object Send(object target, string name, object arg, int argc = -1)
         {

@@ -12,29 +12,18 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public Vector2 linearVelocity { get => velocity; set => velocity = value; }
-        public float angularVelocity { get; set; }
         public bool simulated { get; set; } = true;
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public RigidbodyType2D bodyType { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public bool freezeRotation { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
         public void MovePosition(Vector2 p) => position = bodyType == RigidbodyType2D.Dynamic && simulated ? position + Physics2D.Sweep(this, p - position) : p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void AddForce(Vector2 force) { }
-        public void Sleep() { }
-        public void WakeUp() { }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
         /// <summary>The layers whose colliders this one never meets: no trigger or collision between them.</summary>
         public LayerMask excludeLayers { get; set; }
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
@@ -49,8 +38,6 @@ namespace UnityEngine
                 return new Bounds(center, new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0f));
             }
         }
-        public bool OverlapPoint(Vector2 point) { var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
-        public bool IsTouching(Collider2D other) => Physics2D.Overlaps(this, other);
     }
 
     public class BoxCollider2D : Collider2D
@@ -59,40 +46,20 @@ namespace UnityEngine
         internal override Vector2 LocalSize => size;
     }
 
-    public enum CapsuleDirection2D { Vertical, Horizontal }
-
     public class CapsuleCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public CapsuleDirection2D direction { get; set; }
         internal override Vector2 LocalSize => size;
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
-        internal override Vector2 LocalSize => new Vector2(radius * 2f, radius * 2f);
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Vector2 relativeVelocity => Vector2.zero;
-        public ContactPoint2D[] contacts => new[] { GetContact(0) };
-        public int contactCount => 1;
-        public ContactPoint2D GetContact(int index) => new ContactPoint2D { point = otherCollider.bounds.center, collider = collider, otherCollider = otherCollider };
     }
 
     public struct RaycastHit2D
@@ -101,22 +68,12 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
-    }
-
-    public struct ContactFilter2D
-    {
-        public bool useTriggers, useLayerMask;
-        public LayerMask layerMask;
     }
 
     public static class Physics2D
     {
         static readonly HashSet<(Collider2D, Collider2D)> s_Overlaps = new HashSet<(Collider2D, Collider2D)>();
         public static bool queriesHitTriggers { get; set; } = true;
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
         /// <summary>The nearest hit, or none.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
@@ -133,8 +90,6 @@ namespace UnityEngine
                     hits.Add(new RaycastHit2D { collider = c, point = origin + d * Mathf.Max(t, 0f), normal = t < 0f ? -d : normal, distance = Mathf.Max(t, 0f) });
             return hits.OrderBy(h => h.distance).ToArray();
         }
-
-        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) { }
 
         /// <summary>Where a ray along the unit direction d enters the box: the distance (below 0 when it starts inside) and
         /// the normal of the side it enters by; false when it misses the box or the box is behind it.</summary>

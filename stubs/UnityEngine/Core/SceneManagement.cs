@@ -5,20 +5,12 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public bool isLoaded => name != null;
-        public int buildIndex => SceneManager.s_Builders.Keys.ToList().IndexOf(name);
-        public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects()
-        {
-            string n = name;
-            return Engine.AllGameObjects().Where(g => g.transform.parent == null && (g.m_Scene ?? "DontDestroyOnLoad") == n).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
         public static bool operator !=(Scene a, Scene b) => a.name != b.name;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -32,7 +24,6 @@ namespace UnityEngine.SceneManagement
         static string s_Pending;
         /// <summary>The scene whose objects are being made: new objects belong to it.</summary>
         internal static string s_LoadingScene = "";
-        internal static float s_LoadTime;
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -40,7 +31,6 @@ namespace UnityEngine.SceneManagement
         public static void Register(string sceneName, Action builder) => s_Builders[sceneName] = builder;
 
         public static Scene GetActiveScene() => new Scene(s_Active);
-        public static int sceneCount => 1;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -52,7 +42,6 @@ namespace UnityEngine.SceneManagement
             }
             s_Pending = sceneName;
         }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(s_Builders.Keys.ElementAt(sceneBuildIndex));
 
         internal static void ProcessPending()
         {
@@ -62,7 +51,6 @@ namespace UnityEngine.SceneManagement
             foreach (var go in Engine.AllGameObjects().Where(g => g.transform.parent == null && g.m_Scene != null).ToList())
                 Engine.DestroyNow(go);
             s_Active = s_LoadingScene = name;
-            s_LoadTime = Time.time;
             s_Builders[name]();
             Engine.Safe(() => sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single));
         }

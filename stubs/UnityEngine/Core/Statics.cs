@@ -17,11 +17,8 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float fixedTime { get; private set; }
-        public static float timeSinceLevelLoad => s_FrameTime - SceneManagement.SceneManager.s_LoadTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => deltaTime;
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get; private set; }
 
@@ -82,9 +79,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => s_Prev.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool anyKey => s_Prev.Count > 0;
         public static bool anyKeyDown => s_Down.Count > 0;
-        public static Vector3 mousePosition => Vector3.zero;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
@@ -97,22 +92,18 @@ namespace UnityEngine
             "Vertical" => Axis(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow),
             _ => 0f,
         };
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
         public static bool GetButtonDown(string buttonName) => buttonName switch
         {
             "Submit" => GetKeyDown(KeyCode.Return) || GetKeyDown(KeyCode.Space),
             "Cancel" => GetKeyDown(KeyCode.Escape),
             _ => false,
         };
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, string message)
         {
             string line = type switch
@@ -125,30 +116,18 @@ namespace UnityEngine
             Application.RaiseLog(message, type);
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception)
         {
             string at = exception.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0);
             Write(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}" + (at == null ? "" : $" ({at})"));
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, OSXPlayer, WindowsEditor, LinuxEditor }
 
     public static class Application
     {
@@ -160,18 +139,9 @@ namespace UnityEngine
         public static bool QuitRequested { get; set; }
         public static event Action quitting;
         public static void Quit() { QuitRequested = true; quitting?.Invoke(); }
-        public static void Quit(int exitCode) => Quit();
 
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; } = true;
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string version => "1.0";
-        public static string productName => "Game";
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         /// <summary>The folder named by GAME_DATA_PATH, else "userdata" under the working folder.</summary>
         public static string persistentDataPath
@@ -217,8 +187,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(s_File ?? Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), Newtonsoft.Json.JsonConvert.SerializeObject(Values));
     }
 }
@@ -227,9 +195,5 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) Debug.LogError("Assertion failed: " + message); }
-        public static void IsFalse(bool condition, string message = null) => IsTrue(!condition, message);
-        public static void IsNotNull(object value, string message = null) => IsTrue(value != null && !(value is Object o && o == null), message);
-        public static void IsNull(object value, string message = null) => IsTrue(value == null || value is Object o && o == null, message);
     }
 }

@@ -18,15 +18,11 @@ namespace UnityEngine.Audio
 
         /// <summary>False (and 0) when the parameter was never set.</summary>
         public bool GetFloat(string name, out float value) => m_Floats.TryGetValue(name, out value);
-
-        public bool ClearFloat(string name) => m_Floats.Remove(name);
     }
 
     public class AudioMixerGroup : Object
     {
         [SerializeField] AudioMixer m_AudioMixer;
-
-        public AudioMixerGroup() { }
         /// <summary>Stand-in only: Unity makes groups inside a mixer asset.</summary>
         public AudioMixerGroup(AudioMixer audioMixer, string name)
         {
@@ -43,18 +39,13 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         [SerializeField] int m_Samples;
-        [SerializeField] int m_Channels = 1;
         [SerializeField] int m_Frequency = 44100;
-
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         /// <summary>Seconds: samples / frequency.</summary>
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 
@@ -62,7 +53,6 @@ namespace UnityEngine
     {
         /// <summary>Pauses every AudioSource that does not ignore listener pause.</summary>
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public sealed class AudioSource : Behaviour
@@ -73,7 +63,6 @@ namespace UnityEngine
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] float m_PanStereo;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] bool m_IgnoreListenerPause;
 
@@ -91,16 +80,7 @@ namespace UnityEngine
         public float pitch { get => m_Pitch; set => m_Pitch = Mathf.Clamp(value, -3f, 3f); }
         public float panStereo { get => m_PanStereo; set => m_PanStereo = Mathf.Clamp(value, -1f, 1f); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool ignoreListenerPause { get => m_IgnoreListenerPause; set => m_IgnoreListenerPause = value; }
-
-        /// <summary>Playback position in seconds.</summary>
-        public float time
-        {
-            get => m_Time;
-            set => m_Time = Mathf.Clamp(value, 0f, m_Clip != null ? m_Clip.length : 0f);
-        }
 
         /// <summary>True while playing (the clip or a one-shot) and not paused.</summary>
         public bool isPlaying => !m_Paused && (m_Playing || m_OneShot);
@@ -111,18 +91,6 @@ namespace UnityEngine
             if (m_Clip == null || !isActiveAndEnabled) return;
             if (m_Playing) m_Time = 0f;
             m_Playing = true;
-            m_Paused = false;
-            m_StartFrame = Time.frameCount;
-        }
-
-        public void Play(ulong delay) => Play();
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null || !isActiveAndEnabled) return;
-            m_OneShotLeft = m_OneShot ? Math.Max(m_OneShotLeft, clip.length) : clip.length;
-            m_OneShot = true;
             m_Paused = false;
             m_StartFrame = Time.frameCount;
         }

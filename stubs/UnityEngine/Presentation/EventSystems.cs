@@ -17,35 +17,24 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
     }
 
     public class BaseEventData
     {
-        readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
 
         public bool used { get; private set; }
-        public void Use() => used = true;
         public void Reset() => used = false;
-        public GameObject selectedObject => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public InputButton button { get; set; }
-        public Vector2 position { get; set; }
-        public int clickCount { get; set; }
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
@@ -54,7 +43,6 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
-        [SerializeField] GameObject m_FirstSelected;
         [NonSerialized] GameObject m_CurrentSelected;
         [NonSerialized] bool m_SelectionGuard;
 
@@ -70,8 +58,6 @@ namespace UnityEngine.EventSystems
                 s_EventSystems.Insert(0, value);
             }
         }
-
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
 
@@ -108,12 +94,6 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        protected override void Start()
-        {
-            base.Start();
-            if (m_FirstSelected != null && m_CurrentSelected == null) SetSelectedGameObject(m_FirstSelected);
-        }
-
         /// <summary>Each frame the current EventSystem lets its first active input module process input.</summary>
         protected virtual void Update()
         {
@@ -148,7 +128,6 @@ namespace UnityEngine.EventSystems
     /// <summary>Input read by the UI modules; by default the legacy UnityEngine.Input.</summary>
     public class BaseInput : UIBehaviour
     {
-        public virtual Vector2 mousePosition => Input.mousePosition;
         public virtual bool GetMouseButtonDown(int button) => Input.GetMouseButtonDown(button);
         public virtual bool GetMouseButtonUp(int button) => Input.GetMouseButtonUp(button);
         public virtual bool GetMouseButton(int button) => Input.GetMouseButton(button);
@@ -189,7 +168,6 @@ namespace UnityEngine.EventSystems
         [SerializeField] string m_HorizontalAxis = "Horizontal";
         [SerializeField] string m_VerticalAxis = "Vertical";
         [SerializeField] string m_SubmitButton = "Submit";
-        [SerializeField] string m_CancelButton = "Cancel";
         [SerializeField] float m_InputActionsPerSecond = 1f / 0.3f;
         [SerializeField] float m_RepeatDelay = 0.3f;
 
@@ -199,13 +177,6 @@ namespace UnityEngine.EventSystems
         [NonSerialized] GameObject m_PointerOver;
 
         const float k_MoveDeadZone = 0.6f;
-
-        public string horizontalAxis { get => m_HorizontalAxis; set => m_HorizontalAxis = value; }
-        public string verticalAxis { get => m_VerticalAxis; set => m_VerticalAxis = value; }
-        public string submitButton { get => m_SubmitButton; set => m_SubmitButton = value; }
-        public string cancelButton { get => m_CancelButton; set => m_CancelButton = value; }
-        public float inputActionsPerSecond { get => m_InputActionsPerSecond; set => m_InputActionsPerSecond = value; }
-        public float repeatDelay { get => m_RepeatDelay; set => m_RepeatDelay = value; }
 
         public override void Process()
         {

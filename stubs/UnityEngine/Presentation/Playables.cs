@@ -22,7 +22,6 @@ namespace UnityEngine.Playables
         public static Playable Create(PlayableGraph graph, int inputCount = 0) => new Playable { m_Inputs = new Playable[inputCount] };
         /// <summary>The playable plugged into the port; Null when there is none.</summary>
         public Playable GetInput(int inputPort) => m_Inputs != null && inputPort >= 0 && inputPort < m_Inputs.Length ? m_Inputs[inputPort] : Null;
-        public int GetInputCount() => m_Inputs?.Length ?? 0;
     }
 
     public struct ScriptPlayable<T> where T : PlayableBehaviour, new()
@@ -180,7 +179,6 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public Transform Follow { get; set; }
-        public Transform LookAt { get; set; }
 
         void LateUpdate()
         {

@@ -12,14 +12,12 @@ namespace UnityEngine
 
         [SerializeField] bool m_Enabled = true;
         [SerializeField] int m_SortingLayerID;
-        [SerializeField] int m_SortingOrder;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         /// <summary>True while enabled on an object active in the hierarchy with its bounds in the main camera's view.
         /// Nothing here has a picture with a size, so the bounds are the point at its position.</summary>
         public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy && Camera.main != null && Camera.main.Sees(transform.position);
         public int sortingLayerID { get => m_SortingLayerID; set => m_SortingLayerID = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
 
         /// <summary>Layer names map to ids in the order they are first used ("Default" is 0).</summary>
         public string sortingLayerName
@@ -34,56 +32,33 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+    public enum SpriteDrawMode { Sliced = 1 }
 
     public sealed class SpriteRenderer : Renderer
     {
-        [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
+        [SerializeField] bool m_FlipX;
         [SerializeField] Vector2 m_Size = Vector2.one;
         [SerializeField] SpriteDrawMode m_DrawMode;
-
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
         public SpriteDrawMode drawMode { get => m_DrawMode; set => m_DrawMode = value; }
     }
 
     public sealed class Sprite : Object
     {
-        Texture2D m_Texture;
-        Rect m_Rect;
-        Vector2 m_Pivot;
-        float m_PixelsPerUnit = 100f;
-
         Sprite() { }
 
-        public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
-        /// <summary>In pixels from the rect's bottom-left corner.</summary>
-        public Vector2 pivot => m_Pivot;
-        public float pixelsPerUnit => m_PixelsPerUnit;
-
-        /// <summary>pivot is relative to the rect (0..1), as Unity takes it.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite
-            {
-                m_Texture = texture,
-                m_Rect = rect,
-                m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                m_PixelsPerUnit = pixelsPerUnit,
-                name = texture != null ? texture.name : "",
-            };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum TextureWrapMode { Clamp = 1 }
+    public enum TextureFormat { ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     public class Texture : Object
     {
@@ -98,8 +73,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         Color32[] m_Pixels;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_Width = width;
@@ -132,9 +105,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        bool m_Created;
-
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             m_Width = width;
@@ -150,10 +120,6 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
         public bool useMipMap { get; set; }
-
-        public bool Create() => m_Created = true;
-        public bool IsCreated() => m_Created;
-        public void Release() => m_Created = false;
     }
 
     public sealed class Camera : Behaviour
@@ -161,7 +127,6 @@ namespace UnityEngine
         static readonly List<Camera> s_Enabled = new List<Camera>();
 
         [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] RenderTexture m_TargetTexture;
 
         /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
@@ -175,8 +140,6 @@ namespace UnityEngine
         }
 
         public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
-        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
 
         /// <summary>Within the orthographic view around the camera's position: orthographicSize above and below, that
         /// times the screen's aspect either side.</summary>
@@ -194,45 +157,32 @@ namespace UnityEngine
         void OnDisable() => s_Enabled.Remove(this);
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     public sealed class Canvas : Behaviour
     {
         [SerializeField] int m_SortingOrder;
-        [SerializeField] RenderMode m_RenderMode;
 
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 
     /// <summary>Play state and emission rate only; no particles are simulated.</summary>
     public sealed class ParticleSystem : Component
     {
         [NonSerialized] bool m_Playing, m_Paused;
-        [SerializeField] bool m_EmissionEnabled = true;
         [SerializeField] float m_RateOverTime = 10f;
 
         public bool isPlaying => m_Playing && !m_Paused;
-        public bool isPaused => m_Paused;
-        public bool isStopped => !m_Playing && !m_Paused;
 
         public void Play() => Play(true);
         public void Play(bool withChildren) => ForEach(withChildren, ps => { ps.m_Playing = true; ps.m_Paused = false; });
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) => ForEach(withChildren, ps => { ps.m_Playing = false; ps.m_Paused = false; });
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) => ForEach(withChildren, ps => { if (ps.m_Playing) ps.m_Paused = true; });
 
         void ForEach(bool withChildren, Action<ParticleSystem> action)
         {
@@ -247,8 +197,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem m_System;
             internal EmissionModule(ParticleSystem system) { m_System = system; }
-
-            public bool enabled { get => m_System.m_EmissionEnabled; set => m_System.m_EmissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => new MinMaxCurve(m_System.m_RateOverTime); set => m_System.m_RateOverTime = value.constant; }
             /// <summary>With a constant rate the multiplier is the rate itself.</summary>
             public float rateOverTimeMultiplier { get => m_System.m_RateOverTime; set => m_System.m_RateOverTime = value; }

@@ -11,15 +11,12 @@ namespace TMPro
     {
         public TMP_Text textComponent;
         public int characterCount;
-
-        public TMP_TextInfo() { }
         public TMP_TextInfo(TMP_Text textComponent) { this.textComponent = textComponent; }
     }
 
     public class TMP_Text : MaskableGraphic
     {
         static readonly Regex s_Tag = new Regex(@"</?[A-Za-z#][^<>]*>");
-        static readonly Regex s_Arg = new Regex(@"\{(\d)(?::(\d))?\}");
 
         [SerializeField] protected string m_text = "";
         [SerializeField] protected int m_maxVisibleCharacters = 99999;
@@ -58,19 +55,6 @@ namespace TMPro
         }
 
         public void SetText(string sourceText) => text = sourceText;
-
-        /// <summary>"{0}" takes the argument as is, "{0:2}" with two decimals.</summary>
-        public void SetText(string sourceText, params float[] args)
-        {
-            text = s_Arg.Replace(sourceText ?? "", m =>
-            {
-                int i = m.Groups[1].Value[0] - '0';
-                if (i >= args.Length) return m.Value;
-                return m.Groups[2].Success
-                    ? args[i].ToString("F" + m.Groups[2].Value, CultureInfo.InvariantCulture)
-                    : args[i].ToString(CultureInfo.InvariantCulture);
-            });
-        }
 
         internal override void OnShown()
         {
