@@ -11,20 +11,9 @@ namespace Host
     {
         static void BuildLevel()
         {
-            var level = Obj("Level", null, false);
-            level.tag = "Level";
-            var data = Add<LevelData>(level);
-            data.sector = 1;
-            data.floor = 1;
-            data.Left.localPosition = new Vector3(-20, 0, 0);
-            data.Right.localPosition = new Vector3(20, 0, 0);
-            level.AddComponent<LevelConfig>();
+            var level = LevelRoot("Level", 1, 20f);
             Destination(level.transform, SceneTransitionDestination.DestinationTag.A, 0f);
             Destination(level.transform, SceneTransitionDestination.DestinationTag.B, 10f);
-            // Arriving runs the scene controller's default transition as the level's own load.
-            var preloader = level.AddComponent<ScenePreloader>();
-            preloader.m_UseDefaultLoad = false;
-            preloader.m_OnCustomLoad = Cmd<CmdTransitionDefault>(level.transform, "CustomLoad");
 
             BuildPlayer(level.transform);
             BuildItem(level.transform, "O2Pack", 3f);
@@ -45,6 +34,24 @@ namespace Host
         }
 
         /// <summary>A solid wall on the Platform layer: it stops the player and splits the level's sections.</summary>
+        /// <summary>A level's root, tagged "Level": its sector and floor with its ends, and a preloader whose load runs the
+        /// scene controller's default transition as the level's own.</summary>
+        static GameObject LevelRoot(string name, int floor, float half_width)
+        {
+            var level = Obj(name, null, false);
+            level.tag = "Level";
+            var data = Add<LevelData>(level);
+            data.sector = 1;
+            data.floor = floor;
+            data.Left.localPosition = new Vector3(-half_width, 0, 0);
+            data.Right.localPosition = new Vector3(half_width, 0, 0);
+            level.AddComponent<LevelConfig>();
+            var preloader = level.AddComponent<ScenePreloader>();
+            preloader.m_UseDefaultLoad = false;
+            preloader.m_OnCustomLoad = Cmd<CmdTransitionDefault>(level.transform, "CustomLoad");
+            return level;
+        }
+
         static void Wall(Transform parent, string name, float x)
         {
             var go = Obj(name, parent);

@@ -3,7 +3,6 @@
 // walls at its ends.
 using Gamekit2D;
 using Ixralin;
-using Ixralin.Commands;
 using UnityEngine;
 
 namespace Host
@@ -12,17 +11,7 @@ namespace Host
     {
         static void BuildLower()
         {
-            var level = Obj("Lower", null, false);
-            level.tag = "Level";
-            var data = Add<LevelData>(level);
-            data.sector = 1;
-            data.floor = 2;
-            data.Left.localPosition = new Vector3(-10, 0, 0);
-            data.Right.localPosition = new Vector3(10, 0, 0);
-            level.AddComponent<LevelConfig>();
-            var preloader = level.AddComponent<ScenePreloader>();
-            preloader.m_UseDefaultLoad = false;
-            preloader.m_OnCustomLoad = Cmd<CmdTransitionDefault>(level.transform, "CustomLoad");
+            var level = LevelRoot("Lower", 2, 10f);
 
             BuildPlayer(level.transform);
             BuildCameraFollow(level.transform);
