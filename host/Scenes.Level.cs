@@ -33,7 +33,6 @@ namespace Host
             level.SetActive(true);
         }
 
-        /// <summary>A solid wall on the Platform layer: it stops the player and splits the level's sections.</summary>
         /// <summary>A level's root, tagged "Level": its sector and floor with its ends, and a preloader whose load runs the
         /// scene controller's default transition as the level's own.</summary>
         static GameObject LevelRoot(string name, int floor, float half_width)
@@ -52,6 +51,7 @@ namespace Host
             return level;
         }
 
+        /// <summary>A solid wall on the Platform layer: it stops the player and splits the level's sections.</summary>
         static void Wall(Transform parent, string name, float x)
         {
             var go = Obj(name, parent);

@@ -43,7 +43,6 @@ namespace Host
             var use = Cmd<CmdSwitch>(bench.transform, "Use");
 
             var cold = Cmd<CmdSequence>(use.transform, "Cold");
-            // The commands that finish at once come first: the parallel counts a waiting command after starting it.
             var power = Cmd<CmdParallel>(cold.transform, "PowerUp");
             var set_power = power.gameObject.AddComponent<CmdSetLocalVar>();
             set_power.localVars = locals;

@@ -9,8 +9,8 @@ public class Sonar : MonoBehaviour {
     public List<EnemyBaseBehaviour> enemiesInRange;
 
     void OnTriggerEnter2D(Collider2D collider) {
-        // The list keeps a null when the collider has no EnemyBaseBehaviour.
-        enemiesInRange.Add(collider.gameObject.GetComponent<EnemyBaseBehaviour>());
+        EnemyBaseBehaviour enemy = collider.gameObject.GetComponent<EnemyBaseBehaviour>();
+        if (enemy != null) enemiesInRange.Add(enemy);
     }
     void OnTriggerExit2D(Collider2D collider) {
         enemiesInRange.Remove(collider.gameObject.GetComponent<EnemyBaseBehaviour>());

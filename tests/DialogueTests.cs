@@ -78,6 +78,22 @@ namespace Tests
         }
 
         [Fact]
+        public void DeathDuringAChoiceHidesItWithNoOptionTaken()
+        {
+            StartNewGame();
+            Type("choice Captain@Q.Door");
+            Seconds(0.4f);
+            Press("E", 0.7f);
+            Assert.Contains(Screen + "Dialogue/Options/Option1: OK", Output);
+            Type("die");
+            Seconds(0.5f);
+            Assert.DoesNotContain(OutputLines, l => l.StartsWith("Error"));
+            Assert.False(DialogueController.Instance.choiceSelectBox.gameObject.activeSelf);
+            Assert.False(DialogueController.Instance.namedChoiceTextBox.gameObject.activeSelf);
+            Assert.DoesNotContain("Selection:", Output);
+        }
+
+        [Fact]
         public void TutoShowsTheHintAndHidesIt()
         {
             StartNewGame();

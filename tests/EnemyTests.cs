@@ -168,6 +168,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ATravellerLeftInThePassageKeepsItsSceneThroughASaveAndComesThroughAfterTheLoad()
+        {
+            StartNewGame();
+            var hatch = UnityEngine.Object.FindObjectOfType<Escotilla>();
+            hatch.GetComponent<Passage>().motivation_speed_up_base_ = 0f; // nothing draws the teuthid through yet
+            ((IEscotillaTerminal)hatch).Open();
+            Player.transform.position = hatch.transform.position + new Vector3(2f, 0, 0);
+            Frames(1);
+            Type("key E");
+            Seconds(2f);
+            Assert.Equal(Host.Scenes.Lower, SceneManager.GetActiveScene().name);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Teuthid>());
+
+            // Drawn in now, it comes through when the scene below is loaded again.
+            var passage = UnityEngine.Object.FindObjectOfType<Passage>();
+            PassageManager.Instance.AddExtraMotivation(new Motivator { x = passage.transform.position.x }, Resources.Load<PassageDirectMotivation>("Passages/PlayerEscaped"));
+            Type("save 1");
+            Type("load 1");
+            Seconds(2f);
+            Assert.Equal("Teuthid_Spawned_0", Assert.Single(UnityEngine.Object.FindObjectsOfType<Teuthid>()).name);
+        }
+
+        [Fact]
         public void OldEnemyWakesChasesHitsAndSeeksThePlayer()
         {
             StartNewGame();
@@ -207,6 +230,32 @@ namespace Tests
             Assert.Equal(home + 5f, enemy.transform.position.x, 0);
             Assert.True(Until(() => animator.currentStateName == "PatrolIdle", 5f));
             Assert.Equal(home, enemy.transform.position.x, 0);
+        }
+
+        [Fact]
+        public void SonarWithATeuthidInRangeKeepsOnlyTheEnemiesThatHearIt()
+        {
+            StartNewGame();
+            Type("key A 2");
+            Type("key A 1");
+            Type("add Sonar");
+            Type("use Sonar");
+            Assert.Contains("Sonar used.", OutputLines);
+            Assert.DoesNotContain(OutputLines, l => l.StartsWith("Error"));
+            Assert.DoesNotContain(null, Player.sonar.enemiesInRange);
+        }
+
+        [Fact]
+        public void ADeadTeuthidIsNotHurtAgain()
+        {
+            StartNewGame();
+            IDamageable teuthid = LevelTeuthid;
+            teuthid.Hurt(50);
+            teuthid.Hurt(50);
+            teuthid.Hurt(50); // a dart into the body
+            Frames(2);
+            Type("getgint TeuthidsKilled");
+            Assert.Contains("TeuthidsKilled: 1", OutputLines);
         }
 
         [Fact]

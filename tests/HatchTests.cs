@@ -92,6 +92,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAlarmLeftRingingRingsOnAfterTheLoadForTheTimeItHadLeftAndEndsOnce()
+        {
+            AtHatch();
+            Hatch.GetComponent<Alarm>().ActivateAlarm();
+            float start = Time.time;
+            Seconds(2f);
+            Type("save 1");
+            Type("load 1");
+            Seconds(1f);
+            var alarm = Hatch.GetComponent<Alarm>();
+            Assert.True(alarm.IsRinging());
+            int ended = 0;
+            alarm.on_alarm_off_.AddListener(() => ended++);
+            Seconds(9.5f - (Time.time - start)); // the preset's 10 seconds in all
+            Assert.True(alarm.IsRinging());
+            Seconds(1f);
+            Assert.False(alarm.IsRinging());
+            Assert.Equal(1, ended);
+        }
+
+        [Fact]
         public void TheTimerBarEmptiesAndTheTimeRunningOutLoses()
         {
             AtHatch();

@@ -127,6 +127,42 @@ namespace Tests
         }
 
         [Fact]
+        public void LeftStopsAtTheRowsFirstBoxAndThrowingAwayTheLastItemKeepsTheScreenGoing()
+        {
+            StartNewGame();
+            Type("allitems");
+            Type("key Space");
+            Seconds(1f);
+            foreach (var line in new[] { "key S", "key A", "key D", "key E", "key D", "key E" })
+            {
+                Type(line);
+                Seconds(0.5f);
+            }
+            Assert.DoesNotContain(Screen + "InfoRoot/InfoName: Empty tank", OutputLines);
+            Assert.Contains(Screen + "ChoicesRoot/Choice1/Text: Throw away", OutputLines);
+            Assert.DoesNotContain("DUX x1", Slots(Inventory.CommonSlots));
+            ClearOutput();
+            Type("key W");
+            Seconds(0.5f);
+            Assert.Contains(Screen + "InfoRoot/InfoName: Oxygen pack", OutputLines);
+        }
+
+        [Fact]
+        public void DeathWhileTheSelectionSlidesClosesTheScreen()
+        {
+            StartNewGame();
+            Type("allitems");
+            Type("key Space");
+            Seconds(1f);
+            Type("key D down");
+            Frames(3);
+            Type("die");
+            Type("key D up");
+            Seconds(1f);
+            Assert.False(InventoryUI.Instance.InventoryRoot.activeSelf);
+        }
+
+        [Fact]
         public void AnItemWithNothingToCombineWithKeepsTheChoiceMenu()
         {
             StartNewGame();
@@ -154,6 +190,7 @@ namespace Tests
             Assert.Equal(0, reports);
             Assert.False(group.Add("Pistol", 1, out _));
             Assert.True(group.Add("Note1", 1, out _));
+            Assert.False(group.Add("Medkit", 5, out _)); // no slot for the rest: the stack held is not topped up
             Assert.True(group.Add("Medkit", 2, out _));
             Assert.Equal(new[] { "Reports x1", "Medkit x3", "Medkit x3", "Note1 x1" }, Slots(group));
         }

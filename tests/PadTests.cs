@@ -35,6 +35,20 @@ namespace Tests
             Assert.Equal("E: use", Translator.Instance["Input.Btn.Interact"]);
         }
 
+        [Fact]
+        public void DetachingThePadBringsBackTheKeyboardsNames()
+        {
+            Type("pad XBox Controller");
+            Type("button Action1");
+            Type("button Action1");
+            Seconds(2f);
+            Assert.Equal("A: use", Translator.Instance["Input.Btn.Interact"]);
+            Type("pad");
+            Type("key D 1");
+            Assert.Equal("E: use", Translator.Instance["Input.Btn.Interact"]);
+            Assert.Equal(Prompt + "E: use", OutputLines.Last(l => l.StartsWith(Prompt)));
+        }
+
         public override void Dispose()
         {
             Type("pad");

@@ -150,6 +150,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ParallelWaitsForItsLastWaitingOneWhateverTheOrderAndEndsAtOnceWhenNoneWaits()
+        {
+            var go = Inactive("Parallel");
+            var parallel = go.AddComponent<CmdParallel>();
+            go.AddComponent<CmdDelay>().delayTime.Set(0.3f);
+            var lamp = Inactive("Lamp");
+            go.AddComponent<CmdSetActive>().target = new CmdGObjectParam("target", lamp); // waited for, done at once
+            var idle = Inactive("Idle");
+            var none = idle.AddComponent<CmdParallel>();
+            Step(idle, "idle", wait: false);
+            go.SetActive(true);
+            idle.SetActive(true);
+
+            parallel.Exec(null, () => log_.Add("done"));
+            none.Exec(null, () => log_.Add("none done"));
+            Run(0.1f);
+            Assert.Equal(new[] { "none done", "idle" }, log_);
+            Assert.True(lamp.activeSelf);
+            Run(0.3f);
+            Assert.Equal(new[] { "none done", "idle", "done" }, log_);
+        }
+
+        [Fact]
         public void SwitchRunsTheLastActiveChildWhoseCheckersPass()
         {
             // The state stays off, as the globals do here: enabled, it would register to be saved, which needs the game's boot.

@@ -91,16 +91,9 @@ namespace Ixralin
             OnNearAlarmEnded?.Invoke(this);
         }
 
-        /// <summary>
-        /// A noise taken back from the parked set is also left there by NoiseManager, so this can
-        /// come twice for one ring.
-        /// </summary>
         void OnRingEnded()
         {
-            if (ringing_)
-            {
-                EndRing();
-            }
+            EndRing();
         }
 
         /// <summary>

@@ -177,8 +177,6 @@ public class DialogueController : MonoBehaviour, IForbidder
 
     public void HideDialogue()
     {
-        // HideDialogue is unsupported in the choice states, which throw from the base
-        // OnHideDialog, so a death or capture during a choice raises an exception.
         states[state].OnHideDialog(this);
     }
 
@@ -208,6 +206,7 @@ public class DialogueController : MonoBehaviour, IForbidder
     protected void ShowChoiceInternal(string key, UnityEvent onFirstChoice, UnityEvent onSecondChoice, ChoiceOptions choices)
     {
         mb_IsChoice = true;
+        m_OnCloseDialog = null;
         m_OnFirstChoice = onFirstChoice;
         m_OnSecondChoice = onSecondChoice;
 
@@ -477,7 +476,18 @@ public class DialogueController : MonoBehaviour, IForbidder
     }
 
 
-    private class StShowChoiceOptions : DCState
+    /// <summary>
+    /// A choice hidden by a death or capture closes as a dialogue does, with no option taken.
+    /// </summary>
+    private class DCChoiceState : DCState
+    {
+        public override void OnHideDialog(DialogueController m)
+        {
+            m.choiceSelectBox.gameObject.SetActive(false);
+            m.SetState(eState.HideDialogue);
+        }
+    }
+    private class StShowChoiceOptions : DCChoiceState
     {
         private float transition;
 
@@ -509,7 +519,7 @@ public class DialogueController : MonoBehaviour, IForbidder
         {
         }
     }
-    private class StWaitSelection : DCState
+    private class StWaitSelection : DCChoiceState
     {
         protected override void _Enter(DialogueController m)
         {
@@ -550,7 +560,7 @@ public class DialogueController : MonoBehaviour, IForbidder
         {
         }
     }
-    private class StChangeSelection : DCState
+    private class StChangeSelection : DCChoiceState
     {
         private Image prevImage;
         private Image nextImage;
@@ -582,7 +592,7 @@ public class DialogueController : MonoBehaviour, IForbidder
             yield return null;
         }
     }
-    private class StHideChoice : DCState
+    private class StHideChoice : DCChoiceState
     {
         protected override IEnumerator _Update(DialogueController m)
         {

@@ -143,14 +143,15 @@ namespace Ixralin
         }
 
         /// <summary>
-        /// The parked entry is not removed, so it also stays in the parked set and keeps ticking
-        /// there. Add throws if the source is already active.
+        /// The parked entry moves back to the active set. Add throws if the source is already
+        /// active.
         /// </summary>
         void               INoiseManager.EnableNoise(ICoreNoiseSource source, string hash_id, System.Action on_end_up)
         {
             TimedAction disabled_action;
             if (disabled_sources_.TryGetValue(hash_id, out disabled_action))
             {
+                disabled_sources_.Remove(hash_id);
                 disabled_action.on_end_up = on_end_up;
                 enabled_sources_.Add(source, disabled_action);
             }

@@ -435,7 +435,11 @@ namespace Ixralin
 
         public void Hurt( int damage )
         {
-            // Hurt on a creature already at or below 0 HP runs Die again.
+            // A creature already dead is not hurt again.
+            if (m_HP <= 0)
+            {
+                return;
+            }
             m_HP -= damage;
             // A lethal hit raises only the die path; the hurt command, OnHurt and the state's
             // OnHurt are skipped.

@@ -27,10 +27,15 @@ namespace InControl
             active_device_ = device;
         }
 
+        /// <summary>
+        /// Unplugging the active pad leaves the keyboard, and the change is announced as a check does.
+        /// </summary>
         public static void DetachDevice(InputDevice device)
         {
-            if (active_device_ == device)
-                active_device_ = InputDevice.Null;
+            if (active_device_ != device)
+                return;
+            active_device_ = InputDevice.Null;
+            SetLastInputType(InputType.Keyboard);
         }
 
         /// <summary>

@@ -23,8 +23,9 @@ namespace Ixralin.Commands
 		public	override	void	ExecAction()
 		{
 			// Only commands marked wait are counted; others run without a listener and never
-			// report back.
-			pending_commands = 0;
+			// report back. One count is held until all have started, so a command that finishes
+			// at once does not end the parallel early.
+			pending_commands = 1;
 			foreach( CmdDefinition cmd in commands )
 			{
 				Context _context = GetContext(m_VarList);
@@ -33,8 +34,8 @@ namespace Ixralin.Commands
 				{
 					if ( cmd.wait )
 					{
-						cmd.Exec(_context, this);
 						++pending_commands;
+						cmd.Exec(_context, this);
 					}
 					else
 					{
@@ -42,11 +43,12 @@ namespace Ixralin.Commands
 					}
 				}
 			}
+			if ( --pending_commands == 0 )
+				FinishOk();
 		}
 
 		/// <summary>
-		/// Only an empty list finishes here. If every command is disabled or non-waiting, pending
-		/// stays 0 and CommandFinished is never called.
+		/// ExecAction has already finished an empty list, or one where no command waits.
 		/// </summary>
 		public	override	void	UpdateAction()
 		{

@@ -529,10 +529,8 @@ namespace Ixralin.Inventory
 
 			if (m_CurrentChoice == Choices.Common_Throw)
 			{
-				// The sound is looked up after the slot is cleared. It uses whatever key the slot
-				// holds after clearing, not the thrown item.
 				m_LoadedItems.ClearSlot(m_CurrentItemBox);
-				ItemManager.Instance?.PlaySound2(GetCurrentItem());
+				ItemManager.Instance?.PlaySound2(itemKey);
 				return ChoiceResponse.Ok;
 			}
 
@@ -614,18 +612,17 @@ namespace Ixralin.Inventory
 		{
 			int result_item = prev_item;
 			// Left moves within the row. From the first column, it jumps back one page to the last
-			// column of the matching row, at prev_item-1-size. Note that this uses the item count,
-			// not NumItemsWidth.
+			// column of the matching row, at prev_item-1-width.
 			if (UIInput.Instance.Horizontal.Value < 0)
 			{
-				if ((prev_item % size) > 0)
+				if ((prev_item % NumItemsWidth) > 0)
 				{ // To the left
 					result_item = prev_item - 1;
 				}
-				else if ((prev_item - 1 - size) > 0)
+				else if ((prev_item - 1 - NumItemsWidth) > 0)
 				{
 					// Wrap Left to right
-					result_item = prev_item - 1 - size;
+					result_item = prev_item - 1 - NumItemsWidth;
 				}
 			}
 			else if (UIInput.Instance.Horizontal.Value > 0)
@@ -1100,15 +1097,15 @@ namespace Ixralin.Inventory
 					yield return null;
 				}
 
-				// The Hiding state is set and then replaced straight away by NextState. The hide
-				// request does not persist past this transition.
 				if (hide)
 				{
 					hide = false;
 					m.SetState(State.Hiding);
 				}
-
-				m.SetState(NextState());
+				else
+				{
+					m.SetState(NextState());
+				}
 			}
 
 			public override void OnHideInventory(InventoryUI m)

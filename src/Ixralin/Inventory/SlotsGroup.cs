@@ -124,9 +124,9 @@ namespace Ixralin.Inventory
                         // Fills up to the per-slot maximum. Example: max 10, slot has 7, adding 5
                         // adds 3 and leaves 2 pending.
                         int count = System.Math.Min(pending, ItemManager.GetMaxBySlot(key) - slots[i].amount);
-                        // SlotData is a class, so this changes the object shared with slots_ even
-                        // though the list is a copy; a later failure leaves the increase in place.
-                        slots[i].Increase(count);
+                        // SlotData is a class shared with slots_, so the copy's slot gets a new
+                        // object; a later failure leaves slots_ as it was.
+                        slots[i] = new SlotData(key, slots[i].amount + count) { seen = slots[i].seen };
 
                         pending -= count;
                         break;

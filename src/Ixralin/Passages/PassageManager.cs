@@ -355,16 +355,15 @@ namespace Ixralin.Passages
 		void IStaticPersister.LoadData(Data data)
 		{
 			passages_.Clear();
-			// Motivation speed and traveller scenes are not passed to PassageData here, so loaded
-			// passages keep the default speed base of zero.
 			foreach (var sp in data.Cast<SerializedData>().value.passages)
 			{
 				var pd = new PassageData
 				{
-					motivation_ = sp.motivation
+					motivation_ = sp.motivation,
+					motivation_speed_base_ = sp.motivation_speed_base
 				};
 
-				pd.SetTravellers(sp.traveller_ids);
+				pd.RestoreTravellers(sp.traveller_scenes, sp.traveller_ids, kSceneSeparator);
 
 				passages_.Add(sp.passage_id, pd);
 			}
