@@ -43,18 +43,11 @@ namespace Ixralin.Commands
 					}
 				}
 			}
-			if ( --pending_commands == 0 )
-				FinishOk();
+			// Releases the held count: finishes here when no command is still waiting.
+			CommandFinished(default);
 		}
 
-		/// <summary>
-		/// ExecAction has already finished an empty list, or one where no command waits.
-		/// </summary>
-		public	override	void	UpdateAction()
-		{
-			if ( commands.Count == 0 )
-				FinishOk();
-		}
+		public	override	void	UpdateAction() {}
 
 		public	void				CommandFinished( CommandAction ca )
 		{
