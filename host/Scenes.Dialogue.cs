@@ -59,9 +59,9 @@ namespace Host
             notes.NotesRoot = Obj("Root", notes.transform);
             var root = notes.NotesRoot.transform;
 
-            NoteView(Obj(UINotes.NormalNotesID, root, false));
+            NoteView(Obj(UINotes.NormalNotesID, root));
 
-            var reports = Obj(UINotes.ReportsID, root, false).AddComponent<UIInformes>();
+            var reports = Obj(UINotes.ReportsID, root).AddComponent<UIInformes>();
             reports.Root = Obj("List", reports.transform);
             reports.ReportsParent = Obj("Reports", reports.Root.transform);
             for (int i = 1; i <= 3; i++)

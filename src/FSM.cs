@@ -93,12 +93,11 @@ public class FSM
 
         //Find event in actual state or parent states
         UnityAction st = m_activeState;
-        // Searches from the active state up its parents, and the first handler found wins. The
-        // walk stops at the first state with no event table at all, even if an ancestor of it
-        // handles the event.
-        while (m_stateEventActions.TryGetValue(st, out eventactions))
+        // Searches from the active state up its parents, and the first handler found wins. A state
+        // with no event table of its own passes the search on to its parent.
+        while (true)
         {
-            if (eventactions.TryGetValue(_event, out action))
+            if (m_stateEventActions.TryGetValue(st, out eventactions) && eventactions.TryGetValue(_event, out action))
             {
                 action();
                 break;

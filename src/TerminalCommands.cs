@@ -487,6 +487,8 @@ public class TerminalCommands
     if (args.Length > 0)
     {
       fpsTarget = args[0].Int;
+      if (Terminal.IssuedError)
+        return;
     }
     Application.targetFrameRate = fpsTarget;
   }

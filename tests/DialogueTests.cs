@@ -40,26 +40,35 @@ namespace Tests
             StartNewGame();
             var talk = Host.Scenes.Cmd<CmdShowDialog>(null, "Talk");
             talk.phraseKey.Set("Intro.2");
-            bool done = false;
-            talk.Exec(null, () => done = true);
+            var next = Host.Scenes.Cmd<CmdShowDialog>(null, "Next");
+            next.phraseKey.Set("Intro.1");
+            bool done = false, next_done = false;
+            // Its end opens the next dialogue, which stays open until it is closed in turn.
+            talk.Exec(null, () => { done = true; next.Exec(null, () => next_done = true); });
             Seconds(0.4f);
             Assert.Contains(Screen + "Dialogue/Box/Text: Find the maintenance key and get to the hatch.", Output);
             Press("E", 0.3f);
             Assert.False(done);
-            Press("E", 0.3f);
+            Press("E", 0.4f);
             Assert.True(done);
+            Assert.Contains(Screen + "Dialogue/Box/Text: Wake up, diver. The station is flooding.", Output);
+            Seconds(0.3f);
+            Press("E", 0.3f);
+            Assert.False(next_done);
+            Press("E", 0.3f);
+            Assert.True(next_done);
         }
 
         [Fact]
         public void ChoiceRunsTheChosenOption()
         {
             StartNewGame();
-            var hint = Host.Scenes.Cmd<CmdShowHelp>(null, "Hint");
-            Host.Scenes.Set(hint, "text", new CmdStringParam("Text", "Tuto.Move"));
+            var talk = Host.Scenes.Cmd<CmdShowDialog>(null, "Talk");
+            talk.phraseKey.Set("Intro.2");
             var ask = Host.Scenes.Cmd<CmdShowChoice>(null, "Ask");
             ask.talkerKey.Set("Captain");
             ask.phraseKey.Set("Q.Door");
-            ask.onSecondOption.Set(hint);
+            ask.onSecondOption.Set(talk);
             bool done = false;
             ask.Exec(null, () => done = true);
             Seconds(0.4f);
@@ -70,7 +79,19 @@ namespace Tests
             Press("S", 0.1f);
             Press("E", 0.6f);
             Assert.Contains("Selection: 2", Output);
-            Assert.Contains(Screen + "Help/Box/Text: Hold A or D to walk.", Output);
+            Assert.Contains(Screen + "Dialogue/Box/Text: Find the maintenance key and get to the hatch.", Output);
+            Seconds(0.3f);
+            Press("E", 0.3f);
+            Press("E", 0.3f);
+            Assert.True(done);
+
+            // The first option has no command: taking it ends the choice all the same.
+            done = false;
+            ask.Exec(null, () => done = true);
+            Seconds(0.4f);
+            Press("E", 0.7f);
+            Press("E", 0.6f);
+            Assert.Contains("Selection: 1", Output);
             Assert.True(done);
 
             Type("choice Captain@Q@Door");
@@ -117,6 +138,7 @@ namespace Tests
             read.Exec(null, () => done = true);
             Seconds(0.5f);
             Assert.Contains(Screen + "Notes/Root/NORMAL NOTE/Text: Day 12. The pumps failed again. The code of the lab door is 1234.", Output);
+            Assert.False(UINotes.Instance.NotesRoot.transform.Find(UINotes.ReportsID).gameObject.activeSelf); // the other views stay hidden
             Assert.Equal(0f, Time.timeScale);
             Press("E", 0.1f);   // the whole text at once
             Press("X", 0.5f);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Gamekit2D;
 using Ixralin;
@@ -66,6 +67,19 @@ namespace Tests
             {
                 PlayerCharacter.OnPlayerUncaptured -= count;
             }
+        }
+
+        [Fact]
+        public void ATeuthidSavedWhileDetectingThePlayerGoesOnDetectingItAfterTheLoad()
+        {
+            StartNewGame();
+            var saved = LevelTeuthid;
+            Assert.True(Until(() => saved.fsm_.GetCurrent() is StDetectPlayer, 10f));
+            Type("save 1");
+            Type("load 1");
+            Teuthid loaded = null;
+            Assert.True(Until(() => (loaded = UnityEngine.Object.FindObjectsOfType<Teuthid>().FirstOrDefault(t => t != saved && t.fsm_.GetCurrent() != null)) != null, 3f));
+            Assert.IsType<StDetectPlayer>(loaded.fsm_.GetCurrent());
         }
 
         [Fact]
@@ -165,6 +179,21 @@ namespace Tests
             Assert.Equal("Teuthid_Spawned_0", follower.name);
             Assert.True(follower.appeared_);
             Assert.InRange(follower.transform.position.x, -3f, 1f); // out of the hatch, at -1
+
+            // Gone from the level, it stays gone through a save, loaded by a new run and saved again;
+            // a restart of the game brings it back to the level.
+            Type("save 1 A");
+            Boot();
+            Type("key E");
+            Seconds(2f);
+            Type("save 2 A");
+            Assert.Matches("\"removed_persisters\": \\[\\s*\"Level\\\\/Teuthid\"", File.ReadAllText(Directory.GetFiles(DataPath, "*_02.save").Single()));
+            Type("die");
+            Type("key S");
+            Type("key E");
+            Seconds(2f);
+            Assert.Equal(Host.Scenes.Level, SceneManager.GetActiveScene().name);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Teuthid>(), t => t.name == "Teuthid");
         }
 
         [Fact]

@@ -89,6 +89,13 @@ namespace Tests
             Assert.Contains("Pistol equipped.", OutputLines);
             Assert.Contains("Medkit is not equippable.", OutputLines);
             Assert.True(Inventory.HasEquipped("Pistol"));
+
+            // Emptied, the inventory lets its weapon go before it is filled again; the weapon deleted, the player lets go of it.
+            Type("allitems");
+            Frames(1);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<FireWeapon>());
+            Type("del Pistol");
+            Assert.Equal(0f, PlayerCharacter.PlayerInstance.GetComponent<UnityEngine.Animator>().GetFloat("WeaponBlending"));
         }
 
         [Fact]
@@ -188,11 +195,11 @@ namespace Tests
             Assert.False(group.Add("O2Pack", 7, out _));
             Assert.True(group.Add("Reports", 1, out int reports));
             Assert.Equal(0, reports);
-            Assert.False(group.Add("Pistol", 1, out _));
-            Assert.True(group.Add("Note1", 1, out _));
+            Assert.True(group.Add("Pistol", 1, out _)); // a unique item takes the last free slot
+            Assert.False(group.Add("Reports", 1, out _));
             Assert.False(group.Add("Medkit", 5, out _)); // no slot for the rest: the stack held is not topped up
             Assert.True(group.Add("Medkit", 2, out _));
-            Assert.Equal(new[] { "Reports x1", "Medkit x3", "Medkit x3", "Note1 x1" }, Slots(group));
+            Assert.Equal(new[] { "Reports x1", "Medkit x3", "Medkit x3", "Pistol x1" }, Slots(group));
         }
     }
 }

@@ -50,6 +50,13 @@ namespace Tests
             Type("key LeftShift");
             Frames(2);
             Assert.Contains(Hint + "No energy left.", Output);
+
+            // With energy again, the gas takes it past its walking speed to the left too.
+            Type("energymax");
+            Type("key A down");
+            Type("key LeftShift 1");
+            Assert.True(Player.IsMovingFast);
+            Type("key A up");
         }
 
         [Fact]
@@ -200,11 +207,14 @@ namespace Tests
             Input.SetKey(KeyCode.E, true);
             Run(0.02f);
             button.Get(InputType.Keyboard);
+            Run(0.02f);
+            button.Get(InputType.Keyboard);
             Assert.True(button.Held);
 
             owner.StartCoroutine(button.ForbidCR(forbidder, true));
             Assert.False(button.GettingInput);
             Assert.False(button.Held);
+            Assert.True(button.Up); // held since an earlier frame, it is seen released
             button.Get(InputType.Keyboard);
             Assert.False(button.Held);
 

@@ -149,6 +149,8 @@ namespace Tests
             Assert.Same(shot, GameObject.Find("Managers/UI/ScreenShot/Photo").GetComponent<RawImage>().texture);
             Frames(2);
             Assert.Contains("[screen] Managers/UI/ScreenShot/Note: Screenshot taken", Output);
+            Type("test");
+            Assert.True(shot == null); // the next one replaces it
         }
 
         [Fact]
@@ -173,12 +175,31 @@ namespace Tests
             Assert.Equal(0f, Layer("Overlay").alpha);
             Press("Escape");
             Assert.Equal(1f, Time.timeScale);
-            ScreenFader.Instance.FadeIn(null, 0.5f, true, null);
-            Seconds(0.6f);
+            // A fade that a fade's end starts keeps its own callback.
+            int chained = 0;
+            ScreenFader.Instance.FadeIn(null, 0.5f, true, () => ScreenFader.Instance.FadeIn(null, 0.1f, true, () => chained++));
+            Seconds(0.8f);
+            Assert.Equal(1, chained);
             Assert.Equal(0f, Layer("World").alpha);
             Press("Escape");
             Assert.Equal(0f, Time.timeScale);
+            Assert.DoesNotContain("CameraFollowTarget' is not valid", Output); // the still player's lead, paused
             Press("Escape");
+        }
+
+        [Fact]
+        public void AReusedSourceEndsItsEarlierSoundAndAFinishedSoundMayPlayTheNext()
+        {
+            StartNewGame();
+            AudioParameters Sound(string name) => new AudioParameters { clip_ = AudioClip.Create(name, 44100, 1, 44100, false), output_ = Group("Music") };
+            bool first_ended = false;
+            AudioManager.Instance.PlayAudio(Sound("First"), () => first_ended = true);
+            AudioManager.Instance.PlayAudio(Sound("Second"));
+            AudioManager.Instance.PlayAudio(Sound("Third"), () => AudioManager.Instance.PlayAudio(Sound("Fourth")));
+            Assert.True(first_ended); // its source, the oldest, went to the third
+            Seconds(1.1f);
+            Assert.DoesNotContain("Exception", Output);
+            Assert.Equal("Fourth", GameObject.Find("Managers/Music/AudioSource1").GetComponent<AudioSource>().clip.name);
         }
 
         [Fact]

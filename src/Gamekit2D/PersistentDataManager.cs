@@ -342,6 +342,7 @@ namespace Gamekit2D
             m_ScenePersisters.Clear();
             m_StoreScene.Clear();
             m_StoreStatic.Clear();
+            m_RemovedPersisters.Clear();
             schedule = null;
             InitPlayerPreferences();
         }
@@ -594,6 +595,7 @@ namespace Gamekit2D
             {
                 // start from the beginning
                 m_StoreScene.Clear();
+                m_RemovedPersisters.Clear();
                 SceneController.TransitionToStartGame();
             }
         }
@@ -613,6 +615,8 @@ namespace Gamekit2D
                 // duplicate key.
                 m_StoreScene.Add(pData.key, Data.DeserializeToStrings(pData.value, pData.size));
             }
+
+            m_RemovedPersisters = new HashSet<string>(slotData.removed_persisters);
 
             m_StoreStatic.Clear();
 

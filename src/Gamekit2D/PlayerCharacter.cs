@@ -131,7 +131,7 @@ namespace Gamekit2D
 
         public bool IsMovingFast
         {
-            get { return m_MoveVector.x > maxSpeed; }
+            get { return Mathf.Abs(m_MoveVector.x) > maxSpeed; }
         }
 
         public bool IsFacingLeft
@@ -731,7 +731,7 @@ namespace Gamekit2D
             //if speed gas multiplier is greater than 1, we're using gas, so:
             if (speedGasMultiplier > 1.0f)
             {
-                //converts the speed multiplier to a normalized value using a sinerp curve: 0.0f <= lerpGasSpeed <= 1.0f
+                //eases the speed multiplier along a sinerp curve, back within its range: 1.0f <= lerpGasSpeed <= MaxSpeedGasMultiplier
                 float lerpGasSpeed = MathUtils.LinealToCurve(speedGasMultiplier, 1.0f, MaxSpeedGasMultiplier, MathUtils.LerpType.Sinerp);
 
                 //modifying movement vector

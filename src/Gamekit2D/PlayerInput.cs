@@ -56,7 +56,8 @@ namespace Gamekit2D
 
         private void OnDisable()
         {
-            s_Instance = null;
+            if (s_Instance == this)
+                s_Instance = null;
         }
 
         private List<InputBase> FilterInput(InputSet s)

@@ -108,6 +108,9 @@ namespace Ixralin
 
         private void OnDestroy()
         {
+            // A second instance destroyed itself in Awake before it made any managers.
+            if (outputs_managers_ == null) return;
+
             foreach (OutputManager output_manager in outputs_managers_.Values)
             {
                 output_manager.Dispose();

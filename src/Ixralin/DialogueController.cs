@@ -128,13 +128,14 @@ public class DialogueController : MonoBehaviour, IForbidder
 
     public void ShowDialogue(string who_key, List<string> page_keys, Action onCloseDialog = null)
     {
-        mb_IsChoice = false;
-        m_OnCloseDialog = onCloseDialog;
-        // An empty page list shows nothing, and the close callback is never invoked.
+        // An empty page list shows nothing and closes at once, leaving a running dialogue as it is.
         if(page_keys.Count == 0)
         {
+            onCloseDialog?.Invoke();
             return;
         }
+        mb_IsChoice = false;
+        m_OnCloseDialog = onCloseDialog;
 
         m_PendingPagesKeys.Clear();
         // Page 0 is shown at once, so only pages from index 1 are queued.
@@ -461,14 +462,13 @@ public class DialogueController : MonoBehaviour, IForbidder
             m.textBox.transform.localScale = Vector3.zero;
             m.textBox.gameObject.SetActive(false);
 
-            // Invoked before Idle, so a callback that opens a new dialogue sees this state still
-            // at HideDialogue.
-            m.m_OnCloseDialog?.Invoke();
-
             m.SetState(eState.Idle);
             // Input is restored after Idle is entered, and Idle has already re-allowed the pause
             // button.
             Gamekit2D.PlayerInput.Instance.Unforbid(m);
+
+            // Invoked once Idle, so a callback that opens a new dialogue keeps it open.
+            m.m_OnCloseDialog?.Invoke();
         }
         public override void OnHideDialog(DialogueController m)
         {
@@ -608,9 +608,10 @@ public class DialogueController : MonoBehaviour, IForbidder
             m.textBox.transform.localScale = Vector3.zero;
             m.textBox.gameObject.SetActive(false);
 
-            // Input is restored before the choice callback so the callback can start new dialogue
-            // or movement.
+            // Input is restored and Idle entered before the choice callback so the callback can
+            // start new dialogue or movement.
             Gamekit2D.PlayerInput.Instance.Unforbid(m);
+            m.SetState(eState.Idle);
 
             // The active highlight decides which choice was taken.
             if (m.choiceHighlight1.gameObject.activeSelf)
@@ -623,8 +624,6 @@ public class DialogueController : MonoBehaviour, IForbidder
                 Debug.Log("Selection: 2");
                 m.m_OnSecondChoice?.Invoke();
             }
-
-            m.SetState(eState.Idle);
         }
     }
 }

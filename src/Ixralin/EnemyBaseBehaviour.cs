@@ -425,6 +425,7 @@ namespace Ixralin
             {
                 result = true;
                 noisePos = m_LastNoise.Position;
+                m_LastNoise = null;
             }
             return result;
         }

@@ -271,8 +271,13 @@ namespace Ixralin
 
         void IInteractionManager.RemoveInteractor(IInteractor interactor)
         {
-            // Drops everything without sending OnHide, so the current interactable is not told it
-            // was hidden.
+            // Drops everything; the current interactable, if shown, is told it is hidden.
+            if(current_state_ != eInteractionState.Hidden)
+            {
+                current_interactable_.OnHide();
+            }
+            current_interactable_ = null;
+            current_state_ = eInteractionState.Hidden;
             interactor_ = null;
             interactables_.Clear();
             restrictions_.Clear();

@@ -250,6 +250,11 @@ namespace Ixralin
 				if (m_InventoryItems[key].amount <= 0)
 				{
 					//if we end up with no more item, we need to remove the entry altogether, and destroy the monobehaviour associated if exists
+					// An equipped item is unequipped first, so the listener lets go of its object.
+					if (m_EquippedItem == key)
+					{
+						NotifyUnequip();
+					}
 					if (m_InventoryItems[key].GetMonoBehaviour())
 					{
 						Destroy(m_InventoryItems[key].GetMonoBehaviour().gameObject);
@@ -292,7 +297,7 @@ namespace Ixralin
 				// report resolution.
 				if (ItemManager.ConsumeWhenUse(key))
 				{
-					GetSlot(key)?.RemoveByKey(key);
+					RemoveItem(key);
 				}
 
 				return true;
@@ -365,10 +370,10 @@ namespace Ixralin
 		
 
 		
-		//Destroy all entry.
+		//Destroy all entry. Each is removed as by RemoveItem: its object destroyed and its equip cleared.
 		public void Clear()
 		{
-			m_InventoryItems.Clear();
+			foreach (var key in new List<string>(m_InventoryItems.Keys)) RemoveItemInternal(key, m_InventoryItems[key].amount);
 			foreach (var slot in AllSlotsGroups) slot.Clear();
 		}
 

@@ -13,12 +13,11 @@ namespace Ixralin
 		public MapChoice map_choice_ = MapChoice.CurrentMap;
 		
 		/// <summary>
-		/// Hidden unless another map is chosen; the attribute names "mapChoice" while the field is
-		/// map_choice_.
+		/// Hidden unless another map is chosen.
 		/// </summary>
-		[HideIf("mapChoice", MapChoice.CurrentMap, DrawIfAttribute.DisablingType.DontDraw)]
+		[HideIf("map_choice_", MapChoice.CurrentMap, DrawIfAttribute.DisablingType.DontDraw)]
 		public int sector_;
-		[HideIf("mapChoice", MapChoice.CurrentMap, DrawIfAttribute.DisablingType.DontDraw)]
+		[HideIf("map_choice_", MapChoice.CurrentMap, DrawIfAttribute.DisablingType.DontDraw)]
 		public int floor_;
 
 

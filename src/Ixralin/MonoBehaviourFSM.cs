@@ -216,10 +216,15 @@ namespace Ixralin
                 {
                     SetStateInternal(current_state_type, out bool changed);
                     // The state is already current when it loads, but it is entered only if
-                    // loading succeeded.
+                    // loading succeeded. One that was current before leaves first, so its
+                    // coroutines are not started a second time.
                     load_ok = state.Load(save_data_);
                     if (load_ok)
+                    {
+                        if (!changed)
+                            state.Leave();
                         state.Enter(monobehaviour_);
+                    }
                 }
             }
 

@@ -99,7 +99,7 @@ namespace Ixralin
             Gizmos.DrawIcon(transform.position, "AlarmListener.png");
 
             Gizmos.color = (Color.gray * new Color(1, 1, 1, 0.5f));
-            Gizmos.DrawCube(transform.position, new Vector3(preset_.range_x_, 3, 1));
+            Gizmos.DrawCube(transform.position, new Vector3(preset_.range_x_ * 2f, 3, 1));
 
             if (spot_ != null)
             {

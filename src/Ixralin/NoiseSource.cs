@@ -83,7 +83,7 @@ namespace Ixralin
             Gizmos.DrawIcon(transform.position, "AlarmSource.png");
 
             Gizmos.color = (Color.blue * new Color(1, 1, 1, 0.5f));
-            Gizmos.DrawCube(transform.position , new Vector3(preset_.range_x_, 3, 1));
+            Gizmos.DrawCube(transform.position , new Vector3(preset_.range_x_ * 2f, 3, 1));
         }
 
         /// <summary>

@@ -34,14 +34,13 @@ namespace Ixralin
             float target_x = target_offset;
             float max_speed = CalcMaxSpeed();
             // Caps the step for this frame. For example, with a gap of 2, max_speed 5 and dt 0.1,
-            // the step is 0.5 rather than 2.
-            float speed_x = Mathf.Clamp((target_x - cur_x) / Time.deltaTime, -max_speed, max_speed);
-            target_x = cur_x + speed_x * Time.deltaTime;
+            // the step is 0.5 rather than 2. With no time passing, as in a pause, it is 0.
+            float step_x = Mathf.Clamp(target_x - cur_x, -max_speed * Time.deltaTime, max_speed * Time.deltaTime);
+            target_x = cur_x + step_x;
             float smooth_level = CalcSmoothLevel();
             // Exponential damping over the clamped step. A level of 0.9 keeps 90% of the current
             // x, and the level's range stops below 1 so the target always moves.
             target_x = smooth_level * cur_x + (1 - smooth_level) * target_x;
-            transform.localPosition = Vector2.right * target_x;
 
             if (Mathf.Approximately(target_x, target_offset))
             {
@@ -51,6 +50,7 @@ namespace Ixralin
             {
                 target_x = 0f;
             }
+            transform.localPosition = Vector2.right * target_x;
         }
 
         /// <summary>

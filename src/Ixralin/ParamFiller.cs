@@ -14,7 +14,7 @@ namespace Ixralin
     public class ParamFiller : MonoBehaviour
     {
         [Serializable]
-        public class ParamString : Param<string> { public ParamString(string _description) : base(_description) {} public ParamString(string _description, string _name) : base(_description, _name) {} public ParamString(string _description, string _name, string _value) : base(_description, _name, _value) {} }
+        public class ParamString : Param<string> { public ParamString(string _description) : base(_description) {} public ParamString(string _description, string _name) : base(_description, null, _name) {} public ParamString(string _description, string _name, string _value) : base(_description, _value, _name) {} }
 
         [Serializable]
         public class ParamInt : Param<int> { public ParamInt(string _description) : base(_description) {} public ParamInt(string _description, int _value) : base(_description, _value) {} public ParamInt(string _description, int _value, string _name) : base(_description, _value, _name) {} }

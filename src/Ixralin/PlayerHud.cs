@@ -106,7 +106,7 @@ namespace Ixralin
         {
             // Animation speed grows linearly from 1 at MinStress; with Min 0, Max 2 and max speed
             // 4, stress 1 gives 1 + 0.5*3 = 2.5.
-            float factor = 1.0f + (value - MinStress.Value)/MaxStress.Value * (max_stress_anim_speed_ - 1.0f);
+            float factor = 1.0f + (value - MinStress.Value)/(MaxStress.Value - MinStress.Value) * (max_stress_anim_speed_ - 1.0f);
             StressSpeed.Set(stress_anim_, factor);
 
             // Only crossings trigger commands; the branches run in this order, so a jump from

@@ -58,31 +58,36 @@ namespace Ixralin
 
     /// <summary>
     /// Follows the forwarding chain to the preset that holds the data. The static counter caps
-    /// depth at 100 to catch cycles; it is shared by all presets.
+    /// depth at 100 to catch cycles; it is shared by all presets, and each call lowers it again on
+    /// its way out, by a throw too.
     /// </summary>
     SceneDestinationPreset GetFinalDestination()
     {
       s_recursive_calls++;
-      if (s_recursive_calls > MaxRecursiveCalls)
+      try
       {
-        // Throwing skips the decrement, so the counter stays high and later lookups may throw too.
-        throw new UnityException("Recursive SceneDestination Detected!");
-      }
+        if (s_recursive_calls > MaxRecursiveCalls)
+        {
+          throw new UnityException("Recursive SceneDestination Detected!");
+        }
 
-      SceneDestinationPreset final;
-      if (use_another_destination_)
+        SceneDestinationPreset final;
+        if (use_another_destination_)
+        {
+          // A null other_destination_ throws here.
+          final = other_destination_.GetFinalDestination();
+        }
+        else
+        {
+          final = this;
+        }
+
+        return final;
+      }
+      finally
       {
-        // A null other_destination_ throws here, which also leaves the counter raised.
-        final = other_destination_.GetFinalDestination();
+        s_recursive_calls--;
       }
-      else
-      {
-        final = this;
-      }
-
-      s_recursive_calls--;
-
-      return final;
     }
   }
 }

@@ -95,8 +95,10 @@ public class ScreenFader : MonoBehaviour
     private void FinishFade()
     {
         is_fading_ = false;
-        on_finish_?.Invoke();
+        // Cleared before the call, so a fade that the callback starts keeps its own callback.
+        var on_finish = on_finish_;
         on_finish_ = null;
+        on_finish?.Invoke();
     }
 
     protected IEnumerator Fade(int order, float duration, bool scaled_time, Action<ISimpleFader, float> fade_action)

@@ -56,8 +56,10 @@ namespace Ixralin
 
             Camera.main.Render();
 
-            // Each capture allocates a new texture; listeners must re-read screenshot after being
-            // notified.
+            // Each capture allocates a new texture and destroys the previous one; listeners must
+            // re-read screenshot after being notified.
+            if (screenshot)
+                Destroy(screenshot);
             screenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
             screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
             Color32[] pixels_ps = screenshot.GetPixels32();

@@ -515,8 +515,9 @@ namespace Ixralin
 
             InitTransformWithData(myData);
 
-            // If the saved state cannot be restored, it falls back to StInit.
-            if (!fsm_.Load( myData.state_data )){
+            // If the saved state cannot be restored, it falls back to StInit, unless the creature
+            // resumes detecting the player.
+            if (!fsm_.Load( myData.state_data ) && !(fsm_.GetCurrent() is StDetectPlayer)){
                 fsm_.SetState<StInit>();
             }
 
@@ -555,12 +556,13 @@ namespace Ixralin
             // Dead creatures are left as loaded.
             if (m_HP <= 0) return;
 
-            // With no appear mode, or once appeared, it starts patrolling; a spawned creature
-            // still to appear plays its appearance instead.
+            // With no appear mode, or once appeared, it starts patrolling, unless it resumed
+            // detecting the player; a spawned creature still to appear plays its appearance instead.
             if (!appear_mode_ || appeared_)
             {
                 anim_controller_.Init.Set();
-                fsm_.SetState<StPatrol>();
+                if (!(fsm_.GetCurrent() is StDetectPlayer))
+                    fsm_.SetState<StPatrol>();
             }
             else if (spawned_)
             {
@@ -740,9 +742,8 @@ namespace Ixralin
             if (closest < max)
                 ranges.Add(new KeyValuePair<float, float>(closest,max));
             float new_x = MathUtils.RandomMultiRange(ranges);
-            // Translate moves by the gap between new_x and the local x, in local space, so the
-            // result is new_x only when local and world x agree.
-            transform.Translate(new Vector3(new_x - transform.localPosition.x, 0, 0));
+            // new_x is a world x, like the ranges it comes from.
+            transform.position = new Vector3(new_x, transform.position.y, transform.position.z);
             
             if (MathUtils.RandomBool())
                 m_SpriteForward = new Vector2(-m_SpriteForward.x, m_SpriteForward.y);

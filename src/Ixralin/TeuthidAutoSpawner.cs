@@ -93,6 +93,7 @@ namespace Ixralin
         private void SpawnNew()
         {
             PersistentSpawner.Instance.Spawn(prefab_, transform.position, transform.rotation, true, null);
+            on_spawn_.ExecSafe();
         }
 
         /// <summary>

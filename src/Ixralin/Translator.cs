@@ -63,7 +63,7 @@ namespace Ixralin
         {
             get
             {
-                return translator_cores_[language_].TranslateWithParams(text, new List<string>() { param1.ToString(), param2.ToString() });
+                return translator_cores_[language_].TranslateWithParams(text, new List<string>() { param, param1.ToString(), param2.ToString() });
             }
         }
         #endregion

@@ -51,8 +51,9 @@ namespace Ixralin
             m_NormalNotesID = NormalNotesID;
 
             NotesRoot.SetActive(false);
-            // Every note view starts disabled; Show enables only the one requested.
-            Component[] notes = NotesRoot.GetComponentsInChildren(typeof(IDisplayableNote));
+            // Every note view starts disabled; Show enables only the one requested. The root is
+            // inactive by now, so the search takes inactive views too.
+            Component[] notes = NotesRoot.GetComponentsInChildren(typeof(IDisplayableNote), true);
             foreach(var note in notes)
             {
                 note.gameObject.SetActive(false);

@@ -77,6 +77,15 @@ namespace Ixralin.AudioCore
             // Round robin: with 3 sources, next_audio_ goes 0, 1, 2, 0.
             next_audio_ = (next_audio_ + 1) % audio_sources_.Count;
 
+            // An earlier audio still running on the reused source ends here, callback and all, so
+            // neither it nor its fade reaches the new one.
+            foreach( var earlier in running_audios_.Where(a => !a.Finished && a.Plays(source)).ToList() )
+            {
+                earlier.UnPause();
+                earlier.Stop( 0.0f );
+                earlier.Update();
+            }
+
             audio_params?.ApplyOn( source );
 
             if( source.isPlaying )
@@ -142,8 +151,10 @@ namespace Ixralin.AudioCore
                     hash_set.Add(running);
                 }
 
-                // Dictionary.Add throws if the same delegate is already waiting.
-                on_stop_callbacks_.Add(on_stopped, hash_set);
+                // The same delegate already waiting also waits for these audios, and is called once.
+                if( on_stop_callbacks_.TryGetValue(on_stopped, out var waiting) )
+                    hash_set.UnionWith(waiting);
+                on_stop_callbacks_[on_stopped] = hash_set;
 
                 foreach( var running in GetFilteredAudios(clip) )
                 {
@@ -174,7 +185,8 @@ namespace Ixralin.AudioCore
 
         public void Update()
         {
-            foreach( var running_audio in running_audios_ )
+            // A copy, as a finish callback may play another audio here.
+            foreach( var running_audio in running_audios_.ToList() )
             {
                 running_audio.Update();
             }
@@ -264,6 +276,11 @@ namespace Ixralin.AudioCore
             return clip == null || clip == audio_source_.clip;
         }
 
+        public bool Plays( AudioSource source )
+        {
+            return audio_source_ == source;
+        }
+
         public bool Finished { get; private set; } = false;
         public bool Paused { get; private set; } = false;
 
@@ -277,7 +294,8 @@ namespace Ixralin.AudioCore
             if(on_stopped != null)
                 on_finish_ += on_stopped;
 
-            if( fade_time > 0.0f )
+            // A source still silent, as at the start of a fade-in, has nothing to fade and stops now.
+            if( fade_time > 0.0f && audio_source_.volume > 0.0f )
             {
                 stopping_ = true;
                 // Fades from the current volume to zero over fade_time: volume 0.8 over 2 s gives
@@ -317,10 +335,10 @@ namespace Ixralin.AudioCore
             if(  !Paused && !Finished && !audio_source_.isPlaying )
             {
                 Finished = true;
-                on_finish_?.Invoke();
                 // Clearing the clip keeps a finished source from matching the repeat filter or
-                // StopAudio's clip filter.
+                // StopAudio's clip filter. It goes first, as the callback may play again on it.
                 audio_source_.clip = null;
+                on_finish_?.Invoke();
             }
         }
 

@@ -18,8 +18,8 @@ class xCmdShowChoice : Command, ICommandListener
     public CmdDefinition onSecondOption;
 
     /// <summary>
-    /// A null definition gives an event with no listeners, so choosing that option runs nothing
-    /// through this command.
+    /// A null definition gives an event that only finishes this command, so choosing that option
+    /// runs nothing else.
     /// </summary>
     UnityEvent CreateUnityEventFromCommand(CmdDefinition cmd)
     {
@@ -33,6 +33,10 @@ class xCmdShowChoice : Command, ICommandListener
             };
 
             ret.AddListener(a);
+        }
+        else
+        {
+            ret.AddListener(() => FinishOk());
         }
 
         return ret;

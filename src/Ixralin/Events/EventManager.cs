@@ -111,10 +111,6 @@ namespace Ixralin.Events
             GameEvent thisEvent = null;
             if (instance.eventDictionary.TryGetValue(_eventName, out thisEvent))
             {
-                // Parameters are replaced before the guards, so even a rejected trigger overwrites
-                // what GetEventParams returns.
-                thisEvent.parameters = _parameters;
-
                 // More than 100 nested triggers of any events logs an error and drops this one.
                 if (current_events_depth > max_events_depth)
                 {
@@ -126,14 +122,22 @@ namespace Ixralin.Events
                     Debug.LogError("FATAL Error: Recursive events calls detected! " + _eventName);
                     return;
                 }
+                // Parameters are replaced only once the trigger is accepted, so a rejected one
+                // leaves the running invocation's parameters as they are.
+                thisEvent.parameters = _parameters;
                 thisEvent.pendingToResolve++;
                 current_events_depth++;
-                thisEvent.Invoke();
-                // The counters are decremented only after Invoke returns. A throwing listener
-                // leaves them raised and blocks that event from then on.
-                current_events_depth--;
+                try
+                {
+                    thisEvent.Invoke();
+                }
+                finally
+                {
+                    // Lowered even when a listener throws, so the event is not blocked from then on.
+                    current_events_depth--;
 
-                thisEvent.pendingToResolve--;
+                    thisEvent.pendingToResolve--;
+                }
             }
         }
 

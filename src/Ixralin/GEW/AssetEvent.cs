@@ -16,7 +16,7 @@ namespace Ixralin.GEW
 
         protected override void _Cancel()
         {
-
+            event_.Cancel(Done);
         }
 
         protected override void _Wait()

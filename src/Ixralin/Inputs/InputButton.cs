@@ -130,9 +130,9 @@ namespace Ixralin.Inputs
         {
             if(resetValues)
             {
-                // A button released mid-press reports Up for one frame so that listeners see it
-                // end, then Up clears after the yield.
-                if(Down)
+                // A button released mid-press, on its first frame or held since, reports Up for one
+                // frame so that listeners see it end, then Up clears after the yield.
+                if(Down || Held)
                 {
                     Up = true;
                 }

@@ -712,7 +712,8 @@ namespace Ixralin.Inventory
 				m_InventoryItemBoxes[j].Clear();
 			}
 
-			SetItemHover(0);
+			m_InventoryItemBoxes[0].SetHover();
+			m_LoadedItems.SetSlotSeen(m_ItemsFilter[0]);
 			// i equals m_ItemsFilter.Count here, so this reads the slot at that index, not a
 			// filtered one. StShowingSecondItem overwrites the text right afterwards with the
 			// first filtered item.
@@ -1388,6 +1389,7 @@ namespace Ixralin.Inventory
 					yield return null;
 					if (hide)
 					{
+						m.InfoSecondItem.gameObject.SetActive(false);
 						m.SetState(State.Hiding);
 						yield break;
 					}
@@ -1434,7 +1436,9 @@ namespace Ixralin.Inventory
 					if (prev_item != next_item)
 					{
 						m.m_InventoryItemBoxes[prev_item].SetIdle();
-						m.SetItemHover(next_item);
+						// The box shows the filtered item, whose own slot is the one seen.
+						m.m_InventoryItemBoxes[next_item].SetHover();
+						m.m_LoadedItems.SetSlotSeen(m.m_ItemsFilter[next_item]);
 						var itemKey = m.m_LoadedItems.GetSlot(m.m_ItemsFilter[next_item]);
 						m.UpdateNameAndDescription(itemKey);
 						m.m_CurrentSecondItemBox = next_item;

@@ -84,9 +84,8 @@ namespace Ixralin.Inventory
             // A unique item always gets its own slot holding the full amount.
             if (ItemManager.IsUnique(key))
             {   // Unique element
-                // Strictly less than, so one slot stays unused: with max 10, a unique item fails
-                // once there are 9 slots.
-                if (Count + 1 < max_slots_)
+                // It takes a free slot: with max 10, a unique item fails once there are 10 slots.
+                if (Count < max_slots_)
                 {
                     new_pos = 0;
                     if (slots.Count > 0)

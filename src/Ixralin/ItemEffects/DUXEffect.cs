@@ -16,12 +16,18 @@ namespace Ixralin.ItemEffects
         }
 
         /// <summary>
-        /// The inventory is hidden before the device is used; the listener is never notified.
+        /// The inventory is hidden before the device is used; the listener is told once it is
+        /// placed.
         /// </summary>
         void IItemEffectResolver.Resolve(string item_category, string item_key, IItemEffectListener listener)
         {
             Ixralin.Inventory.InventoryUI.Instance.Hide();
             DUXManager.Instance.UseDUX(duxPrefab);
+
+            if (listener != null)
+            {
+                listener.OnResolved();
+            }
         }
 
         bool IItemEffectResolver.ConsumeWhenUse()

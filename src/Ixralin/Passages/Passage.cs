@@ -22,7 +22,8 @@ namespace Ixralin.Passages
 
         private void Awake()
         {
-            passage_data_ = GetComponentInParent<IPassageData>();
+            // The passage is passage data itself, so the search passes over it.
+            passage_data_ = GetComponentsInParent<IPassageData>().First(data => !ReferenceEquals(data, this));
         }
 
         float IGetX.GetX()

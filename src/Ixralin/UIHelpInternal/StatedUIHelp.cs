@@ -64,7 +64,7 @@ namespace Ixralin.UIHelpInternal
             hide_ = false;
             pos_ini_ = pos_fin_ = Controller.GetRoot().GetComponent<RectTransform>().anchoredPosition;
             pos_ini_.y *= -1f;
-            Controller.GetRoot().transform.position = pos_ini_;
+            Controller.GetRoot().GetComponent<RectTransform>().anchoredPosition = pos_ini_;
             Controller.GetRoot().SetActive(true);
         }
         protected override IEnumerator _Update()

@@ -162,9 +162,9 @@ namespace Ixralin.Utils
         private void Set(VarTypes type, System.Object obj)
         {
             // The check does not convert between kinds: a boxed long or double for an Int slot is
-            // rejected, but a subclass of a reference kind is accepted. When the check fails, both
-            // the kind and the value stay unchanged.
-            if (obj == null || EnumToType(type).IsAssignableFrom(obj.GetType()))
+            // rejected, but a subclass of a reference kind is accepted, and null only for a
+            // reference kind. When the check fails, both the kind and the value stay unchanged.
+            if (obj == null ? !EnumToType(type).IsValueType : EnumToType(type).IsAssignableFrom(obj.GetType()))
             {
                 m_type = type;
                 set_of_type[type](this, obj);

@@ -22,6 +22,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>();
         public bool CompareTag(string t) => m_GameObject.CompareTag(t);
     }
 

@@ -12,11 +12,15 @@ namespace UnityEngine
 
         Vector3 m_LocalPosition = Vector3.zero;
 
-        /// <summary>A position that is not a number is refused, as Unity refuses it (there with an error line).</summary>
+        /// <summary>A position that is not a number is refused with an error line, as Unity refuses it.</summary>
         public Vector3 localPosition
         {
             get => m_LocalPosition;
-            set { if (!float.IsNaN(value.x) && !float.IsNaN(value.y) && !float.IsNaN(value.z)) m_LocalPosition = value; }
+            set
+            {
+                if (!float.IsNaN(value.x) && !float.IsNaN(value.y) && !float.IsNaN(value.z)) m_LocalPosition = value;
+                else Debug.LogError("transform.localPosition assign attempt for '" + name + "' is not valid. Input localPosition is " + value + ".");
+            }
         }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
