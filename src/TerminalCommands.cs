@@ -32,7 +32,7 @@ public class TerminalCommands
 
     void IHidingPlace.OnHidden()
     {
-      PlayerCharacter.PlayerInstance.EnsableShowUp();
+      PlayerCharacter.PlayerInstance.EnableShowUp();
     }
 
     void IHidingPlace.ShowUp()

@@ -796,7 +796,7 @@ namespace Gamekit2D
             if (m_hidingPlace != null)
                 return;
             m_hidingPlace = hidingPlace;
-            // All input is forbidden except the map. EnsableShowUp later re-enables Interact.
+            // All input is forbidden except the map. EnableShowUp later re-enables Interact.
             PlayerInput.Instance.Forbid(this, true);
             PlayerInput.Instance.Map.Unforbid(this);
             // The capsule becomes a trigger at once, so the player stops colliding during the
@@ -819,13 +819,13 @@ namespace Gamekit2D
             hidingPlace.OnHidden();
         }
 
-        public void EnsableShowUp()
+        public void EnableShowUp()
         {
             if (m_hidingPlace != null)
-                StartCoroutine(EnsableShowUpCoroutine());
+                StartCoroutine(EnableShowUpCoroutine());
         }
 
-        protected IEnumerator EnsableShowUpCoroutine()
+        protected IEnumerator EnableShowUpCoroutine()
         {
             // Interact is re-enabled only after a physics step and a frame have passed.
             yield return new WaitForFixedUpdate();

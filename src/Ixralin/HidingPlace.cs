@@ -50,7 +50,7 @@ namespace Ixralin
             yield return new WaitForSeconds(m_PostHideDelay);
             if (PlayerCharacter.PlayerInstance)
             {
-                PlayerCharacter.PlayerInstance.EnsableShowUp();
+                PlayerCharacter.PlayerInstance.EnableShowUp();
             }
             OnPostHidden.Invoke();
         }
