@@ -20,15 +20,15 @@ public class JsonHelper
   {
     DataContractJsonSerializer serializer = new DataContractJsonSerializer(type);
     string jsonString;
-    MemoryStream stream1 = new MemoryStream();
-    serializer.WriteObject(stream1, data);
+    MemoryStream stream = new MemoryStream();
+    serializer.WriteObject(stream, data);
 
     // Rewinds the stream so the reader starts at the written JSON rather than at its end.
-    stream1.Position = 0;
-    StreamReader sr = new StreamReader(stream1);
+    stream.Position = 0;
+    StreamReader sr = new StreamReader(stream);
     jsonString = sr.ReadToEnd();
     sr.Close();
-    stream1.Close();
+    stream.Close();
     return jsonString;
   }
 

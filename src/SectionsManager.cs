@@ -86,9 +86,9 @@ public class SectionsManager : MonoBehaviour
         {
             if (m_ColliderToIndex.ContainsKey(hit.collider))
             {
-                var value = m_ColliderToIndex[hit.collider];
-                m_SeparatorX[value] = hit.point.x;
-                m_SeparatorBlocked[value] = true;
+                var index = m_ColliderToIndex[hit.collider];
+                m_SeparatorX[index] = hit.point.x;
+                m_SeparatorBlocked[index] = true;
             }
         }
         //Recalculate dynamic sections
@@ -120,14 +120,14 @@ public class SectionsManager : MonoBehaviour
         bool color = true;
         for (int i = 1; i < m_DynamicSections.Length - 1; i++)
         {
-            Vector2 sent = previous;
+            Vector2 next = previous;
             if (m_DynamicSections[i] != m_DynamicSections[i - 1])
             {
                 color = !color;
             }
-            sent.x = m_SeparatorX[i];
-            Debug.DrawLine(previous, sent, color ? Color.green : Color.magenta);
-            previous = sent;
+            next.x = m_SeparatorX[i];
+            Debug.DrawLine(previous, next, color ? Color.green : Color.magenta);
+            previous = next;
         }
     }
 

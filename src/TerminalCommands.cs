@@ -119,13 +119,13 @@ public class TerminalCommands
     UnityEvent onDecline = new UnityEvent();
 
     // "Talker@Text" splits into two tags and "Text" into one. Any further "@" is rejected below.
-    string texts = args[0].String;
-    string[] tags = texts.Split('@');
+    string text = args[0].String;
+    string[] tags = text.Split('@');
 
     if (tags.Length == 1)
     {
       // The fresh events have no listeners, so accepting or declining only closes the choice.
-      DialogueController.Instance.ShowChoice(texts, onAccept, onDecline, new DialogueController.ChoiceOptions());
+      DialogueController.Instance.ShowChoice(text, onAccept, onDecline, new DialogueController.ChoiceOptions());
       return;
     }
 

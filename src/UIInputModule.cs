@@ -12,11 +12,11 @@ public class UIInputModule : BaseInput
 
     protected override void Awake()
     {
-        var m = GetComponent<StandaloneInputModule>();
-        if (m)
+        var module = GetComponent<StandaloneInputModule>();
+        if (module)
         {
             // Only takes effect when a StandaloneInputModule is on the same GameObject.
-            m.inputOverride = this;
+            module.inputOverride = this;
         }
     }
 

@@ -486,11 +486,11 @@ namespace Gamekit2D
             spriteRenderer.flipX = spriteOriginallyFacesLeft != faceLeft;
             // A 180° rotation about Y mirrors the light and the flippable children to match the
             // sprite flip.
-            Quaternion f = Quaternion.Euler(0, faceLeft ? 180 : 0, 0);
+            Quaternion rotation = Quaternion.Euler(0, faceLeft ? 180 : 0, 0);
             if (chestLight)
-                chestLight.transform.rotation = f;
+                chestLight.transform.rotation = rotation;
             if (flippeables)
-                flippeables.transform.rotation = f;
+                flippeables.transform.rotation = rotation;
         }
 
         public void SetStressWarning(IStresser stresser)
@@ -588,14 +588,14 @@ namespace Gamekit2D
             else
                 turning_around_ = false;
             var was_aiming = m_Animator.Aim.Get();
-            bool aim2 = aim && !turning_around_;
+            bool aiming = aim && !turning_around_;
             // Aim and unaim events fire only on an actual change.
-            if (was_aiming != aim2)
+            if (was_aiming != aiming)
             {
-                m_Animator.Aim.Set(aim2);
-                (aim2 ? ev_player_aim_ : ev_player_unaim_).Notify();
+                m_Animator.Aim.Set(aiming);
+                (aiming ? ev_player_aim_ : ev_player_unaim_).Notify();
             }
-            return aim2;
+            return aiming;
         }
 
         public bool CheckForCrouch()
