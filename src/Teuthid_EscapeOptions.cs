@@ -29,8 +29,7 @@ public class Teuthid_EscapeOptions : MonoBehaviour
     void CheckElectro()
     {
         var p = PlayerCharacter.PlayerInstance;
-        var val = p && p.CanElectro;
-        electro_option_.SetActive(val);
+        electro_option_.SetActive(p && p.CanElectro);
     }
 
 }

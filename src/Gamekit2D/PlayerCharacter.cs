@@ -281,8 +281,7 @@ namespace Gamekit2D
             m_InventoryController = GetComponent<InventoryController>();
             m_InventoryController.SetListener(this);
 
-            Animator anotherAnimator = GetComponent<Animator>();
-            m_Animator = new PlayerAnimController(anotherAnimator);
+            m_Animator = new PlayerAnimController(GetComponent<Animator>());
             // Standing up always ends invisibility, so invisibility can only exist while crouched.
             m_Animator.Crouch.OnValueChanged += (bool crouched) => {
                 if (!crouched)
