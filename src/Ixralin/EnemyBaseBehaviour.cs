@@ -326,7 +326,7 @@ namespace Ixralin
             if (!PlayerCharacter.PlayerInstance)
                 return false;
 
-            var distanceX = Math.Abs(((Vector2)PlayerCharacter.PlayerInstance.transform.position).x - this.transform.position.x);
+            var distanceX = Math.Abs(PlayerCharacter.PlayerInstance.transform.position.x - this.transform.position.x);
             return distanceX < m_MeleeAttackRangeIn;
         }
 
@@ -339,7 +339,7 @@ namespace Ixralin
             if (!PlayerCharacter.PlayerInstance)
                 return false;
 
-            var distanceX = Math.Abs(((Vector2)PlayerCharacter.PlayerInstance.transform.position).x - this.transform.position.x);
+            var distanceX = Math.Abs(PlayerCharacter.PlayerInstance.transform.position.x - this.transform.position.x);
             return distanceX > m_MeleeAttackRangeOut;
         }
 

@@ -19,7 +19,7 @@ namespace Ixralin
 
         public void Invoke()
         {
-            Invoke((System.Action)null);
+            Invoke(null);
         }
 
         public void Invoke(System.Action onFinish)
