@@ -8,8 +8,7 @@ namespace Ixralin
         public static Dictionary<TK, TV> ListsToDictionary<TK, TV>(List<TK> keys, List<TV> values)
         {
             // Zip stops at the shorter list; a duplicate key throws.
-            var dict = keys.Zip(values, (k, v) => new { k, v }).ToDictionary(x => x.k, x => x.v);
-            return dict;
+            return keys.Zip(values, (k, v) => new { k, v }).ToDictionary(x => x.k, x => x.v);
         }
     }
 }
