@@ -459,10 +459,10 @@ namespace Ixralin
         }
         public void LoadData(Data data)
         {
-            var t = data.Cast<Vector3, bool, bool>();
-            transform.position = t.value0;
-            m_Dead = t.value1;
-            SetFacingData(t.value2);
+            var saved = data.Cast<Vector3, bool, bool>();
+            transform.position = saved.value0;
+            m_Dead = saved.value1;
+            SetFacingData(saved.value2);
         }
 
         public void LoadNoData()

@@ -37,13 +37,13 @@ namespace Ixralin
 		public override void UpdateSeeking(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 		{
 			Vector3 pos = m_MonoBehaviour.transform.position;
-            Vector3 seekArea = m_MonoBehaviour.SeekArea.GetGlobalArea().center;
+            Vector3 seekAreaCenter = m_MonoBehaviour.SeekArea.GetGlobalArea().center;
 
             // Uses the same 0.1 tolerance as IsNearTo; inside it the enemy stops and starts the
             // seek patrol.
-            if (Mathf.Abs(pos.x - seekArea.x) > 0.1f)
+            if (Mathf.Abs(pos.x - seekAreaCenter.x) > 0.1f)
             {
-				m_MonoBehaviour.LookAt(seekArea);
+				m_MonoBehaviour.LookAt(seekAreaCenter);
 				m_MonoBehaviour.SetMoveVector(m_MonoBehaviour.GetFront() * SeekArriveSpeed.Value);
 			}
 			else

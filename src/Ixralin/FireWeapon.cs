@@ -136,9 +136,9 @@ namespace Ixralin
 
         void ISerializableBasic.Deserialize(string data)
         {
-            var json = JsonHelper.Deserialize<MyData>(data);
+            var loaded = JsonHelper.Deserialize<MyData>(data);
             {
-                m_BulletsIn = json.bulletsIn;
+                m_BulletsIn = loaded.bulletsIn;
             }
         }
 

@@ -31,12 +31,12 @@ namespace Ixralin
 		{
 			// The slot is shown as unique when at most one item fits per slot, so the amount text
 			// is blanked rather than showing "1x".
-			var t = ItemManager.GetData(key).iconTexture;
-			if (t)
+			var icon = ItemManager.GetData(key).iconTexture;
+			if (icon)
 			{
 				// Creates a new sprite from the icon texture on every call, covering the whole
 				// texture with its pivot at the bottom-left corner.
-				iconImage.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
+				iconImage.sprite = Sprite.Create(icon, new Rect(0, 0, icon.width, icon.height), Vector2.zero);
 				iconImage.gameObject.SetActive(true);
 			}
 			else
