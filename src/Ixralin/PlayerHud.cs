@@ -134,36 +134,36 @@ namespace Ixralin
         public void OnOxygenChanged(Breather breather)
         {
             // Oxygen is rounded and clamped at zero before display and the low check.
-            int str_value = Mathf.RoundToInt(breather.m_oxygen);
-            if (str_value <= 0)
-                str_value = 0;
+            int rounded_value = Mathf.RoundToInt(breather.m_oxygen);
+            if (rounded_value <= 0)
+                rounded_value = 0;
 
-            OxygenText.text = str_value.ToString();
+            OxygenText.text = rounded_value.ToString();
 
-            is_oxygen_low_ = str_value <= LowO2Threshold;
+            is_oxygen_low_ = rounded_value <= LowO2Threshold;
 
             RefreshEnergyAndOxygenState();
         }
 
         public void OnEnergyChanged(Energy energy)
         {
-            int str_value = Mathf.RoundToInt(energy.CurrentEnergy);
-            EnergyText.text = str_value.ToString();
+            int rounded_value = Mathf.RoundToInt(energy.CurrentEnergy);
+            EnergyText.text = rounded_value.ToString();
 
             // A negative energy value is shown as is but handled as full energy, so it neither
             // blinks nor counts as low.
-            if(str_value < 0)
+            if(rounded_value < 0)
             {
-                str_value = (int)energy.MaxEnergy;
+                rounded_value = (int)energy.MaxEnergy;
             }
-            else if (last_energy_ != null && last_energy_ != str_value)
+            else if (last_energy_ != null && last_energy_ != rounded_value)
             {
                 // Blinks on each change of the rounded value after the first update.
                 EnergyBlink();
             }
-            last_energy_ = str_value;
+            last_energy_ = rounded_value;
 
-            is_energy_low_ = str_value <= LowEnergyThreshold;
+            is_energy_low_ = rounded_value <= LowEnergyThreshold;
             RefreshEnergyAndOxygenState();
         }
 
