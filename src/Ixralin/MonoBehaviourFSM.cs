@@ -106,7 +106,7 @@ namespace Ixralin
         Dictionary<Type /* State type */, TState> states_;
 
         TState current_state_;
-        TController Controller { get { return (TController)(object)monobehaviour_; } }
+        TController Controller { get { return monobehaviour_; } }
 
         public TState GetCurrent() { return current_state_; }
 
@@ -130,8 +130,8 @@ namespace Ixralin
 
         public void SetState<StateType>() where StateType : TState
         {
-            StateType stateType = SetStateInternal<StateType>(out bool changed) as StateType;
-            if (stateType == null)
+            StateType state = SetStateInternal<StateType>(out bool changed) as StateType;
+            if (state == null)
             {
                 Debug.LogError("SetState of type " + typeof(StateType).FullName + " not found!");
             }
@@ -139,7 +139,7 @@ namespace Ixralin
             {
                 // Entering the current state again does nothing: no Leave and no Enter.
                 if(changed)
-                    stateType.Enter(monobehaviour_);
+                    state.Enter(monobehaviour_);
             }
         }
 
