@@ -95,7 +95,7 @@ namespace Ixralin
 
       // -1 means delete: drops the last digit, e.g. 123 / 10 = 12. With no digits entered it does
       // nothing.
-      if (digit == -1)
+      if (digit == UICodePanelInternal.ButtonGrid.DEL_BTN)
       {
         if (entered_digits_ > 0)
         {
