@@ -114,10 +114,9 @@ namespace Ixralin
 
     void InvokeInternal(Command.Context _context, ICommandListener _listener)
     {
-      int currState = currentState;
       if ((currentState >= 0) && (currentState < States.Count))
       {
-        States[currState].invokeCommand?.Exec(_context, _listener);
+        States[currentState].invokeCommand?.Exec(_context, _listener);
       }
     }
 
