@@ -19,17 +19,17 @@ namespace Ixralin
       Transform t = go.transform;
       for (int src_i = 0; src_i < t.childCount; ++src_i)
       {
-        Transform dst_obj = t.GetChild(src_i);
-        if (!dst_obj.gameObject.activeSelf)
+        Transform child = t.GetChild(src_i);
+        if (!child.gameObject.activeSelf)
           continue;
 
-        IInvokable invokable = dst_obj.GetComponent<IInvokable>();
+        IInvokable invokable = child.GetComponent<IInvokable>();
         if (invokable == null)
           continue;
 
         ConditionalInvokable ci;
         ci.invokable = invokable;
-        ci.checkers  = dst_obj.GetComponents<IChecker>();
+        ci.checkers  = child.GetComponents<IChecker>();
         _invokables.Add(ci);
       }
     }
