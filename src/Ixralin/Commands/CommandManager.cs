@@ -54,7 +54,7 @@ namespace Ixralin.Commands
                                 where T : Command
         {
             CommandAction ca = new CommandAction();
-            ca.command = (Command)gameObject.AddComponent<T>();
+            ca.command = gameObject.AddComponent<T>();
             ca.parms = _params;
             ca.listener = delegate() { this.CommandFinished(ca, listener); };
 

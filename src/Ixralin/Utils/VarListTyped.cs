@@ -72,7 +72,7 @@ namespace Ixralin.Utils
                 try
                 {
                     // Asking for TypedObject returns the wrapper itself rather than its contents.
-                    object value = typeof(TV) == typeof(TypedObject) ? (object)tobject : tobject.GetTheObject();
+                    object value = typeof(TV) == typeof(TypedObject) ? tobject : tobject.GetTheObject();
                     rtv = Cast<TV>(value); 
                 }
                 catch
