@@ -145,16 +145,16 @@ namespace Ixralin.AudioCore
             {
                 // Snapshot of the audios being stopped; the callback fires in Update once the last
                 // of them finishes.
-                HashSet<RunningAudio> hash_set = new HashSet<RunningAudio>();
+                HashSet<RunningAudio> audios_to_stop = new HashSet<RunningAudio>();
                 foreach( var running in GetFilteredAudios(clip) )
                 {
-                    hash_set.Add(running);
+                    audios_to_stop.Add(running);
                 }
 
                 // The same delegate already waiting also waits for these audios, and is called once.
                 if( on_stop_callbacks_.TryGetValue(on_stopped, out var waiting) )
-                    hash_set.UnionWith(waiting);
-                on_stop_callbacks_[on_stopped] = hash_set;
+                    audios_to_stop.UnionWith(waiting);
+                on_stop_callbacks_[on_stopped] = audios_to_stop;
 
                 foreach( var running in GetFilteredAudios(clip) )
                 {

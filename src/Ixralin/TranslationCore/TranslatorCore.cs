@@ -16,11 +16,11 @@ namespace Ixralin.TranslationCore
         void ITranslatorCore.AddRule(string key, string value)
         {
             // Keys with a parameter or condition suffix merge into one Rule under their bare name.
-            Rule.Split(key, out string full_rule, out string suffix);
-            if (!rules_.TryGetValue(full_rule, out IRule rule))
+            Rule.Split(key, out string rule_name, out string suffix);
+            if (!rules_.TryGetValue(rule_name, out IRule rule))
             {
                 rule = new Rule();
-                rules_[full_rule] = rule;
+                rules_[rule_name] = rule;
             }
             rule.AddBranch(suffix, value);
         }
