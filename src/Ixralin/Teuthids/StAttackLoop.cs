@@ -120,8 +120,8 @@ namespace Ixralin.Teuthids
 						var dec = Mathf.Lerp(dec_min, dec_max, l);
 
 						scape.resistance -= dec * Time.deltaTime;
-						var dur = Mathf.Lerp(scape.worstAttackSpeed, scape.bestAttackSpeed, l);
-						AnimParams.AttackSpeed.Set(dur);
+						var attack_speed = Mathf.Lerp(scape.worstAttackSpeed, scape.bestAttackSpeed, l);
+						AnimParams.AttackSpeed.Set(attack_speed);
 					}
 				}
 				Controller.SetScapeNormalizedValue(1f - scape.resistance, QuickEventInput.Instance.Main.Down);

@@ -25,19 +25,19 @@ namespace Ixralin.Teuthids
             {
                 yield return null;
                 
-                INoiseSpot S = Controller.m_AlarmListener.GetSpot();
+                INoiseSpot spot = Controller.m_AlarmListener.GetSpot();
                 // When the spot disappears the loop ends; this coroutine then stops without
                 // changing state.
-                if (S == null)
+                if (spot == null)
                 {
                     break;
                 }
 
                 // Inside the sound patrol range the enemy does not turn, so it passes back and
                 // forth over the spot.
-                if (Controller.GetDistance(S.GetX()) > Controller.m_SeekPatrolSoundRange)
+                if (Controller.GetDistance(spot.GetX()) > Controller.m_SeekPatrolSoundRange)
                 {
-                    Controller.LookAt(S.GetX());
+                    Controller.LookAt(spot.GetX());
                 }
             }
         }
@@ -70,9 +70,9 @@ namespace Ixralin.Teuthids
         /// </summary>
         private void CheckAlert()
         {
-            INoiseSpot S = Controller.m_AlarmListener.GetSpot();
+            INoiseSpot spot = Controller.m_AlarmListener.GetSpot();
 
-            if (S == null)
+            if (spot == null)
             {
                 SetState<StPatrol>();
             }
