@@ -260,11 +260,11 @@ namespace Ixralin.Inventory
 
 		private void LoadSlotToBox(int slot, int box)
 		{
-			int num;
-			var itemKey = m_LoadedItems.GetSlot(slot, out num);
+			int amount;
+			var itemKey = m_LoadedItems.GetSlot(slot, out amount);
 			var status = m_InventoryController.GetItemStatus(itemKey);
 			var equip = m_InventoryController.IsItemEquipped(itemKey);
-			m_InventoryItemBoxes[box].SetData(itemKey, num, status, equip);
+			m_InventoryItemBoxes[box].SetData(itemKey, amount, status, equip);
 			m_InventoryItemBoxes[box].SetIdle();
 		}
 
@@ -366,7 +366,7 @@ namespace Ixralin.Inventory
 			}
 
 			List<ChoiceMeta> choices = null;
-			string killOption = "";
+			string relabelKey = "";
 			switch (CurrentTab)
 			{
 				case 0:
@@ -384,7 +384,7 @@ namespace Ixralin.Inventory
 						// ResolveChoice toggles on HasEquipped.
 						if (m_InventoryController.HasEquipped(itemKey))
 						{
-							killOption = m_IdiomaticKeys.ChoiceUnequip;
+							relabelKey = m_IdiomaticKeys.ChoiceUnequip;
 						}
 					}
 					else
@@ -399,11 +399,11 @@ namespace Ixralin.Inventory
 						// UseItem sends those items to reload or combine instead.
 						if (ItemManager.IsAmmo(itemKey))
 						{
-							killOption = m_IdiomaticKeys.ChoiceReload;
+							relabelKey = m_IdiomaticKeys.ChoiceReload;
 						}
 						else if (ItemManager.IsCombinable(itemKey))
 						{
-							killOption = m_IdiomaticKeys.ChoiceCombine;
+							relabelKey = m_IdiomaticKeys.ChoiceCombine;
 						}
 					}
 
@@ -421,7 +421,7 @@ namespace Ixralin.Inventory
 						};
 						if (m_InventoryController.HasEquipped(itemKey))
 						{
-							killOption = m_IdiomaticKeys.ChoiceUnequip;
+							relabelKey = m_IdiomaticKeys.ChoiceUnequip;
 						}
 					}
 					else
@@ -456,13 +456,13 @@ namespace Ixralin.Inventory
 				choice.Activate();
 			}
 
-			// The first entry in each list becomes the highlighted choice, and killOption relabels
+			// The first entry in each list becomes the highlighted choice, and relabelKey relabels
 			// that entry. SetChoice swaps colours with the previous current choice, so exactly one
 			// choice keeps the highlight colours.
 			SetChoice(choices[0]);
-			if (killOption != "")
+			if (relabelKey != "")
 			{
-				m_CurrentChoice.Choice.Text.text = Translator.Instance[killOption];
+				m_CurrentChoice.Choice.Text.text = Translator.Instance[relabelKey];
 			}
 		}
 
@@ -662,8 +662,8 @@ namespace Ixralin.Inventory
 					if (result_item >= size)
 					{
 						// Wrap up to down
-						var prev_col = (size - 1) % boxes_per_page / NumItemsWidth;
-						if (prev_col == prev_row)
+						var last_row = (size - 1) % boxes_per_page / NumItemsWidth;
+						if (last_row == prev_row)
 						{
 							result_item = prev_item;
 						}
@@ -1412,10 +1412,10 @@ namespace Ixralin.Inventory
 							yield break;
 						// Slots are removed highest index first, so removing one does not shift
 						// the other. A sorted set also collapses a duplicate index.
-						var queue = new SortedSet<int>();
-						queue.Add(src_item);
-						queue.Add(dst_item);
-						foreach (var slot in queue.Reverse())
+						var slots_to_remove = new SortedSet<int>();
+						slots_to_remove.Add(src_item);
+						slots_to_remove.Add(dst_item);
+						foreach (var slot in slots_to_remove.Reverse())
 						{
 							m.m_LoadedItems.RemoveBySlot(slot, 1);
 						}
