@@ -178,7 +178,6 @@ namespace Ixralin.Inventory
 			ChoicesRoot.SetActive(false);
 
 			InventoryRoot.SetActive(false);
-			InventoryRoot.SetActive(false);
 			SetState(State.Hidden);
 		}
 
