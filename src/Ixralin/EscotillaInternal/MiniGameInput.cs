@@ -28,8 +28,8 @@ namespace Ixralin.EscotillaInternal
             instance_ = this;
 
             AllInputs = new List<InputBase>();
-            foreach (var i in inputs_)
-                i.Init(this);
+            foreach (var input in inputs_)
+                input.Init(this);
 
             // Cancel is added after the prompts so it is polled too, but it never counts as a
             // prompt.

@@ -142,13 +142,13 @@ namespace Ixralin.Inputs
         /// The stick wins whenever it is off-centre, and the D-pad is used only when the stick
         /// reads zero.
         /// </summary>
-        private float ResolveDoubleInputAxisValue(float value1, float value2)
+        private float ResolveDoubleInputAxisValue(float stickValue, float dpadValue)
         {
-            if(!Mathf.Approximately(value1, 0f))
+            if(!Mathf.Approximately(stickValue, 0f))
             {
-                return value1;
+                return stickValue;
             }
-            return value2;
+            return dpadValue;
         }
 
         public override IEnumerator ForbidInternal(bool resetValues)

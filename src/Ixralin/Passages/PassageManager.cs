@@ -68,9 +68,9 @@ namespace Ixralin.Passages
 				int scene_index = 0;
 				List<string> travellers_list = new List<string>();
 
-				foreach (var ss in travellers)
+				foreach (var entry in travellers)
 				{
-					if(ss.Equals(scene_separator))
+					if(entry.Equals(scene_separator))
 					{
 						// A copy is stored because the working list is cleared and reused for the
 						// next scene.
@@ -81,7 +81,7 @@ namespace Ixralin.Passages
 					}
 					else
 					{
-						travellers_list.Add(ss);
+						travellers_list.Add(entry);
 					}
 				}
 			}
@@ -192,9 +192,9 @@ namespace Ixralin.Passages
 
 			List<string> traveller_ids = new List<string>();
 
-			foreach (var tt in travellers)
+			foreach (var traveller in travellers)
 			{
-				traveller_ids.Add(tt.GetTravellerID());
+				traveller_ids.Add(traveller.GetTravellerID());
 			}
 			passage_data.SetTravellers(traveller_ids);
 		}
@@ -316,8 +316,7 @@ namespace Ixralin.Passages
 		{
 			foreach (var kv in extra_motivation_speeds_)
 			{
-				var motivator = kv.Key;
-				AddExtraMotivationInternal(motivator, kv.Value);
+				AddExtraMotivationInternal(kv.Key, kv.Value);
 			}
 		}
 
