@@ -19,7 +19,7 @@ public class UIInformes : MonoBehaviour, IDisplayableNote
             public string ReportTitle;  //# --> i
             public string ReportContent;  //# --> i
             
-            public string GetReportTile(int index)
+            public string GetReportTitle(int index)
             { 
                 // Each '#' in the key pattern becomes the one-based index, so child 0 with
                 // "Report#Title" looks up "Report1Title".
@@ -64,7 +64,7 @@ public class UIInformes : MonoBehaviour, IDisplayableNote
                 var tmp = report.GetComponent<TextMeshProUGUI>();
                 if(tmp)
                 {
-                    tmp.text = m_Idiomatics.GetReportTile(i);
+                    tmp.text = m_Idiomatics.GetReportTitle(i);
                 }
             }
         }
